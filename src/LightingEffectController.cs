@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class LightingEffectController : MonoBehaviour 
+{
+	public LineEffectController TopLine;
+	public LineEffectController BottomLine;
+	public LineEffectController RightLine;
+	public LineEffectController LeftLine;
+
+	/// <summary>
+	/// Any type other than the three handled cases plays nothing.
+	/// </summary>
+	public void Play(LightType type)
+	{
+		switch (type)
+		{
+		case LightType.Horizontal:
+			RightLine.Play();
+			LeftLine.Play();
+			break;
+		case LightType.Vertical:
+			TopLine.Play();
+			BottomLine.Play();
+			break;
+		case LightType.Cross:
+			TopLine.Play();
+			BottomLine.Play();
+			RightLine.Play();
+			LeftLine.Play();
+			break;
+		}
+	}
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// All values are implicit, so Click is 0. A member inserted mid-list renumbers every sound after
+/// it; add new sounds only at the end.
+/// </summary>
+public enum SoundType {
+	Click,
+	WindowOpen,
+	WindowClose,
+	Tornado,
+	Pithchfork,
+	Plow,
+	Bug,
+	Targret,
+	TargetsAll,
+	Swap,
+	SwapBack,
+	Stone,
+	Star,
+	Score,
+	SandCreated,
+	Sand,
+	Metal,
+	Line,
+	Line1,
+	Line2,
+	Line3,
+	Line4,
+	LightingCollected,
+	LifeRestored,
+	LevelWin,
+	LevelStart,
+	LevelLoose,
+	FirstPlace,
+	Drop,
+	Bank,
+	ExplosionBomb,
+	Explosion,
+	ButterflyCollected,
+	Buttterfly,
+	MouseOver,
+	Crate,
+	Line5,
+	Line6,
+	Line7,
+	Line8,
+	BossKick,
+	BossJump,
+	Electricity
+}

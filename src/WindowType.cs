@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// Members run 0 to 42 with no gap, so count (43) equals the number of window types. A new window
+/// must take 43 and count must move to 44.
+/// </summary>
+public enum WindowType {
+	LevelStart = 0,
+	Info = 1,
+	Bank = 2,
+	BuyLives=3,
+	BuyBonus=4,
+	WinLevel=5,
+	LooseLevel=6,
+	LevelExit=7,
+	EndMoves=8,
+	Seashell=9,
+	Treasure = 10,
+	EverydayGift = 11,
+	OpenSeason=12,
+	SeasonDescription=13,
+	InviteFriends = 14,
+	Fact=15,
+	Quest=16,
+	Action=17,
+	Auth=18,
+	Reward=19,
+	HelperInfo = 20,
+	StepsFromFriend = 21,
+	InviteHelperFriend = 22,
+	FriendTired = 23,
+	Champion = 24,
+	Rate = 25,
+	AuthSuccess = 26,
+	BadSocialNetworkWindow = 27,
+	Outrun = 28,
+	Comics=29,
+	Evaluation=30,
+	CoinsFromFriends = 31,
+	Mail=32,
+	Ad = 33,
+	ComingSoon = 34,
+	ExitGame=35,
+	MermaidCrossPromo=36,
+	FunnyFarmCrossPromo=37,
+	Language = 38,
+	Settings = 39,
+	Help = 40,
+	ClosedSeason = 41,
+	CrossPromo = 42,
+	count = 43
+}
