@@ -32,6 +32,7 @@ public class EndBattleResult
 	public bool Treasure;
 	public bool FriendSecured;
 	public LevelEndData levelWinData;
+	public LevelEndData levelLoseData;
 
 	public EndBattleResult ()
 	{

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public enum ParallaxControl { ObjectPosition, MousePosition }
-public enum ParallaxForce { Constant, Unitary }
 public enum ConfineAxis {X, Y, Nothing}
 [System.Serializable]
 public class ParallaxObject

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using HellGateCore.Data;
-using Common.Analytics;
-using Facebook;
 using System.Collections;
 
 /// <summary>

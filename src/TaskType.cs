@@ -16,4 +16,5 @@ public enum TaskType {
 	back = 8,
 	down = 9,
 	block = 10,
+	gold = 11,
 }

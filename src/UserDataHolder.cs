@@ -1610,19 +1610,3 @@ public class UserDataHolder
     }
 
 }
-
-public class NextLevelData {
-
-    public int NextLevel { get; set; }
-    public int NextSeason { get; set; }
-    public bool IsNextSeasonLocked { get; set; }
-    public bool IsLastSeason { get; set; }
-
-    public NextLevelData () {
-        NextLevel = 0;
-        NextSeason = 0;
-        IsNextSeasonLocked = false;
-        IsLastSeason = false;
-    }
-
-}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DifferentMethods;
 using JsonObject;
 
 public class UserOptions

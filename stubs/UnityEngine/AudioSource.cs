@@ -1,0 +1,49 @@
+// Stand-in for Unity's UnityEngine.AudioSource: tracks the play state; no sound is made.
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public float pitch = 1f;
+		public bool loop;
+		public bool mute;
+		public bool playOnAwake = true;
+
+		private bool playing;
+
+		// Clips have no length here, so a source plays until stopped.
+		public bool isPlaying
+		{
+			get { return playing; }
+		}
+
+		// Name of the last clip given to PlayOneShot (for tests and the host).
+		public AudioClip LastOneShot { get; private set; }
+
+		public void Play()
+		{
+			playing = true;
+		}
+
+		public void Stop()
+		{
+			playing = false;
+		}
+
+		public void Pause()
+		{
+			playing = false;
+		}
+
+		public void PlayOneShot(AudioClip clip)
+		{
+			LastOneShot = clip;
+		}
+
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			LastOneShot = clip;
+		}
+	}
+}

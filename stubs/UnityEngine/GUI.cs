@@ -1,0 +1,25 @@
+// Stand-in for Unity's immediate-mode UnityEngine.GUI: nothing is drawn and no button is ever pressed.
+namespace UnityEngine
+{
+	public static class GUI
+	{
+		public static bool Button(Rect position, string text)
+		{
+			return false;
+		}
+
+		public static bool Button(Rect position, string text, GUIStyle style)
+		{
+			return false;
+		}
+
+		public static void Label(Rect position, string text)
+		{
+		}
+
+		public static string TextArea(Rect position, string text)
+		{
+			return text;
+		}
+	}
+}

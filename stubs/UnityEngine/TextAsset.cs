@@ -1,0 +1,29 @@
+// Stand-in for Unity's UnityEngine.TextAsset: a text file from Resources.
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		private readonly byte[] data;
+
+		internal TextAsset(byte[] data)
+		{
+			this.data = data;
+		}
+
+		public string text
+		{
+			get
+			{
+				int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(data, skip, data.Length - skip);
+			}
+		}
+
+		public byte[] bytes
+		{
+			get { return data; }
+		}
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityEngine.TextMesh: 3D text; keeps the text and its look.
+namespace UnityEngine
+{
+	public class TextMesh : Component
+	{
+		public string text = "";
+		public Color color = Color.white;
+		public TextAnchor anchor = TextAnchor.UpperLeft;
+		public float characterSize = 1f;
+		public int fontSize;
+	}
+}
