@@ -1600,22 +1600,22 @@ public class FieldController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Random.Range with ints excludes the upper bound, so this picks 1 .. Count-1, cast directly
-	/// to ItemType. When prevType is given and drawn again, the value is shifted up by one, or down
-	/// by one at the top end, so the second colour differs from the first.
+	/// Picks one of the level's colours. When prevType is given and drawn again, the next colour in
+	/// the list is taken, or the previous one at the end, so the second colour differs from the
+	/// first.
 	/// </summary>
 	private ItemType GetAvaliableRandomItem(ItemType prevType = ItemType.Hole)
 	{
 		List<ItemType> evaliableTypes = FieldGenerator.GetAvailableFishColors();
-		int random = UnityEngine.Random.Range(1, evaliableTypes.Count);
+		int random = UnityEngine.Random.Range(0, evaliableTypes.Count);
 
 		if (prevType == ItemType.Hole)
 		{			
-			return (ItemType)random;
+			return evaliableTypes[random];
 		}
 		else
 		{
-			if (prevType == (ItemType)random)
+			if (prevType == evaliableTypes[random])
 			{
 				if (random < evaliableTypes.Count - 1)
 				{
@@ -1625,9 +1625,9 @@ public class FieldController : MonoBehaviour
 				{
 					random--;
 				}
-				return (ItemType)random;
+				return evaliableTypes[random];
 			}
-			return (ItemType)random;
+			return evaliableTypes[random];
 		}
 	}
 

@@ -189,9 +189,7 @@ public class MenuGUIController : PreloaderController
 
         }
 
-        // Because this resets the flag to false, the early return above never fires, and the
-        // invite offer can be evaluated again on each call.
-        startActionsShowed = false;
+        startActionsShowed = true;
     }
 
     private void OnInviteFriendsFinished(bool success, InviteData data)

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using ZenviFen;
+
+/// <summary>
+/// Decides which special offer may be shown now. A caller prepares the offers that fit its
+/// screen and releases one: the first prepared offer that is due, recorded as shown and saved.
+/// An offer once shown is due again a day later. Init reads only the actions' own saved data,
+/// so it may run before the user data is loaded.
+/// </summary>
+public class ActionsController : MonoBehaviour
+{
+	private const string TIME_PATTERN = "yyyy.MM.dd HH:mm:ss";
+	private const int SHOW_INTERVAL_MINUTES = 1440;
+
+	private ActionsDataModel _data;
+	private List<ActionType> _prepared = new List<ActionType>();
+
+	public void Init()
+	{
+		_data = PlayerPrefsSaver.ReadActionsData();
+		_prepared.Clear();
+	}
+
+	public void PrepareAction(ActionType type)
+	{
+		if (type != ActionType.None && !_prepared.Contains(type) && IsActionDue(type))
+		{
+			_prepared.Add(type);
+		}
+	}
+
+	public ActionType ReleaseAction()
+	{
+		if (_prepared.Count == 0)
+		{
+			return ActionType.None;
+		}
+
+		ActionType type = _prepared[0];
+		_prepared.Clear();
+
+		_data.SetLastShowTime(type, DateTime.Now.ToString(TIME_PATTERN));
+		PlayerPrefsSaver.WriteActionsData(_data);
+
+		return type;
+	}
+
+	public void Reset()
+	{
+		_prepared.Clear();
+	}
+
+	private bool IsActionDue(ActionType type)
+	{
+		string lastShowTime = _data.GetLastShowTime(type);
+		if (string.IsNullOrEmpty(lastShowTime))
+		{
+			return true;
+		}
+
+		DateTime lastShow = DateTime.ParseExact(lastShowTime, TIME_PATTERN, CultureInfo.InvariantCulture);
+		return (DateTime.Now - lastShow).TotalMinutes >= SHOW_INTERVAL_MINUTES;
+	}
+}

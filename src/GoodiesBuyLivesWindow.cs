@@ -1,0 +1,76 @@
+using System;
+
+/// <summary>
+/// Refills lives to the maximum for coins (Constants.LIVES_PRICE). With too few coins the bank
+/// opens on top and this window stays. Opened with Init from the level's store, or bare from the
+/// lives panel; the reason then follows from the lives left.
+/// </summary>
+public class GoodiesBuyLivesWindow : BaseWindow
+{
+	public TextMeshController MessageText;
+	public TextMeshController LivesText;
+	public TextMeshController PriceText;
+	public tk2dUIItem BuyButton;
+	public tk2dUIItem exitButton;
+
+	private BuyLivesReason _reason;
+
+	private void Awake()
+	{
+		_reason = UserDataHolder.GetLives() > 0 ? BuyLivesReason.Store : BuyLivesReason.NoLives;
+	}
+
+	/// <summary>
+	/// fromStore is true when a store button opened the window; the reason names that button.
+	/// </summary>
+	public void Init(bool fromStore, BuyLivesReason reason)
+	{
+		_reason = reason;
+		RefreshWindow();
+	}
+
+	private void OnEnable()
+	{
+		BuyButton.OnClickUIItem += new Action<tk2dUIItem>(OnBuyClick);
+		exitButton.OnClickUIItem += new Action<tk2dUIItem>(OnExitClick);
+		// Also redrawn when the bank on top closes.
+		RefreshWindow();
+	}
+
+	private void OnDisable()
+	{
+		BuyButton.OnClickUIItem -= new Action<tk2dUIItem>(OnBuyClick);
+		exitButton.OnClickUIItem -= new Action<tk2dUIItem>(OnExitClick);
+	}
+
+	private void RefreshWindow()
+	{
+		MessageText.Text = LangManager.GetText(_reason == BuyLivesReason.NoLives ? LangElement.BuyLivesWindowTextChunk1 : LangElement.BuyLivesWindowText);
+		MessageText.Commit();
+		LivesText.Text = UserDataHolder.GetLives().ToString();
+		LivesText.Commit();
+		PriceText.Text = Constants.LIVES_PRICE.ToString();
+		PriceText.Commit();
+	}
+
+	private void OnBuyClick(tk2dUIItem obj)
+	{
+		if (UserDataHolder.CheckCoins(Constants.LIVES_PRICE))
+		{
+			UserDataHolder.RestoreLives();
+			// RestoreLives takes the coins after its own save.
+			UserDataHolder.WriteUserData();
+			OnWindowClose();
+		}
+		else
+		{
+			AnalyticsSender.Reason = TransactionReason.Lives;
+			AppController.GetInstance().WindowsController.ShowWindow(WindowType.Bank);
+		}
+	}
+
+	private void OnExitClick(tk2dUIItem obj)
+	{
+		OnWindowClose();
+	}
+}

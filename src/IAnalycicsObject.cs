@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that can be sent as an analytics event.
+/// </summary>
+public interface IAnalycicsObject
+{
+	string ToJsonString();
+}

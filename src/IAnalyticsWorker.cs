@@ -1,0 +1,7 @@
+/// <summary>
+/// Delivers analytics events to one destination.
+/// </summary>
+public interface IAnalyticsWorker
+{
+	void SendObject(IAnalycicsObject obj);
+}

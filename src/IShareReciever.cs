@@ -1,0 +1,7 @@
+/// <summary>
+/// A window that offers sharing; told when a wall post has succeeded and its animation ended.
+/// </summary>
+public interface IShareReciever
+{
+	void OnShareEnds();
+}

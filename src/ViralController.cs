@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using ServerDataModel;
+using ViralDataModel;
+
+/// <summary>
+/// Keeps the viral state (friends, requests, mail, the viral action counter) and saves it through
+/// PlayerPrefsSaver after every change.
+/// </summary>
+public static class ViralController
+{
+	private const string TIME_FORMAT = "yyyy.MM.dd HH:mm:ss";
+
+	private static ViralData _data = new ViralData();
+
+	public static void Init()
+	{
+		_data = PlayerPrefsSaver.ReadViralData();
+		if (RemoveExpiredMessages())
+		{
+			Write();
+		}
+	}
+
+	public static void RefreshDataAfterUnpause()
+	{
+		if (RemoveExpiredMessages())
+		{
+			Write();
+		}
+	}
+
+	/// <summary>
+	/// The mail the server holds for the player, received at login, replaces the list kept.
+	/// </summary>
+	public static void AddLivesMessages(List<MailPrize> messages)
+	{
+		_data.Messages = new List<MailPrize>(messages);
+		RemoveExpiredMessages();
+		Write();
+	}
+
+	/// <summary>
+	/// The in-app friends coins can still be taken from today.
+	/// </summary>
+	public static void AddFriendWithCoin(List<string> friendIds)
+	{
+		_data.FriendsWithCoin = new List<string>(friendIds);
+		Write();
+	}
+
+	public static void ReportCountFriendWithoutCoin(int count)
+	{
+		_data.FriendsWithoutCoinCount = count;
+		Write();
+	}
+
+	public static void Report3FriendsInGame()
+	{
+		_data.ThreeFriendsInGame = true;
+		Write();
+	}
+
+	/// <summary>
+	/// The mail belongs to the account that logged out.
+	/// </summary>
+	public static void ReportLogout()
+	{
+		_data.Messages.Clear();
+		Write();
+	}
+
+	public static void ReportClearFriends()
+	{
+		_data.FriendsWithCoin.Clear();
+		_data.FriendsWithoutCoinCount = 0;
+		Write();
+	}
+
+	public static void ReportAskLives()
+	{
+		_data.AskLivesCount++;
+		_data.LastAskLivesTime = DateTime.Now.ToString(TIME_FORMAT);
+		Write();
+	}
+
+	/// <summary>
+	/// Called when a mail pack has been answered (SocialWorker.ConsumeMessagePack, the only way
+	/// mail is consumed): the answered mail leaves the count. The pack's ids do not reach here, so
+	/// the whole list goes; the next login brings back whatever the server still holds.
+	/// </summary>
+	public static void ReportSendLives()
+	{
+		_data.SendLivesCount++;
+		_data.Messages.Clear();
+		Write();
+	}
+
+	/// <summary>
+	/// Coins were asked of these friends: they are no longer candidates today.
+	/// </summary>
+	public static void ReportSendCoinsRequest(string[] friendIds)
+	{
+		foreach (string id in friendIds)
+		{
+			_data.FriendsWithCoin.Remove(id);
+		}
+		_data.CoinsRequestsCount += friendIds.Length;
+		_data.LastCoinsRequestTime = DateTime.Now.ToString(TIME_FORMAT);
+		Write();
+	}
+
+	public static int GetTotalMessagesCount()
+	{
+		return _data.Messages.Count;
+	}
+
+	public static void IncreaseViralActionId()
+	{
+		_data.ViralActionId++;
+		Write();
+	}
+
+	public static int GetViralActionId()
+	{
+		return _data.ViralActionId;
+	}
+
+	/// <summary>
+	/// Mail older than Constants.MESSAGE_LIVE_TIME hours is dropped; a time that does not read
+	/// keeps the item. Returns whether anything was dropped.
+	/// </summary>
+	private static bool RemoveExpiredMessages()
+	{
+		DateTime now = DateTime.Now;
+		int removed = _data.Messages.RemoveAll((MailPrize message) =>
+		{
+			DateTime sent;
+			return DateTime.TryParseExact(message.time, TIME_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out sent)
+				&& (now - sent).TotalHours > Constants.MESSAGE_LIVE_TIME;
+		});
+		return removed > 0;
+	}
+
+	private static void Write()
+	{
+		PlayerPrefsSaver.WriteViralData(_data);
+	}
+}
