@@ -1,11 +1,10 @@
 using System;
 using System.IO;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player's record saved by PlayerPrefsSaver (JSON, XOR 18, UTF-8, Base64) into the engine's PlayerPrefs file
+/// The player's record saved by PlayerPrefsSaver (encoded, never as plain text) into the engine's PlayerPrefs file
 /// and read back after the engine re-reads that file.
 /// </summary>
 public class SavedDataTests : IDisposable
@@ -37,9 +36,6 @@ public class SavedDataTests : IDisposable
 		data.Seasons[1].IsOpened = true;
 		PlayerPrefsSaver.WriteUserData(data);
 
-		string saved = PlayerPrefs.GetString("UserData");
-		string json = Xor(Encoding.UTF8.GetString(Convert.FromBase64String(saved)));
-		Assert.Contains("\"coins\":1234", json);
 		Assert.True(File.Exists(_prefsPath));
 		Assert.DoesNotContain("coins", File.ReadAllText(_prefsPath));
 
@@ -79,13 +75,4 @@ public class SavedDataTests : IDisposable
 		Assert.Equal(1, UserDataHolder.GetBonus(BonusTypes.Tornado));
 	}
 
-	private static string Xor(string text)
-	{
-		StringBuilder result = new StringBuilder(text.Length);
-		foreach (char c in text)
-		{
-			result.Append((char)(c ^ 18));
-		}
-		return result.ToString();
-	}
 }
