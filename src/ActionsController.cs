@@ -53,6 +53,36 @@ public class ActionsController : MonoBehaviour
 		_prepared.Clear();
 	}
 
+	/// <summary>
+	/// The map's special offer, at most one a visit: the level offer while the level to play is
+	/// Constants.LEVEL_SPECIAL_OFFER (as numbered on the map), else the timed offers UserDataHolder
+	/// reckons from the player's first launch and spending; the VIP offer is the second, bigger one.
+	/// </summary>
+	public void ShowMapAction()
+	{
+		Reset();
+		OpenedLevelData opened = UserDataHolder.GetOpenedLevel();
+		if (opened.OpenedSeason * Constants.MAX_LEVEL_IN_SEASON + opened.OpenedLevel + 1 == Constants.LEVEL_SPECIAL_OFFER)
+		{
+			PrepareAction(ActionType.Level11);
+		}
+		if (UserDataHolder.GetFirstAction())
+		{
+			PrepareAction(ActionType.FirstAction);
+		}
+		if (UserDataHolder.GetSecondAction() || UserDataHolder.GetVipAction())
+		{
+			PrepareAction(ActionType.SecondAction);
+		}
+
+		ActionType type = ReleaseAction();
+		if (type != ActionType.None)
+		{
+			GoodiesActionWindow window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Action) as GoodiesActionWindow;
+			window.Init(type, null);
+		}
+	}
+
 	private bool IsActionDue(ActionType type)
 	{
 		string lastShowTime = _data.GetLastShowTime(type);

@@ -20,12 +20,12 @@ public class EventTracker : IConfigurable
 {
 	private const string EVENT_TIME_KEY = "event_time";
 	private const string TIME_FORMAT = "yyyy.MM.dd HH:mm:ss";
+	private const string PUMP_NAME = "EventTracker";
 
 	private static EventTracker _instance;
 
 	private readonly List<string> _package = new List<string>();
 	private float _packageStart;
-	private Pump _pump;
 
 	public static EventTracker Instance
 	{
@@ -58,17 +58,20 @@ public class EventTracker : IConfigurable
 			Post(Configuration.SingleUrl, ev, Configuration.UseSyncWebRequests);
 			return;
 		}
+		// Found by name each time rather than kept, so an object lost with its world is made again;
+		// a package left from that world starts its wait anew.
+		if (GameObject.Find(PUMP_NAME) == null)
+		{
+			GameObject go = new GameObject(PUMP_NAME);
+			UnityEngine.Object.DontDestroyOnLoad(go);
+			go.AddComponent<Pump>();
+			_packageStart = Time.realtimeSinceStartup;
+		}
 		if (_package.Count == 0)
 		{
 			_packageStart = Time.realtimeSinceStartup;
 		}
 		_package.Add(ev);
-		if (_pump == null)
-		{
-			GameObject go = new GameObject("EventTracker");
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			_pump = go.AddComponent<Pump>();
-		}
 		if (_package.Count >= Configuration.MaxPackageSize)
 		{
 			Flush(Configuration.UseSyncWebRequests);

@@ -31,7 +31,12 @@ public class FriendPanel : MonoBehaviour
     void Start()
     {
         _currentData = new List<FriendNodeData>();
-        var friends = AppController.GetInstance().SocialWorker.GetFriendsProgress();
+        var worker = AppController.GetInstance().SocialWorker;
+        foreach (var friend in worker.GetAppFriends())
+        {
+            var progress = worker.GetFriendProgress(friend.Uid);
+            _currentData.Add(new FriendNodeData { Name = friend.Name, PictureUrl = friend.PictureUrl, Level = progress == null ? 0 : progress.season * Constants.MAX_LEVEL_IN_SEASON + progress.level + 1, profile = friend });
+        }
         // Pads the list to at least four entries so LoadNodes can always fill all four slots.
         // Padded entries show the add-friend sprite and no level.
         if (_currentData.Count < 4)

@@ -15,6 +15,8 @@ public class ItemsMoveController
 	private int _finishedCount;
 	private bool _isMoving;
 	private Action _onAllMoved;
+	// Counts the batches started, so a next-frame call back belongs to its own batch only.
+	private int _batch;
 
 	// Runs the next-frame callbacks; it lives in the current scene.
 	private FrameRunner _runner;
@@ -38,6 +40,7 @@ public class ItemsMoveController
 		_isMoving = true;
 		_onAllMoved = onAllMoved;
 		_finishedCount = 0;
+		_batch++;
 
 		if (_moves.Count == 0)
 		{
@@ -45,7 +48,7 @@ public class ItemsMoveController
 			{
 				_runner = new GameObject("ItemsMoveController").AddComponent<FrameRunner>();
 			}
-			_runner.StartCoroutine(FinishOnNextFrame());
+			_runner.StartCoroutine(FinishOnNextFrame(_batch));
 			return;
 		}
 
@@ -72,10 +75,13 @@ public class ItemsMoveController
 		return _isMoving;
 	}
 
-	private IEnumerator FinishOnNextFrame()
+	private IEnumerator FinishOnNextFrame(int batch)
 	{
 		yield return null;
-		Finish();
+		if (batch == _batch)
+		{
+			Finish();
+		}
 	}
 
 	private void Finish()

@@ -6,7 +6,8 @@ using UnityEngine;
 /// each checkpoint's object carries the tk2dUIItem that is clicked. It lays them out from the
 /// player's progress, scrolls the map to the checkpoint in play, puts the mermaid on the next
 /// level to play, changes season on a swipe or the arrow buttons, and opens the level start
-/// window for a clicked checkpoint.
+/// window for a clicked checkpoint (the buy-lives window when no life is left) and the mail window
+/// for the mail button.
 /// </summary>
 public class MapGUIController : MonoBehaviour
 {
@@ -66,6 +67,7 @@ public class MapGUIController : MonoBehaviour
 
 	private void OnEnable()
 	{
+		MapMailButton.OnButtonPressed += OnMailButtonPressed;
 		PrevSeasonButton.OnClickUIItem += DecreaseSeason;
 		NextSeasonButton.OnClickUIItem += IncreaseSeason;
 		for (int i = 0; i < PlayButtons.Length; i++)
@@ -80,6 +82,7 @@ public class MapGUIController : MonoBehaviour
 
 	private void OnDisable()
 	{
+		MapMailButton.OnButtonPressed -= OnMailButtonPressed;
 		PrevSeasonButton.OnClickUIItem -= DecreaseSeason;
 		NextSeasonButton.OnClickUIItem -= IncreaseSeason;
 		for (int i = 0; i < PlayButtons.Length; i++)
@@ -138,11 +141,14 @@ public class MapGUIController : MonoBehaviour
 		}
 
 		// Bonus levels open on the conches collected in all seasons: 20 for the first, 40 for the
-		// second, and so on.
+		// second, and so on; a closed season's stay locked.
 		int conches = 0;
-		for (int i = 0; i < _openedLevel.Conches.Length; i++)
+		if (UserDataHolder.IsSeasonOpened(_season))
 		{
-			conches += _openedLevel.Conches[i];
+			for (int i = 0; i < _openedLevel.Conches.Length; i++)
+			{
+				conches += _openedLevel.Conches[i];
+			}
 		}
 		for (int i = 0; i < BonusButtons.Length; i++)
 		{
@@ -227,7 +233,27 @@ public class MapGUIController : MonoBehaviour
 		appController.currentLevelVersion = button.IsBonus ? LevelType.Bonus : LevelType.Normal;
 
 		MapTutorialsController.OnCheckpointSelected();
+		// StartBattle takes no life from an empty stock: with none left, lives are bought first.
+		if (UserDataHolder.GetLives() <= 0)
+		{
+			GoodiesBuyLivesWindow window = appController.WindowsController.ShowWindow(WindowType.BuyLives) as GoodiesBuyLivesWindow;
+			window.Init(false, BuyLivesReason.NoLives);
+			return;
+		}
 		appController.WindowsController.ShowWindow(WindowType.LevelStart);
+	}
+
+	/// <summary>
+	/// The mail window; the button shows again what is left when it closes.
+	/// </summary>
+	private void OnMailButtonPressed()
+	{
+		if (IsMapCovered())
+		{
+			return;
+		}
+		BaseWindow window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Mail);
+		window.OnWindowClosed += MapMailButton.RefreshState;
 	}
 
 	/// <summary>

@@ -163,7 +163,7 @@ public class SocialWorker : MonoBehaviour
         AppController.GetInstance().AnalyticsSender.SendEvent(ev);
     }
 
-    private void SendFirstLoginEvent()
+    private void SendFirstLoginEvent(LoginResponse loginResponse)
     {
         AppController controller = AppController.GetInstance();
         AnalyticsEvent ev = new AnalyticsEvent();
@@ -173,7 +173,7 @@ public class SocialWorker : MonoBehaviour
         ev.event_category = "app gift";
         ev.event_label = "ssc via ";
 
-        switch (_socialData.Type)
+        switch (loginResponse.Type)
         {
             case SocialNetworkType.Facebook:
                 ev.event_label = "fb";
@@ -215,7 +215,7 @@ public class SocialWorker : MonoBehaviour
         // event fires only for a device that has never finished a login.
         if (NeverLoginedBefore())
         {
-            SendFirstLoginEvent();
+            SendFirstLoginEvent(loginResponse);
         }
         StartCoroutine(LoginIenumerator(loginResponse, callback, sync));       
 	}
@@ -393,8 +393,11 @@ public class SocialWorker : MonoBehaviour
 	{
         ServerConnector.RequestSocialPlayerData(response.Type,response.UserId, (result) =>
         {
-            _messagesHelper.RefreshList(result.user.mail.mail);
-            ViralController.AddLivesMessages(_socialMessages);     
+            if (result != null)
+            {
+                _messagesHelper.RefreshList(result.user.mail.mail);
+                ViralController.AddLivesMessages(_socialMessages);
+            }
             OnServerAuthFinished(response, result, callback);
         });
 	}
@@ -431,7 +434,7 @@ public class SocialWorker : MonoBehaviour
                 ViralController.Report3FriendsInGame();
             }
 
-            AppController.GetInstance().AnalyticsSender.AddSocialData(_userProfile,_friendsScore.Count,
+            AppController.GetInstance().AnalyticsSender.AddSocialData(_userProfile,_appFriends.Count,
                                                                       _invitableFriends.Count);
 
 
@@ -751,15 +754,14 @@ public class SocialWorker : MonoBehaviour
 		{
             Debug.Log("RefreshData: On Sync finished");
             socialProfileChanged = false;
-			// An empty reply reports failure. When the parsed result is false, the method returns
-			// without calling the callback, so the login chain stops there and no login callback
-			// fires.
+			// An empty reply or a false result reports failure.
 			if (response.Length > 0)
 			{
                 data.user.ReadFromJsonObject(new JsonObject.JSON(response));
                 if (!data.user.result)
                 {
                     Debug.Log("Connection lost");
+                    callback.Invoke(false);
                     return;
                 }
 				UserDataHolder.SetUserData(data);

@@ -86,15 +86,37 @@ public static class ViralController
 	}
 
 	/// <summary>
-	/// Called when a mail pack has been answered (SocialWorker.ConsumeMessagePack, the only way
-	/// mail is consumed): the answered mail leaves the count. The pack's ids do not reach here, so
-	/// the whole list goes; the next login brings back whatever the server still holds.
+	/// A mail pack has been answered (SocialWorker.ConsumeMessagePack).
 	/// </summary>
 	public static void ReportSendLives()
 	{
 		_data.SendLivesCount++;
-		_data.Messages.Clear();
 		Write();
+	}
+
+	/// <summary>
+	/// The mail window's answered mail leaves the list and the count.
+	/// </summary>
+	public static void RemoveMessages(List<int> ids)
+	{
+		_data.Messages.RemoveAll((MailPrize message) => ids.Contains(message.id));
+		Write();
+	}
+
+	/// <summary>
+	/// The mail not yet answered, for the mail window.
+	/// </summary>
+	public static List<MailPrize> GetMessages()
+	{
+		return new List<MailPrize>(_data.Messages);
+	}
+
+	/// <summary>
+	/// The friends coins can still be asked of today, for the coins-from-friends window.
+	/// </summary>
+	public static List<string> GetFriendsWithCoin()
+	{
+		return new List<string>(_data.FriendsWithCoin);
 	}
 
 	/// <summary>

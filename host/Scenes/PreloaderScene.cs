@@ -90,7 +90,9 @@ public static class PreloaderScene
 			WindowType.BuyBonus, WindowType.LevelExit, WindowType.InviteFriends, WindowType.Action,
 			WindowType.Auth, WindowType.Reward, WindowType.StepsFromFriend, WindowType.AuthSuccess,
 			WindowType.BadSocialNetworkWindow, WindowType.Comics, WindowType.CoinsFromFriends,
-			WindowType.Ad, WindowType.ExitGame, WindowType.Settings, WindowType.Help
+			WindowType.Ad, WindowType.ExitGame, WindowType.Settings, WindowType.Help, WindowType.Mail,
+			WindowType.WinLevel, WindowType.EndMoves, WindowType.LooseLevel, WindowType.OpenSeason,
+			WindowType.Seashell, WindowType.Treasure
 		};
 		windows.Windows = new WindowInfo[types.Length];
 		for (int i = 0; i < types.Length; i++)

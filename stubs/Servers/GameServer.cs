@@ -220,7 +220,7 @@ public class GameServer
 
 	private void AddMail(User to, string type, string from, int count)
 	{
-		to.mail.Add(new MailItem { id = ++_mailId, type = type, from = from, count = count, time = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") });
+		to.mail.Add(new MailItem { id = ++_mailId, type = type, from = from, count = count, time = DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) });
 	}
 
 	// Consumes the item; answering a life request sends a life back to the one who asked.

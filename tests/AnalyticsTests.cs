@@ -1,0 +1,311 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J37: events leave through EventTracker for http://analytics.example, which the run's http_proxy
+/// points at the servers stand-in; it stores them as JSON lines in the file named by SERVERS_ANALYTICS.
+/// </summary>
+public class AnalyticsTests
+{
+	private static readonly string EventsFile = Environment.GetEnvironmentVariable("SERVERS_ANALYTICS");
+
+	[Fact]
+	public void AStartSendsTheStartEventsWithTheDeviceFields()
+	{
+		long from = Length();
+		Play.Start();
+		string installTime = PlayerPrefs.GetString("install_time");
+		// The start events wait in one package, sent SessionDuration (10 s) after the first.
+		Play.Run("wait 11");
+
+		string[][] expected =
+		{
+			new[] { "1.1", "run" }, new[] { "1.2", "system-language" }, new[] { "1.3", "init-level" },
+			new[] { "1.4", "init-user" }, new[] { "1.5", "appstart" }
+		};
+		List<JsonElement> events = WaitFor(from, list => Find(list, "1.5", installTime) != null);
+		foreach (string[] id in expected)
+		{
+			JsonElement? found = Find(events, id[0], installTime);
+			Assert.True(found.HasValue, "event " + id[0] + " did not reach the endpoint");
+			JsonElement ev = found.Value;
+			Assert.Equal(id[1], Text(ev, "event"));
+			Assert.Equal("system", Text(ev, "event_category"));
+			Assert.Equal("loading", Text(ev, "screen"));
+			Assert.Equal(SystemInfo.deviceUniqueIdentifier, Text(ev, "idfv_gadid"));
+			Assert.Equal(SystemInfo.deviceUniqueIdentifier, Text(ev, "android_id"));
+			Assert.Equal("com.example.dragon", Text(ev, "app_id"));
+			Assert.Equal("1.0", Text(ev, "app_version"));
+			Assert.Equal("sandbox", Text(ev, "environment"));
+			Assert.Equal(Application.systemLanguage.ToString(), Text(ev, "device_language"));
+			Assert.Equal(SystemInfo.deviceModel, Text(ev, "device_model"));
+			Assert.Equal(SystemInfo.operatingSystem, Text(ev, "os_name"));
+			Assert.Equal(Screen.width + "x" + Screen.height, Text(ev, "screen_resolution"));
+			DateTime.ParseExact(Text(ev, "event_time"), "yyyy.MM.dd HH:mm:ss", CultureInfo.InvariantCulture);
+		}
+		// 1.4 follows the user data's load: a new player's five lives.
+		Assert.Equal(5, Find(events, "1.4", installTime).Value.GetProperty("balance_attempts").GetInt32());
+	}
+
+	[Fact]
+	public void ALevelStartedAndWonSendsItsLevelEventsWithTheLevelsValues()
+	{
+		long from = Length();
+		Play.Start();
+		string installTime = PlayerPrefs.GetString("install_time");
+		// A first launch: Play shows the comic, whose close starts season 0, level 0 (15 moves, 10 red, gold at 2400).
+		Play.Run("click InviteCloseButton", "click PlayAsGuestButton", "frames 30",
+			"click ComicsNextButton", "click ComicsNextButton", "click ComicsNextButton", "frames 60");
+		Assert.Equal("game", Application.loadedLevelName);
+		HashSet<string> tried = new HashSet<string>();
+		for (int i = 0; i < 60 && !UserDataHolder.IsLevelPassed(0, 0) && Application.loadedLevelName == "game"; i++)
+		{
+			string before = Board();
+			int[] swap = FindSwap(tried);
+			Assert.NotNull(swap);
+			Play.Run("tap " + swap[0] + " " + swap[1], "tap " + swap[2] + " " + swap[3], "frames 90");
+			if (Board() == before)
+			{
+				tried.Add(string.Join(",", swap));
+			}
+			else
+			{
+				tried.Clear();
+			}
+		}
+		Assert.True(UserDataHolder.IsLevelPassed(0, 0), Play.Screen());
+		Play.Run("frames 60");
+		Engine.Quit();
+
+		List<JsonElement> events = WaitFor(from, list => Find(list, "2.6", installTime) != null);
+		JsonElement? start = Find(events, "2.4", installTime) ?? Find(events, "2.5", installTime);
+		JsonElement? win = Find(events, "2.6", installTime);
+		Assert.True(start.HasValue, "no level start event");
+		Assert.True(win.HasValue, "no level win event");
+		Assert.Equal("start game", Text(start.Value, "event_category"));
+		Assert.Equal(10, start.Value.GetProperty("value6").GetInt32());
+		Assert.Equal("win game", Text(win.Value, "event"));
+		foreach (JsonElement ev in new[] { start.Value, win.Value })
+		{
+			Assert.Equal(0, ev.GetProperty("level").GetInt32());
+			Assert.Equal(15, ev.GetProperty("value4").GetInt32());
+			Assert.Equal(2400, ev.GetProperty("value5").GetInt32());
+			Assert.Equal(1, ev.GetProperty("game_count").GetInt32());
+		}
+		int stars = UserDataHolder.GetStarsForLevel(0, 0);
+		Assert.Equal(UserDataHolder.GetScoreForLevel(0, 0), win.Value.GetProperty("event_value").GetInt32());
+		Assert.Equal(stars, win.Value.GetProperty("value3").GetInt32());
+		Assert.Equal(stars + " stars", Text(win.Value, "event_label"));
+		Assert.True(win.Value.GetProperty("value6").GetInt32() >= 10);
+	}
+
+	[Fact]
+	public void WithTheEndpointDownTheGameGoesOnAndTheFailureIsLogged()
+	{
+		Play.Start();
+		MobileEventTracker.Configuration configuration = EventTracker.Instance.Configuration;
+		string packetUrl = configuration.PacketUrl;
+		string downUrl = "http://127.0.0.1:" + ClosedPort() + "/packet";
+		configuration.PacketUrl = downUrl;
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		TextWriter sync = TextWriter.Synchronized(log);
+		Console.SetOut(sync);
+		try
+		{
+			// The pause sends the waiting package; the request fails on its own thread.
+			Play.Run("pause", "resume");
+			for (int i = 0; i < 200 && !Read(sync, log).Contains("failed"); i++)
+			{
+				Thread.Sleep(50);
+			}
+			Play.Run("frames 30");
+			// The quit sends the resume's event synchronously: it fails too.
+			Engine.Quit();
+		}
+		finally
+		{
+			Console.SetOut(console);
+			configuration.PacketUrl = packetUrl;
+		}
+
+		string text = Read(sync, log);
+		string failed = "EventTracker: send to " + downUrl + " failed";
+		Assert.True(text.Split(failed).Length - 1 >= 2, text);
+		Assert.DoesNotContain("EXCEPTION", text);
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.Contains("PlayAsGuestButton", Play.Screen());
+	}
+
+	private static BaseItem[,] Items()
+	{
+		return BoardView.Items(UnityEngine.Object.FindObjectOfType<FieldController>(), "_mainField");
+	}
+
+	private static string Board()
+	{
+		BaseItem[,] items = Items();
+		System.Text.StringBuilder board = new System.Text.StringBuilder();
+		foreach (BaseItem item in items)
+		{
+			board.Append(item == null ? "." : ((int)item.Type).ToString()).Append(',');
+		}
+		return board.ToString();
+	}
+
+	// A swap of two neighbouring fish that makes a line of three (red first), not tried in vain yet:
+	// column, row of each.
+	private static int[] FindSwap(HashSet<string> tried)
+	{
+		int[,] colours = new int[8, 8];
+		BaseItem[,] items = Items();
+		for (int c = 0; c < 8; c++)
+		{
+			for (int r = 0; r < 8; r++)
+			{
+				BaseItem item = items[c, r];
+				colours[c, r] = item is Fish && item.Type >= ItemType.RedTile && item.Type <= ItemType.WhiteTile ? (int)item.Type : 0;
+			}
+		}
+		int[] other = null;
+		for (int c = 0; c < 8; c++)
+		{
+			for (int r = 0; r < 8; r++)
+			{
+				foreach (int[] d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
+				{
+					int c2 = c + d[0];
+					int r2 = r + d[1];
+					if (c2 >= 8 || r2 >= 8 || colours[c, r] == 0 || colours[c2, r2] == 0 || colours[c, r] == colours[c2, r2])
+					{
+						continue;
+					}
+					int[] swap = { c, r, c2, r2 };
+					if (tried.Contains(string.Join(",", swap)))
+					{
+						continue;
+					}
+					int a = colours[c, r];
+					int b = colours[c2, r2];
+					colours[c, r] = b;
+					colours[c2, r2] = a;
+					bool lineA = Line(colours, c2, r2);
+					bool lineB = Line(colours, c, r);
+					colours[c, r] = a;
+					colours[c2, r2] = b;
+					if ((lineA && a == (int)ItemType.RedTile) || (lineB && b == (int)ItemType.RedTile))
+					{
+						return swap;
+					}
+					if ((lineA || lineB) && other == null)
+					{
+						other = swap;
+					}
+				}
+			}
+		}
+		return other;
+	}
+
+	private static bool Line(int[,] colours, int c, int r)
+	{
+		int colour = colours[c, r];
+		int h = 1;
+		for (int i = c - 1; i >= 0 && colours[i, r] == colour; i--) h++;
+		for (int i = c + 1; i < 8 && colours[i, r] == colour; i++) h++;
+		int v = 1;
+		for (int j = r - 1; j >= 0 && colours[c, j] == colour; j--) v++;
+		for (int j = r + 1; j < 8 && colours[c, j] == colour; j++) v++;
+		return h >= 3 || v >= 3;
+	}
+
+	private static long Length()
+	{
+		return File.Exists(EventsFile) ? new FileInfo(EventsFile).Length : 0;
+	}
+
+	// The events stored after the given offset, waiting (up to 10 s) until they satisfy the check.
+	private static List<JsonElement> WaitFor(long from, Func<List<JsonElement>, bool> done)
+	{
+		List<JsonElement> events = new List<JsonElement>();
+		for (int i = 0; i < 200; i++)
+		{
+			events = Events(from);
+			if (done(events))
+			{
+				break;
+			}
+			Thread.Sleep(50);
+		}
+		return events;
+	}
+
+	private static List<JsonElement> Events(long from)
+	{
+		List<JsonElement> events = new List<JsonElement>();
+		if (!File.Exists(EventsFile))
+		{
+			return events;
+		}
+		using (FileStream stream = new FileStream(EventsFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+		using (StreamReader reader = new StreamReader(stream))
+		{
+			stream.Seek(from, SeekOrigin.Begin);
+			string line;
+			while ((line = reader.ReadLine()) != null)
+			{
+				if (line.Length > 0)
+				{
+					using (JsonDocument doc = JsonDocument.Parse(line))
+					{
+						events.Add(doc.RootElement.Clone());
+					}
+				}
+			}
+		}
+		return events;
+	}
+
+	// This run's event of that id: earlier tests may leave events that go out with this run's.
+	private static JsonElement? Find(List<JsonElement> events, string id, string installTime)
+	{
+		foreach (JsonElement ev in events)
+		{
+			if (Text(ev, "event_id") == id && Text(ev, "install_time") == installTime)
+			{
+				return ev;
+			}
+		}
+		return null;
+	}
+
+	private static string Text(JsonElement ev, string key)
+	{
+		return ev.GetProperty(key).GetString();
+	}
+
+	private static string Read(TextWriter sync, StringWriter log)
+	{
+		lock (sync)
+		{
+			return log.ToString();
+		}
+	}
+
+	private static int ClosedPort()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+}

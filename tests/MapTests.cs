@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using ServerDataModel;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The map (jobs.md J10, J20): from the menu to a level, the seasons, the lives panel and the
+/// buy-lives window, the map tutorial, the dragon and the mail button. Each test starts a player
+/// saved beforehand (past the intro comic) and opens the map from the menu.
+/// </summary>
+public class MapTests : IDisposable
+{
+	private const string Time = "yyyy.MM.dd HH:mm:ss";
+
+	private readonly string _prefs = Path.Combine(Path.GetTempPath(), "game-map-" + Guid.NewGuid().ToString("N") + ".json");
+
+	public void Dispose()
+	{
+		File.Delete(_prefs);
+	}
+
+	[Fact]
+	public void MapOpensAtTheNextLevelScrollsAndChangesSeasonOnASwipe()
+	{
+		OpenMap(Won(5, Player()));
+		Transform level6 = GameObject.Find("Level6").transform;
+		Assert.Equal(384f, level6.position.y, 1);
+		Assert.Equal("checkPoint", Sprite("Level6"));
+		Assert.Equal("checkPoint_disabled", Sprite("Level7"));
+		Assert.Equal(level6.position + UnityEngine.Object.FindObjectOfType<MapGUIController>().MermaidOffset, GameObject.Find("Mermaid").transform.position);
+		Assert.Null(GameObject.Find("MailButton"));
+
+		Drag(new Vector3(512f, 500f, 0f), new Vector3(512f, 300f, 0f));
+		Assert.True(level6.position.y < 384f - 250f);
+		Assert.Equal("1", Text("Level1/Number"));
+
+		Drag(new Vector3(800f, 400f, 0f), new Vector3(300f, 400f, 0f));
+		Assert.Equal("13", Text("Level1/Number"));
+		Assert.Equal("checkPoint_disabled", Sprite("Level1"));
+		Assert.Equal("lock", Sprite("Bonus1/Lock"));
+		Play.Run("click Level1", "click Bonus1");
+		Assert.Equal(0, AppController.GetInstance().WindowsController.WindowsCount());
+
+		// Season 1 is closed: the one after it cannot be looked at.
+		Play.Run("click NextSeasonButton");
+		Assert.Equal("13", Text("Level1/Number"));
+		Drag(new Vector3(300f, 400f, 0f), new Vector3(800f, 400f, 0f));
+		Assert.Equal("1", Text("Level1/Number"));
+		Assert.Equal("checkPoint", Sprite("Level1"));
+	}
+
+	[Fact]
+	public void AnOpenedCheckpointStartsItsLevelAndALockedOneDoesNothing()
+	{
+		OpenMap(Won(5, Player()));
+		WindowsController windows = AppController.GetInstance().WindowsController;
+		Play.Run("click Level7");
+		Assert.Equal(0, windows.WindowsCount());
+
+		Play.Run("click Level6");
+		Assert.True(windows.HasActiveWindow(WindowType.LevelStart));
+		Assert.Equal(string.Format(LangManager.GetText(LangElement.LevelStartWindowHeader), 6), Text("LevelStartTitle"));
+
+		Play.Run("click LevelStartPlayButton", "frames 3");
+		Assert.Equal("game", Application.loadedLevelName);
+		AppController app = AppController.GetInstance();
+		Assert.Equal((0, 5, LevelType.Normal), (app.currentSeason, app.currentLevel, app.currentLevelVersion));
+		Assert.Equal(4, UserDataHolder.GetLives());
+	}
+
+	/// <summary>
+	/// The refill runs on the clock the saved times use (UserDataHolder.CalcualteLives), not on
+	/// game time: one period passed before the launch, the next ends a few seconds into the test
+	/// and the panel's countdown then brings that life.
+	/// </summary>
+	[Fact]
+	public void LivesPanelCountsDownAndLivesComeBackEveryPeriodUpToFive()
+	{
+		UserData data = Player();
+		data.Lives = 3;
+		data.LiveTime = DateTime.Now.AddSeconds(-(1800 + 1796)).ToString(Time);
+		DateTime due = DateTime.ParseExact(data.LiveTime, Time, null).AddSeconds(2 * 1800 + 1);
+		OpenMap(data);
+		Assert.Equal("4", Text("LivesPanel/Lives"));
+		Assert.Matches("^00:0[0-3]$", Text("LivesPanel/LivesTimer"));
+		Assert.NotNull(GameObject.Find("LivesButton"));
+
+		TimeSpan left = due - DateTime.Now;
+		if (left > TimeSpan.Zero)
+		{
+			Thread.Sleep(left);
+		}
+		Play.Run("wait 3");
+		Assert.Equal("5", Text("LivesPanel/Lives"));
+		Assert.Equal("", Text("LivesPanel/LivesTimer"));
+		Assert.Null(GameObject.Find("LivesButton"));
+		Play.Run("wait 60");
+		Assert.Equal(5, UserDataHolder.GetLives());
+	}
+
+	[Fact]
+	public void UnlimitedLivesShowTheirDaysLeft()
+	{
+		UserData data = Player();
+		data.Lives = 2;
+		data.Unlimited = DateTime.Now.AddHours(-1).ToString(Time);
+		OpenMap(data);
+		Assert.Equal("5", Text("LivesPanel/Lives"));
+		Assert.Equal(LangManager.GetText(LangElement.UnlimLabel), Text("LivesPanel/Unlimited"));
+		Assert.Equal("3 " + LangManager.GetText(LangElement.UnlimDays).Split('|')[1], Text("LivesPanel/LivesTimer"));
+		Assert.Null(GameObject.Find("Hearts"));
+	}
+
+	[Fact]
+	public void WithNoLivesTheBuyLivesWindowBuysThemWithCoins()
+	{
+		UserData data = Player();
+		data.Lives = 0;
+		OpenMap(data);
+		Assert.Equal("250", Text("CoinsPanel/Coins"));
+
+		Play.Run("click LivesButton");
+		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.BuyLives));
+		Assert.Equal(LangManager.GetText(LangElement.BuyLivesWindowTextChunk1), Text("BuyLivesMessage"));
+		Assert.Equal("100", Text("BuyLivesPrice"));
+
+		Play.Run("click BuyLivesBuyButton", "wait 1.1");
+		Assert.Equal(0, AppController.GetInstance().WindowsController.WindowsCount());
+		Assert.Equal("5", Text("LivesPanel/Lives"));
+		Assert.Equal("150", Text("CoinsPanel/Coins"));
+		Engine.Reset();
+		UserDataHolder.LoadUserData();
+		Assert.Equal((5, 150), (UserDataHolder.GetLives(), UserDataHolder.GetCoins()));
+	}
+
+	[Fact]
+	public void WithTooFewCoinsTheBankOpensAndNoLivesAreGiven()
+	{
+		UserData data = Player();
+		data.Lives = 0;
+		data.Coins = 60;
+		OpenMap(data);
+		Play.Run("click LivesButton", "click BuyLivesBuyButton");
+		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.Bank));
+		Assert.Equal((0, 60), (UserDataHolder.GetLives(), UserDataHolder.GetCoins()));
+	}
+
+	[Fact]
+	public void ACheckpointWithNoLivesOffersLivesInsteadOfTheLevel()
+	{
+		UserData data = Player();
+		data.Lives = 0;
+		OpenMap(data);
+		WindowsController windows = AppController.GetInstance().WindowsController;
+		Play.Run("click Level1");
+		Assert.True(windows.HasActiveWindow(WindowType.BuyLives));
+		Assert.False(windows.HasActiveWindow(WindowType.LevelStart));
+
+		Play.Run("click BuyLivesBuyButton", "click Level1");
+		Assert.True(windows.HasActiveWindow(WindowType.LevelStart));
+	}
+
+	[Fact]
+	public void FirstVisitShowsTheMapTutorialUntilACheckpointIsPicked()
+	{
+		UserData data = new UserData();
+		data.ApplicationFirstLaunch = false;
+		OpenMap(data);
+		Assert.Equal(LangManager.GetText(LangElement.TutorialMap1), Text("TutorialHint/Tip"));
+		Transform level1 = GameObject.Find("Level1").transform;
+		float y = level1.position.y;
+		Drag(new Vector3(512f, 300f, 0f), new Vector3(512f, 600f, 0f));
+		Assert.Equal(y, level1.position.y);
+
+		Play.Run("click Level1");
+		Assert.Null(GameObject.Find("TutorialHint"));
+		Assert.True(UserDataHolder.IsSelectionTutorialComplete());
+		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.LevelStart));
+	}
+
+	[Fact]
+	public void DragonShowsItsMessageOnceAndAClickHidesIt()
+	{
+		MapDragonButton.ReadyForShow = true;
+		OpenMap(Player());
+		Assert.Null(GameObject.Find("DragonBubble"));
+		Play.Run("wait 1.5");
+		Assert.Equal(LangManager.GetText(LangElement.ViralQuestDragonMessage), Text("Bubble/Message"));
+		Play.Run("click DragonBubble");
+		Assert.Null(GameObject.Find("DragonBubble"));
+	}
+
+	[Fact]
+	public void MailButtonShowsWhenMailWaitsAndOpensTheMail()
+	{
+		Play.Start(Save(Player()));
+		ViralController.AddLivesMessages(new List<MailPrize> { new MailPrize { id = 1, type = "life", from = "102", count = 1, time = DateTime.Now.ToString(Time) } });
+		Play.Run("click PlayAsGuestButton", "frames 3");
+		Assert.Equal("!", Text("MailButton/Quantity"));
+
+		Play.Run("click MailButton");
+		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.Mail));
+	}
+
+	/// <summary>
+	/// A player past the intro comic and the map tutorials.
+	/// </summary>
+	private static UserData Player()
+	{
+		UserData data = new UserData();
+		data.ApplicationFirstLaunch = false;
+		data.TutorialSelectionComplete = true;
+		data.TutorialNormalModeComplete = true;
+		data.TutorialJarModeComplete = true;
+		data.TutorialTimeModeComplete = true;
+		return data;
+	}
+
+	private static UserData Won(int levels, UserData data)
+	{
+		for (int i = 0; i < levels; i++)
+		{
+			data.Seasons[0].Levels[i].Win = true;
+			data.Seasons[0].Levels[i].Score = 2000;
+			data.Seasons[0].Levels[i].Stars = 2;
+			data.Seasons[0].Levels[i].PlayCount = 1;
+		}
+		return data;
+	}
+
+	private string Save(UserData data)
+	{
+		Engine.PlayerPrefsPath = _prefs;
+		Engine.Reset();
+		PlayerPrefsSaver.WriteUserData(data);
+		return _prefs;
+	}
+
+	private void OpenMap(UserData data)
+	{
+		Play.Start(Save(data));
+		Play.Run("click PlayAsGuestButton", "frames 3");
+		Assert.Equal("map", Application.loadedLevelName);
+	}
+
+	/// <summary>
+	/// Press, move in two steps, release.
+	/// </summary>
+	private static void Drag(Vector3 from, Vector3 to)
+	{
+		Engine.Mouse(from, true);
+		Engine.Frame();
+		Engine.Mouse((from + to) / 2f, true);
+		Engine.Frame();
+		Engine.Mouse(to, true);
+		Engine.Frame();
+		Engine.Mouse(to, false);
+		Engine.Frames(30);
+	}
+
+	private static string Text(string path)
+	{
+		return Find(path).GetComponent<TextMesh>().text;
+	}
+
+	private static string Sprite(string path)
+	{
+		return Find(path).GetComponent<tk2dSprite>().CurrentSpriteName;
+	}
+
+	/// <summary>
+	/// The newest active object at the path "Name/Child/...".
+	/// </summary>
+	private static GameObject Find(string path)
+	{
+		string[] names = path.Split('/');
+		GameObject found = null;
+		foreach (GameObject root in Engine.RootObjects())
+		{
+			foreach (Transform t in root.GetComponentsInChildren<Transform>())
+			{
+				if (t.name == names[0] && t.gameObject.activeInHierarchy)
+				{
+					Transform child = names.Length > 1 ? t.Find(path.Substring(names[0].Length + 1)) : t;
+					if (child != null && child.gameObject.activeInHierarchy)
+					{
+						found = child.gameObject;
+					}
+				}
+			}
+		}
+		Assert.NotNull(found);
+		return found;
+	}
+}
