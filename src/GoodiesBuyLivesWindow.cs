@@ -3,7 +3,8 @@ using System;
 /// <summary>
 /// Refills lives to the maximum for coins (Constants.LIVES_PRICE). With too few coins the bank
 /// opens on top and this window stays. Opened with Init from the level's store, or bare from the
-/// lives panel; the reason then follows from the lives left.
+/// lives panel; the reason then follows from the lives left. Short of lives, the day's free life
+/// is offered for a rewarded video (WatchButton).
 /// </summary>
 public class GoodiesBuyLivesWindow : BaseWindow
 {
@@ -12,6 +13,7 @@ public class GoodiesBuyLivesWindow : BaseWindow
 	public TextMeshController PriceText;
 	public tk2dUIItem BuyButton;
 	public tk2dUIItem exitButton;
+	public tk2dUIItem WatchButton;
 
 	private BuyLivesReason _reason;
 
@@ -33,6 +35,7 @@ public class GoodiesBuyLivesWindow : BaseWindow
 	{
 		BuyButton.OnClickUIItem += new Action<tk2dUIItem>(OnBuyClick);
 		exitButton.OnClickUIItem += new Action<tk2dUIItem>(OnExitClick);
+		WatchButton.OnClickUIItem += new Action<tk2dUIItem>(OnWatchClick);
 		// Also redrawn when the bank on top closes.
 		RefreshWindow();
 	}
@@ -41,6 +44,7 @@ public class GoodiesBuyLivesWindow : BaseWindow
 	{
 		BuyButton.OnClickUIItem -= new Action<tk2dUIItem>(OnBuyClick);
 		exitButton.OnClickUIItem -= new Action<tk2dUIItem>(OnExitClick);
+		WatchButton.OnClickUIItem -= new Action<tk2dUIItem>(OnWatchClick);
 	}
 
 	private void RefreshWindow()
@@ -51,6 +55,7 @@ public class GoodiesBuyLivesWindow : BaseWindow
 		LivesText.Commit();
 		PriceText.Text = Constants.LIVES_PRICE.ToString();
 		PriceText.Commit();
+		WatchButton.gameObject.SetActive(UserDataHolder.GetLives() < 5 && UserDataHolder.isDailyLivesForVideoAvailable());
 	}
 
 	private void OnBuyClick(tk2dUIItem obj)
@@ -67,6 +72,17 @@ public class GoodiesBuyLivesWindow : BaseWindow
 			AnalyticsSender.Reason = TransactionReason.Lives;
 			AppController.GetInstance().WindowsController.ShowWindow(WindowType.Bank);
 		}
+	}
+
+	/// <summary>
+	/// The video's end gives the life (AdToAppController). Not through the ad window, whose Watch
+	/// turns every reward but moves into coins.
+	/// </summary>
+	private void OnWatchClick(tk2dUIItem obj)
+	{
+		UserDataHolder.videoResult = VideoResultAction.FreeLifes;
+		AdHelper.ShowAd();
+		OnWindowClose();
 	}
 
 	private void OnExitClick(tk2dUIItem obj)

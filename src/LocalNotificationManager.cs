@@ -28,5 +28,6 @@ public static class LocalNotificationManager
 	public static void CancelAllNotifications()
 	{
 		DeviceNotifications.CancelAll();
+		Debug.Log("Notifications cancelled");
 	}
 }

@@ -63,6 +63,7 @@ public class MapGUIController : MonoBehaviour
 		MapTutorialsController.Init();
 		MapDragonButton.Init();
 		MapMailButton.RefreshState();
+		AppController.GetInstance().ActionsController.ShowMapAction();
 	}
 
 	private void OnEnable()

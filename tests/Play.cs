@@ -1,6 +1,10 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -12,14 +16,17 @@ public static class Play
 	public static string PrefsFile { get; private set; }
 
 	/// <summary>
-	/// A fresh run: PlayerPrefs in a new temp file, or the given one for a later launch with saved
-	/// data; "preloader" loaded and frames run until the menu is up.
+	/// A fresh run: PlayerPrefs in a new temp folder, or the given file for a later launch with saved
+	/// data; the game's statics as a new process has them; "preloader" loaded and frames run until
+	/// the menu is up.
 	/// </summary>
 	public static void Start(string prefsFile = null)
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-		PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".json");
+		// A device of its own: the Facebook session file lives beside the PlayerPrefs file.
+		PrefsFile = prefsFile ?? Path.Combine(Directory.CreateTempSubdirectory("game-test-").FullName, "playerprefs.json");
 		Engine.Reset();
+		ResetGameStatics();
 		Engine.PlayerPrefsPath = PrefsFile;
 		Program.RegisterScenes();
 		Engine.LoadScene("preloader");
@@ -27,6 +34,8 @@ public static class Play
 		{
 			Engine.Frame();
 		}
+		// The menu's Start runs in the frame after its scene is built.
+		Engine.Frame();
 	}
 
 	public static void Run(params string[] commands)
@@ -40,5 +49,83 @@ public static class Play
 	public static string Screen()
 	{
 		return Program.Screen();
+	}
+
+	private static readonly List<KeyValuePair<FieldInfo, object>> Statics = new List<KeyValuePair<FieldInfo, object>>();
+
+	/// <summary>
+	/// Keeps the game's static fields as the process starts with them, before any test runs.
+	/// </summary>
+	[ModuleInitializer]
+	internal static void KeepGameStatics()
+	{
+		foreach (Type type in typeof(AppController).Assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters)
+			{
+				continue;
+			}
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsLiteral)
+				{
+					Statics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The game's static fields as a new process has them (collections refilled with what they held).
+	/// </summary>
+	private static void ResetGameStatics()
+	{
+		foreach (KeyValuePair<FieldInfo, object> kept in Statics)
+		{
+			object now = kept.Key.GetValue(null);
+			if (kept.Key.IsInitOnly)
+			{
+				Refill(now, kept.Value);
+			}
+			else
+			{
+				kept.Key.SetValue(null, Copy(kept.Value));
+			}
+		}
+	}
+
+	private static object Copy(object value)
+	{
+		if (value is IList || value is IDictionary)
+		{
+			object copy = Activator.CreateInstance(value.GetType(), value is Array ? new object[] { ((Array)value).Length } : null);
+			Refill(copy, value);
+			return copy;
+		}
+		return value;
+	}
+
+	private static void Refill(object target, object source)
+	{
+		if (target is Array)
+		{
+			Array.Copy((Array)source, (Array)target, ((Array)source).Length);
+		}
+		else if (target is IList)
+		{
+			((IList)target).Clear();
+			foreach (object item in (IList)source)
+			{
+				((IList)target).Add(item);
+			}
+		}
+		else if (target is IDictionary)
+		{
+			((IDictionary)target).Clear();
+			foreach (DictionaryEntry entry in (IDictionary)source)
+			{
+				((IDictionary)target).Add(entry.Key, entry.Value);
+			}
+		}
 	}
 }
