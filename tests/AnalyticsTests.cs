@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using System.Threading;
 using UnityEngine;
@@ -65,14 +63,15 @@ public class AnalyticsTests
 		Play.Run("click InviteCloseButton", "click PlayAsGuestButton", "frames 30",
 			"click ComicsNextButton", "click ComicsNextButton", "click ComicsNextButton", "frames 60");
 		Assert.Equal("game", Application.loadedLevelName);
+		// A move that makes a line (red first), not tried in vain yet.
 		HashSet<string> tried = new HashSet<string>();
 		for (int i = 0; i < 60 && !UserDataHolder.IsLevelPassed(0, 0) && Application.loadedLevelName == "game"; i++)
 		{
-			string before = Board();
-			int[] swap = FindSwap(tried);
-			Assert.NotNull(swap);
-			Play.Run("tap " + swap[0] + " " + swap[1], "tap " + swap[2] + " " + swap[3], "frames 90");
-			if (Board() == before)
+			string before = Snapshot();
+			int[] swap = Board.FindMove(run => true, false, type => type == ItemType.RedTile, tried) ?? Board.FindMove(run => true, true, null, tried);
+			Board.Tap(swap);
+			Play.Run("frames 90");
+			if (Snapshot() == before)
 			{
 				tried.Add(string.Join(",", swap));
 			}
@@ -113,7 +112,7 @@ public class AnalyticsTests
 		Play.Start();
 		MobileEventTracker.Configuration configuration = EventTracker.Instance.Configuration;
 		string packetUrl = configuration.PacketUrl;
-		string downUrl = "http://127.0.0.1:" + ClosedPort() + "/packet";
+		string downUrl = "http://127.0.0.1:" + Play.ClosedPort() + "/packet";
 		configuration.PacketUrl = downUrl;
 		StringWriter log = new StringWriter();
 		TextWriter console = Console.Out;
@@ -145,86 +144,14 @@ public class AnalyticsTests
 		Assert.Contains("PlayAsGuestButton", Play.Screen());
 	}
 
-	private static BaseItem[,] Items()
+	private static string Snapshot()
 	{
-		return BoardView.Items(UnityEngine.Object.FindObjectOfType<FieldController>(), "_mainField");
-	}
-
-	private static string Board()
-	{
-		BaseItem[,] items = Items();
 		System.Text.StringBuilder board = new System.Text.StringBuilder();
-		foreach (BaseItem item in items)
+		foreach (BaseItem item in Board.Items())
 		{
 			board.Append(item == null ? "." : ((int)item.Type).ToString()).Append(',');
 		}
 		return board.ToString();
-	}
-
-	// A swap of two neighbouring fish that makes a line of three (red first), not tried in vain yet:
-	// column, row of each.
-	private static int[] FindSwap(HashSet<string> tried)
-	{
-		int[,] colours = new int[8, 8];
-		BaseItem[,] items = Items();
-		for (int c = 0; c < 8; c++)
-		{
-			for (int r = 0; r < 8; r++)
-			{
-				BaseItem item = items[c, r];
-				colours[c, r] = item is Fish && item.Type >= ItemType.RedTile && item.Type <= ItemType.WhiteTile ? (int)item.Type : 0;
-			}
-		}
-		int[] other = null;
-		for (int c = 0; c < 8; c++)
-		{
-			for (int r = 0; r < 8; r++)
-			{
-				foreach (int[] d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
-				{
-					int c2 = c + d[0];
-					int r2 = r + d[1];
-					if (c2 >= 8 || r2 >= 8 || colours[c, r] == 0 || colours[c2, r2] == 0 || colours[c, r] == colours[c2, r2])
-					{
-						continue;
-					}
-					int[] swap = { c, r, c2, r2 };
-					if (tried.Contains(string.Join(",", swap)))
-					{
-						continue;
-					}
-					int a = colours[c, r];
-					int b = colours[c2, r2];
-					colours[c, r] = b;
-					colours[c2, r2] = a;
-					bool lineA = Line(colours, c2, r2);
-					bool lineB = Line(colours, c, r);
-					colours[c, r] = a;
-					colours[c2, r2] = b;
-					if ((lineA && a == (int)ItemType.RedTile) || (lineB && b == (int)ItemType.RedTile))
-					{
-						return swap;
-					}
-					if ((lineA || lineB) && other == null)
-					{
-						other = swap;
-					}
-				}
-			}
-		}
-		return other;
-	}
-
-	private static bool Line(int[,] colours, int c, int r)
-	{
-		int colour = colours[c, r];
-		int h = 1;
-		for (int i = c - 1; i >= 0 && colours[i, r] == colour; i--) h++;
-		for (int i = c + 1; i < 8 && colours[i, r] == colour; i++) h++;
-		int v = 1;
-		for (int j = r - 1; j >= 0 && colours[c, j] == colour; j--) v++;
-		for (int j = r + 1; j < 8 && colours[c, j] == colour; j++) v++;
-		return h >= 3 || v >= 3;
 	}
 
 	private static long Length()
@@ -298,14 +225,5 @@ public class AnalyticsTests
 		{
 			return log.ToString();
 		}
-	}
-
-	private static int ClosedPort()
-	{
-		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
 	}
 }

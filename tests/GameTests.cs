@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
+using static Board;
 
 /// <summary>
 /// Playing a level in the game scene (jobs J11-J19): started from the comic or by AppController's
@@ -22,10 +23,10 @@ public class GameTests
 		Settle();
 
 		Assert.Equal("game", Application.loadedLevelName);
-		Assert.Equal(64, Cells().Count(c => Board()[c.Item1, c.Item2] is Fish));
+		Assert.Equal(64, Cells().Count(c => Items()[c.Item1, c.Item2] is Fish));
 		// Level 1's fixed reds stay where the file puts them.
-		Assert.Equal(ItemType.RedTile, Board()[4, 3].Type);
-		Assert.Equal(ItemType.RedTile, Board()[2, 4].Type);
+		Assert.Equal(ItemType.RedTile, Items()[4, 3].Type);
+		Assert.Equal(ItemType.RedTile, Items()[2, 4].Type);
 		string screen = Play.Screen();
 		Assert.Contains("Moves \"15\"", screen);
 		Assert.Contains("Score \"0\"", screen);
@@ -58,7 +59,7 @@ public class GameTests
 	public void ABoardWithNoMoveIsShuffledWithoutSpendingAMove()
 	{
 		StartLevel(0, 4, Levels(NoMoves()), settle: false);
-		Dictionary<BaseItem, ItemCoords> before = Cells().ToDictionary(c => Board()[c.Item1, c.Item2], c => Board()[c.Item1, c.Item2].Coords);
+		Dictionary<BaseItem, ItemCoords> before = Cells().ToDictionary(c => Items()[c.Item1, c.Item2], c => Items()[c.Item1, c.Item2].Coords);
 		Settle();
 
 		Assert.Contains(before, p => p.Key.Coords.I != p.Value.I || p.Key.Coords.J != p.Value.J);
@@ -70,18 +71,18 @@ public class GameTests
 	public void TwoNeighboursSwapTheMatchIsDestroyedAndTheColumnsFallAndRefill()
 	{
 		StartLevel(0, 0);
-		BaseItem above2 = Board()[2, 3];
-		BaseItem above3 = Board()[3, 3];
-		BaseItem swapped = Board()[4, 4];
+		BaseItem above2 = Items()[2, 3];
+		BaseItem above3 = Items()[3, 3];
+		BaseItem swapped = Items()[4, 4];
 
 		// The red at (4,3) goes down next to the reds at (2,4) and (3,4).
 		Play.Run("tap 4 3", "tap 4 4");
 		Settle();
 
-		Assert.Same(swapped, Board()[4, 4]);
-		Assert.Same(above2, Board()[2, 4]);
-		Assert.Same(above3, Board()[3, 4]);
-		Assert.All(Cells(), c => Assert.True(Board()[c.Item1, c.Item2] is Fish));
+		Assert.Same(swapped, Items()[4, 4]);
+		Assert.Same(above2, Items()[2, 4]);
+		Assert.Same(above3, Items()[3, 4]);
+		Assert.All(Cells(), c => Assert.True(Items()[c.Item1, c.Item2] is Fish));
 		string screen = Play.Screen();
 		Assert.Contains("Moves \"14\"", screen);
 		Assert.Contains("Task2Number \"3\\10\"", screen);
@@ -93,25 +94,25 @@ public class GameTests
 	{
 		StartLevel(0, 4);
 		int[] pair = FindSwap(false);
-		BaseItem a = Board()[pair[0], pair[1]];
-		BaseItem b = Board()[pair[2], pair[3]];
+		BaseItem a = Items()[pair[0], pair[1]];
+		BaseItem b = Items()[pair[2], pair[3]];
 
 		Tap(pair);
-		Assert.Same(b, Board()[pair[0], pair[1]]);
+		Assert.Same(b, Items()[pair[0], pair[1]]);
 		Settle();
-		Assert.Same(a, Board()[pair[0], pair[1]]);
-		Assert.Same(b, Board()[pair[2], pair[3]]);
+		Assert.Same(a, Items()[pair[0], pair[1]]);
+		Assert.Same(b, Items()[pair[2], pair[3]]);
 		Assert.Contains("Moves \"15\"", Play.Screen());
 
 		// A far cell after a selection swaps nothing and leaves nothing selected.
-		Fish first = (Fish)Board()[0, 0];
+		Fish first = (Fish)Items()[0, 0];
 		Play.Run("tap 0 0");
 		Assert.True(first.SelectionIndicator.activeSelf);
 		Play.Run("tap 5 5");
 		Settle();
-		Assert.Same(first, Board()[0, 0]);
+		Assert.Same(first, Items()[0, 0]);
 		Assert.False(first.SelectionIndicator.activeSelf);
-		Assert.False(Board()[5, 5].GetComponent<Fish>().SelectionIndicator.activeSelf);
+		Assert.False(Items()[5, 5].GetComponent<Fish>().SelectionIndicator.activeSelf);
 		Assert.Contains("Moves \"15\"", Play.Screen());
 	}
 
@@ -125,14 +126,14 @@ public class GameTests
 		// Blue across row 7 and down column 6 meet at (6,7): a bomb there.
 		HashSet<ItemCoords> hit = Hits("tap 7 7", "tap 6 7");
 		Assert.Equal(Set("4 7", "5 7", "6 5", "6 6"), hit);
-		Fish bomb = (Fish)Board()[6, 7];
+		Fish bomb = (Fish)Items()[6, 7];
 		Assert.Equal(FigureType.Cross, bomb.GetSuperType());
 		Assert.Equal("bomb_blue", bomb.MainSprite.CurrentSpriteName);
 
 		// Four reds in row 7: a line piece where the moved red landed.
 		hit = Hits("tap 2 6", "tap 2 7");
 		Assert.Equal(Set("0 7", "1 7", "3 7"), hit);
-		Fish line = (Fish)Board()[2, 7];
+		Fish line = (Fish)Items()[2, 7];
 		Assert.Equal(FigureType.LongHorizontal, line.GetSuperType());
 		Assert.True(line.SpriteSuperIndicatior.gameObject.activeSelf);
 
@@ -148,14 +149,14 @@ public class GameTests
 		StartLevel(0, 4, Levels(Filler("0 7 b", "1 7 b", "3 7 b", "4 7 b", "2 6 b")));
 
 		Assert.Equal(Set("0 7", "1 7", "3 7", "4 7"), Hits("tap 2 6", "tap 2 7"));
-		Fish amulet = (Fish)Board()[2, 7];
+		Fish amulet = (Fish)Items()[2, 7];
 		Assert.Equal(ItemType.RunFish, amulet.Type);
 		Assert.Equal(FigureType.SuperLong, amulet.GetSuperType());
 
 		// The fish at (2,6) is yellow: every yellow goes, the one swapped now at (2,7).
-		ItemType colour = Board()[2, 6].Type;
+		ItemType colour = Items()[2, 6].Type;
 		Assert.Equal(ItemType.YellowTile, colour);
-		HashSet<ItemCoords> whites = new HashSet<ItemCoords>(Cells().Where(c => Board()[c.Item1, c.Item2].Type == colour).Select(c => Board()[c.Item1, c.Item2].Coords));
+		HashSet<ItemCoords> whites = new HashSet<ItemCoords>(Cells().Where(c => Items()[c.Item1, c.Item2].Type == colour).Select(c => Items()[c.Item1, c.Item2].Coords));
 		Assert.True(whites.Count >= 10);
 		HashSet<ItemCoords> hit = Hits("tap 2 7", "tap 2 6");
 		whites.Remove(new ItemCoords(2, 6));
@@ -173,8 +174,8 @@ public class GameTests
 
 		Hits("tap 2 6", "tap 3 6");
 		Hits("tap 5 6", "tap 4 6");
-		Assert.Equal(FigureType.LongVertical, ((Fish)Board()[3, 7]).GetSuperType());
-		Assert.Equal(FigureType.LongVertical, ((Fish)Board()[4, 7]).GetSuperType());
+		Assert.Equal(FigureType.LongVertical, ((Fish)Items()[3, 7]).GetSuperType());
+		Assert.Equal(FigureType.LongVertical, ((Fish)Items()[4, 7]).GetSuperType());
 
 		HashSet<ItemCoords> hit = Hits("tap 3 7", "tap 4 7");
 		for (int k = 0; k < 8; k++)
@@ -190,7 +191,7 @@ public class GameTests
 		StartLevel(0, 6);
 		int[] move = FindMove(run => run.Any(c => Covered(c, f => f.IsInAquarium())));
 		ItemCoords rope = Run(move).First(c => Covered(c, f => f.IsInAquarium()));
-		Fish roped = (Fish)Board()[rope.I, rope.J];
+		Fish roped = (Fish)Items()[rope.I, rope.J];
 		int points = Field().TaskController.GetCurrentPoints();
 		Tap(move);
 		Settle();
@@ -200,7 +201,7 @@ public class GameTests
 
 		move = FindMove(run => run.Any(c => Covered(c, f => f.IsInWeb())));
 		ItemCoords net = Run(move).First(c => Covered(c, f => f.IsInWeb()));
-		Fish netted = (Fish)Board()[net.I, net.J];
+		Fish netted = (Fish)Items()[net.I, net.J];
 		Tap(move);
 		Settle();
 		Assert.False(netted.IsInWeb());
@@ -244,39 +245,39 @@ public class GameTests
 	public void AStoneCracksWithEachMatchBesideItAndBreaksAfterItsLastLevel()
 	{
 		StartLevel(0, 8);
-		int[] move = FindMove(run => run.Any(c => Beside(c).Any(n => Board()[n.I, n.J] is Stone && ((Stone)Board()[n.I, n.J]).Level == 2)));
-		Stone stone = Run(move).SelectMany(Beside).Select(n => Board()[n.I, n.J]).OfType<Stone>().First(s => s.Level == 2);
+		int[] move = FindMove(run => run.Any(c => Beside(c).Any(n => Items()[n.I, n.J] is Stone && ((Stone)Items()[n.I, n.J]).Level == 2)));
+		Stone stone = Run(move).SelectMany(Beside).Select(n => Items()[n.I, n.J]).OfType<Stone>().First(s => s.Level == 2);
 		Tap(move);
 		Settle();
 		Assert.Equal(3, stone.Level);
 		Assert.Equal("stone_3", stone.MainSprite.CurrentSpriteName);
-		Assert.Same(stone, Board()[stone.Coords.I, stone.Coords.J]);
+		Assert.Same(stone, Items()[stone.Coords.I, stone.Coords.J]);
 
 		ItemCoords at = stone.Coords;
 		Tap(FindMove(run => run.Any(c => Beside(c).Contains(at))));
 		Settle();
-		Assert.False(Board()[at.I, at.J] is Stone);
+		Assert.False(Items()[at.I, at.J] is Stone);
 	}
 
 	[Fact]
 	public void AColourStoneBreaksOnlyForAMatchOfItsColourAndCountsTowardTheTarget()
 	{
 		StartLevel(0, 4, Levels(Filler("3 5 B", "4 5 r", "4 6 r", "5 7 r", "2 5 b", "2 6 b", "1 7 b"), "{\"cstone\":1,\"color\":\"orange\"}"));
-		Stone stone = (Stone)Board()[3, 5];
+		Stone stone = (Stone)Items()[3, 5];
 		Assert.Equal(ItemType.StoneBlue, stone.Type);
 		Assert.Equal(3, stone.Level);
 
 		// Reds down column 4, beside the stone: it stays whole.
 		Play.Run("tap 5 7", "tap 4 7");
 		Settle();
-		Assert.Same(stone, Board()[3, 5]);
+		Assert.Same(stone, Items()[3, 5]);
 		Assert.Equal(3, stone.Level);
 		Assert.Contains("Task2Number \"0\\1\"", Play.Screen());
 
 		// Oranges down column 2: it breaks, and the target counts it.
 		Play.Run("tap 1 7", "tap 2 7");
 		Settle();
-		Assert.False(Board()[3, 5] is Stone);
+		Assert.False(Items()[3, 5] is Stone);
 		Assert.Equal(1, Field().TaskController.GetLevelTarget(0).Value);
 		Assert.Contains("Task2Number \"1\\1\"", Play.Screen());
 	}
@@ -285,13 +286,13 @@ public class GameTests
 	public void ARuneThatReachesTheBottomIsCollected()
 	{
 		StartLevel(0, 4, Levels(Filler("3 6 u", "1 7 r", "2 7 r", "4 7 r"), "{\"rune\":1,\"color\":\"red\"}"));
-		Assert.IsType<Boot>(Board()[3, 6]);
-		Assert.Equal("rune_red", Board()[3, 6].MainSprite.CurrentSpriteName);
+		Assert.IsType<Boot>(Items()[3, 6]);
+		Assert.Equal("rune_red", Items()[3, 6].MainSprite.CurrentSpriteName);
 
 		// Reds in row 7 under the rune: the rune falls to the bottom and is collected.
 		Play.Run("tap 4 7", "tap 3 7");
 		Settle();
-		Assert.DoesNotContain(Cells(), c => Board()[c.Item1, c.Item2] is Boot);
+		Assert.DoesNotContain(Cells(), c => Items()[c.Item1, c.Item2] is Boot);
 		Assert.Equal(1, Field().TaskController.GetLevelTarget(0).Value);
 	}
 
@@ -299,13 +300,13 @@ public class GameTests
 	public void TheBossJumpsOntoItsColourAfterEachStepAndAMatchBesideItStunsIt()
 	{
 		StartLevel(0, 11);
-		Boss boss = Cells().Select(c => Board()[c.Item1, c.Item2]).OfType<Boss>().Single();
+		Boss boss = Cells().Select(c => Items()[c.Item1, c.Item2]).OfType<Boss>().Single();
 		Assert.Equal(new ItemCoords(3, 0), boss.Coords);
 
 		Tap(FindMove(run => !run.Any(c => Beside(c).Contains(boss.Coords))));
 		Settle();
 		Assert.NotEqual(new ItemCoords(3, 0), boss.Coords);
-		Assert.Same(boss, Board()[boss.Coords.I, boss.Coords.J]);
+		Assert.Same(boss, Items()[boss.Coords.I, boss.Coords.J]);
 		Assert.Equal("boss", boss.MainSprite.CurrentSpriteName);
 
 		ItemCoords at = boss.Coords;
@@ -324,7 +325,7 @@ public class GameTests
 		Tap(FindMove(run => !run.Any(c => Covered(c, f => f.IsInWeb()))));
 		Settle();
 		Assert.Equal(webs + 1, Count(f => f.IsInWeb()));
-		Assert.True(((Fish)Board()[7, 6]).IsInWeb() || ((Fish)Board()[6, 7]).IsInWeb());
+		Assert.True(((Fish)Items()[7, 6]).IsInWeb() || ((Fish)Items()[6, 7]).IsInWeb());
 	}
 
 	[Fact]
@@ -522,37 +523,13 @@ public class GameTests
 		}
 	}
 
-	/// <summary>
-	/// Frames until the board has been still for half a second.
-	/// </summary>
-	private static void Settle()
-	{
-		int quiet = 0;
-		for (int i = 0; i < 1500 && quiet < 15; i++)
-		{
-			Engine.Frame();
-			FieldController field = Field();
-			quiet = field == null || !field.GetInputLockedState() ? quiet + 1 : 0;
-		}
-	}
-
-	private static FieldController Field()
-	{
-		return UnityEngine.Object.FindObjectOfType<FieldController>();
-	}
-
-	private static BaseItem[,] Board()
-	{
-		return BoardView.Items(Field(), "_mainField");
-	}
-
 	private static IEnumerable<Tuple<int, int>> Cells()
 	{
 		for (int j = 0; j < 8; j++)
 		{
 			for (int i = 0; i < 8; i++)
 			{
-				if (Board()[i, j] != null)
+				if (Items()[i, j] != null)
 				{
 					yield return Tuple.Create(i, j);
 				}
@@ -562,7 +539,7 @@ public class GameTests
 
 	private static int Count(Func<Fish, bool> test)
 	{
-		return Cells().Select(c => Board()[c.Item1, c.Item2]).OfType<Fish>().Count(test);
+		return Cells().Select(c => Items()[c.Item1, c.Item2]).OfType<Fish>().Count(test);
 	}
 
 	/// <summary>
@@ -574,14 +551,14 @@ public class GameTests
 		for (int i = 0; i < 10; i++)
 		{
 			Engine.Frame();
-			jumping.UnionWith(Cells().Select(c => Board()[c.Item1, c.Item2]).OfType<Fish>().Where(f => f.MainGraphicsTransform.localPosition.y > 0f));
+			jumping.UnionWith(Cells().Select(c => Items()[c.Item1, c.Item2]).OfType<Fish>().Where(f => f.MainGraphicsTransform.localPosition.y > 0f));
 		}
 		return jumping.ToList();
 	}
 
 	private static bool Covered(ItemCoords c, Func<Fish, bool> test)
 	{
-		Fish fish = Board()[c.I, c.J] as Fish;
+		Fish fish = Items()[c.I, c.J] as Fish;
 		return fish != null && test(fish);
 	}
 
@@ -610,11 +587,6 @@ public class GameTests
 		return ice == null ? null : ice.MainSprite.CurrentSpriteName;
 	}
 
-	private static void Tap(int[] move)
-	{
-		Play.Run("tap " + move[0] + " " + move[1], "tap " + move[2] + " " + move[3]);
-	}
-
 	/// <summary>
 	/// The cells a tap pair destroys first: each fish whose sprite goes out while the first
 	/// destroy plays (before anything falls).
@@ -627,7 +599,7 @@ public class GameTests
 		bool animated = false;
 		for (int i = 0; i < 300; i++)
 		{
-			foreach (Fish fish in Cells().Select(c => Board()[c.Item1, c.Item2]).OfType<Fish>())
+			foreach (Fish fish in Cells().Select(c => Items()[c.Item1, c.Item2]).OfType<Fish>())
 			{
 				if (fish.Type != ItemType.RunFish && !fish.MainSprite.renderer.enabled)
 				{
@@ -649,119 +621,6 @@ public class GameTests
 	private static HashSet<ItemCoords> Set(params string[] cells)
 	{
 		return new HashSet<ItemCoords>(cells.Select(s => s.Split(' ')).Select(p => new ItemCoords(int.Parse(p[0]), int.Parse(p[1]))));
-	}
-
-	// ---- finding moves as a player would, from what the board shows ----
-
-	/// <summary>
-	/// Two neighbouring movable pieces whose swap makes a line of three or more that the test
-	/// wants (given the line's cells); as {c1, r1, c2, r2}.
-	/// </summary>
-	private static int[] FindMove(Func<List<ItemCoords>, bool> wanted, bool mustFind = true, Func<ItemType, bool> colour = null)
-	{
-		foreach (int[] pair in Pairs())
-		{
-			ItemType type;
-			List<ItemCoords> run = Run(pair, out type);
-			if (run.Count > 0 && wanted(run) && (colour == null || colour(type)))
-			{
-				return pair;
-			}
-		}
-		Assert.False(mustFind, "no such move on the board");
-		return null;
-	}
-
-	private static int[] FindSwap(bool match)
-	{
-		return Pairs().First(p => (Run(p).Count > 0) == match);
-	}
-
-	private static bool MakesAMatch(ItemCoords a, ItemCoords b)
-	{
-		return Run(new[] { a.I, a.J, b.I, b.J }).Count > 0;
-	}
-
-	private static IEnumerable<int[]> Pairs()
-	{
-		for (int j = 0; j < 8; j++)
-		{
-			for (int i = 0; i < 8; i++)
-			{
-				if (i < 7 && Movable(i, j) && Movable(i + 1, j))
-				{
-					yield return new[] { i, j, i + 1, j };
-				}
-				if (j < 7 && Movable(i, j) && Movable(i, j + 1))
-				{
-					yield return new[] { i, j, i, j + 1 };
-				}
-			}
-		}
-	}
-
-	private static bool Movable(int i, int j)
-	{
-		BaseItem item = Board()[i, j];
-		Fish fish = item as Fish;
-		if (fish != null)
-		{
-			return fish.GetSuperType() == FigureType.Simple && !(fish.IsInAquarium() || fish.IsInConch() || fish.IsInOil() || fish.IsInWeb());
-		}
-		return false;
-	}
-
-	/// <summary>
-	/// The cells of the lines through the two swapped cells after the swap (on a copy).
-	/// </summary>
-	private static List<ItemCoords> Run(int[] pair)
-	{
-		ItemType type;
-		return Run(pair, out type);
-	}
-
-	private static List<ItemCoords> Run(int[] pair, out ItemType type)
-	{
-		type = ItemType.Hole;
-		int[,] colour = new int[8, 8];
-		for (int i = 0; i < 8; i++)
-		{
-			for (int j = 0; j < 8; j++)
-			{
-				Fish fish = Board()[i, j] as Fish;
-				bool matches = fish != null && (int)fish.Type >= 1 && (int)fish.Type <= 6 && !fish.IsInConch() && !fish.IsInOil();
-				colour[i, j] = matches ? (int)fish.Type : -1 - i - 8 * j;
-			}
-		}
-		int t = colour[pair[0], pair[1]];
-		colour[pair[0], pair[1]] = colour[pair[2], pair[3]];
-		colour[pair[2], pair[3]] = t;
-
-		List<ItemCoords> run = new List<ItemCoords>();
-		foreach (int[] cell in new[] { new[] { pair[0], pair[1] }, new[] { pair[2], pair[3] } })
-		{
-			foreach (int[] d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
-			{
-				List<ItemCoords> line = new List<ItemCoords> { new ItemCoords(cell[0], cell[1]) };
-				for (int s = -1; s <= 1; s += 2)
-				{
-					int i = cell[0] + s * d[0];
-					int j = cell[1] + s * d[1];
-					while (i >= 0 && i < 8 && j >= 0 && j < 8 && colour[i, j] == colour[cell[0], cell[1]])
-					{
-						line.Add(new ItemCoords(i, j));
-						i += s * d[0];
-						j += s * d[1];
-					}
-				}
-				if (line.Count >= 3 && colour[cell[0], cell[1]] > 0)
-				{
-					type = (ItemType)colour[cell[0], cell[1]];
-					run.AddRange(line.Where(c => !run.Contains(c)));
-				}
-			}
-		}
-		return run;
 	}
 
 	// ---- level files ----

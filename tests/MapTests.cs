@@ -1,31 +1,24 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using ServerDataModel;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 /// <summary>
 /// The map (jobs.md J10, J20): from the menu to a level, the seasons, the lives panel and the
 /// buy-lives window, the map tutorial, the dragon and the mail button. Each test starts a player
-/// saved beforehand (past the intro comic) and opens the map from the menu.
+/// saved beforehand (past the intro comic) and opens the map from the menu (Play.OpenMap).
 /// </summary>
-public class MapTests : IDisposable
+public class MapTests
 {
 	private const string Time = "yyyy.MM.dd HH:mm:ss";
-
-	private readonly string _prefs = Path.Combine(Path.GetTempPath(), "game-map-" + Guid.NewGuid().ToString("N") + ".json");
-
-	public void Dispose()
-	{
-		File.Delete(_prefs);
-	}
 
 	[Fact]
 	public void MapOpensAtTheNextLevelScrollsAndChangesSeasonOnASwipe()
 	{
-		OpenMap(Won(5, Player()));
+		OpenMap(Won(5, Play.Player()));
 		Transform level6 = GameObject.Find("Level6").transform;
 		Assert.Equal(384f, level6.position.y, 1);
 		Assert.Equal("checkPoint", Sprite("Level6"));
@@ -55,7 +48,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void AnOpenedCheckpointStartsItsLevelAndALockedOneDoesNothing()
 	{
-		OpenMap(Won(5, Player()));
+		OpenMap(Won(5, Play.Player()));
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Play.Run("click Level7");
 		Assert.Equal(0, windows.WindowsCount());
@@ -79,7 +72,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void LivesPanelCountsDownAndLivesComeBackEveryPeriodUpToFive()
 	{
-		UserData data = Player();
+		UserData data = Play.Player();
 		data.Lives = 3;
 		data.LiveTime = DateTime.Now.AddSeconds(-(1800 + 1796)).ToString(Time);
 		DateTime due = DateTime.ParseExact(data.LiveTime, Time, null).AddSeconds(2 * 1800 + 1);
@@ -104,7 +97,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void UnlimitedLivesShowTheirDaysLeft()
 	{
-		UserData data = Player();
+		UserData data = Play.Player();
 		data.Lives = 2;
 		data.Unlimited = DateTime.Now.AddHours(-1).ToString(Time);
 		OpenMap(data);
@@ -117,7 +110,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void WithNoLivesTheBuyLivesWindowBuysThemWithCoins()
 	{
-		UserData data = Player();
+		UserData data = Play.Player();
 		data.Lives = 0;
 		OpenMap(data);
 		Assert.Equal("250", Text("CoinsPanel/Coins"));
@@ -139,7 +132,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void WithTooFewCoinsTheBankOpensAndNoLivesAreGiven()
 	{
-		UserData data = Player();
+		UserData data = Play.Player();
 		data.Lives = 0;
 		data.Coins = 60;
 		OpenMap(data);
@@ -151,7 +144,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void ACheckpointWithNoLivesOffersLivesInsteadOfTheLevel()
 	{
-		UserData data = Player();
+		UserData data = Play.Player();
 		data.Lives = 0;
 		OpenMap(data);
 		WindowsController windows = AppController.GetInstance().WindowsController;
@@ -184,8 +177,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void DragonShowsItsMessageOnceAndAClickHidesIt()
 	{
-		MapDragonButton.ReadyForShow = true;
-		OpenMap(Player());
+		OpenMap(Play.Player());
 		Assert.Null(GameObject.Find("DragonBubble"));
 		Play.Run("wait 1.5");
 		Assert.Equal(LangManager.GetText(LangElement.ViralQuestDragonMessage), Text("Bubble/Message"));
@@ -196,27 +188,13 @@ public class MapTests : IDisposable
 	[Fact]
 	public void MailButtonShowsWhenMailWaitsAndOpensTheMail()
 	{
-		Play.Start(Save(Player()));
+		Play.Start(Play.Save(Play.Player()));
 		ViralController.AddLivesMessages(new List<MailPrize> { new MailPrize { id = 1, type = "life", from = "102", count = 1, time = DateTime.Now.ToString(Time) } });
 		Play.Run("click PlayAsGuestButton", "frames 3");
 		Assert.Equal("!", Text("MailButton/Quantity"));
 
 		Play.Run("click MailButton");
 		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.Mail));
-	}
-
-	/// <summary>
-	/// A player past the intro comic and the map tutorials.
-	/// </summary>
-	private static UserData Player()
-	{
-		UserData data = new UserData();
-		data.ApplicationFirstLaunch = false;
-		data.TutorialSelectionComplete = true;
-		data.TutorialNormalModeComplete = true;
-		data.TutorialJarModeComplete = true;
-		data.TutorialTimeModeComplete = true;
-		return data;
 	}
 
 	private static UserData Won(int levels, UserData data)
@@ -231,19 +209,10 @@ public class MapTests : IDisposable
 		return data;
 	}
 
-	private string Save(UserData data)
+	private static void OpenMap(UserData data)
 	{
-		Engine.PlayerPrefsPath = _prefs;
-		Engine.Reset();
-		PlayerPrefsSaver.WriteUserData(data);
-		return _prefs;
-	}
-
-	private void OpenMap(UserData data)
-	{
-		Play.Start(Save(data));
-		Play.Run("click PlayAsGuestButton", "frames 3");
-		Assert.Equal("map", Application.loadedLevelName);
+		Play.Start(Play.Save(data));
+		Play.OpenMap();
 	}
 
 	/// <summary>
@@ -259,40 +228,5 @@ public class MapTests : IDisposable
 		Engine.Frame();
 		Engine.Mouse(to, false);
 		Engine.Frames(30);
-	}
-
-	private static string Text(string path)
-	{
-		return Find(path).GetComponent<TextMesh>().text;
-	}
-
-	private static string Sprite(string path)
-	{
-		return Find(path).GetComponent<tk2dSprite>().CurrentSpriteName;
-	}
-
-	/// <summary>
-	/// The newest active object at the path "Name/Child/...".
-	/// </summary>
-	private static GameObject Find(string path)
-	{
-		string[] names = path.Split('/');
-		GameObject found = null;
-		foreach (GameObject root in Engine.RootObjects())
-		{
-			foreach (Transform t in root.GetComponentsInChildren<Transform>())
-			{
-				if (t.name == names[0] && t.gameObject.activeInHierarchy)
-				{
-					Transform child = names.Length > 1 ? t.Find(path.Substring(names[0].Length + 1)) : t;
-					if (child != null && child.gameObject.activeInHierarchy)
-					{
-						found = child.gameObject;
-					}
-				}
-			}
-		}
-		Assert.NotNull(found);
-		return found;
 	}
 }

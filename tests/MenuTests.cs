@@ -11,16 +11,8 @@ using Xunit;
 /// </summary>
 public class MenuTests
 {
-	/// <summary>
-	/// A launch is a new process: the menu's once-per-process flags start over (Play.Start keeps
-	/// statics from earlier tests in this process).
-	/// </summary>
 	private static void Launch(string prefsFile = null)
 	{
-		foreach (string flag in new[] { "firstLaunch", "startActionsShowed" })
-		{
-			typeof(MenuGUIController).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, flag == "firstLaunch");
-		}
 		Play.Start(prefsFile);
 		// Play.Start returns as the menu scene loads; its Starts run in the next frame.
 		Play.Run("frames 1");
@@ -39,25 +31,9 @@ public class MenuTests
 		}
 	}
 
-	private static GameObject Find(string name)
-	{
-		GameObject found = null;
-		foreach (GameObject root in Engine.RootObjects())
-		{
-			foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-			{
-				if (t.name == name)
-				{
-					found = t.gameObject;
-				}
-			}
-		}
-		return found;
-	}
-
 	private static string MenuLabel(string button)
 	{
-		return Find(button).transform.Find("Label").GetComponent<TextMesh>().text;
+		return Scene.Find(button, true).transform.Find("Label").GetComponent<TextMesh>().text;
 	}
 
 	private static int LevelMoves()
@@ -140,8 +116,8 @@ public class MenuTests
 
 		Assert.Equal("Играть", MenuLabel("PlayAsGuestButton"));
 		Assert.Equal("Войти", MenuLabel("FBAuthButton"));
-		Assert.Equal("logoRu", Find("Logo").GetComponent<tk2dSprite>().CurrentSpriteName);
-		Assert.Equal("iconRu", Find("LanguageButton").GetComponent<tk2dSprite>().CurrentSpriteName);
+		Assert.Equal("logoRu", Scene.Sprite("Logo", true));
+		Assert.Equal("iconRu", Scene.Sprite("LanguageButton", true));
 
 		Launch(Play.PrefsFile);
 		Assert.Equal(LangType.RU, LangManager.CurrentLanguage);
@@ -156,8 +132,8 @@ public class MenuTests
 
 		Play.Run("click SettingsButton", "click SettingsMusicButton", "click SettingsSoundButton");
 		Assert.False(title.isPlaying);
-		Assert.True(Find("SettingsMusicLine").activeInHierarchy);
-		Assert.True(Find("SettingsSoundLine").activeInHierarchy);
+		Assert.True(Scene.Find("SettingsMusicLine", true).activeInHierarchy);
+		Assert.True(Scene.Find("SettingsSoundLine", true).activeInHierarchy);
 		Play.Run("click SettingsCloseButton");
 		Assert.DoesNotContain("SettingsWindow(Clone)", Play.Screen());
 
@@ -168,7 +144,7 @@ public class MenuTests
 		Launch(Play.PrefsFile);
 		Assert.True(UserDataHolder.Options.Music);
 		Assert.False(UserDataHolder.Options.Sound);
-		Assert.True(Find("SoundLine").activeInHierarchy);
+		Assert.True(Scene.Find("SoundLine", true).activeInHierarchy);
 	}
 
 	[Fact]
@@ -231,7 +207,7 @@ public class MenuTests
 		levels["seasons"][0]["levels"][0]["moves"] = moves + 50;
 		AppController.GetInstance().RefreshLevels(levels.ToJsonString());
 		Assert.Equal(moves + 50, LevelMoves());
-		Text status = Find("StatusText").GetComponent<Text>();
+		Text status = Scene.Find("StatusText", true).GetComponent<Text>();
 		Play.Run("click RefreshButton");
 		for (int i = 0; i < 100 && status.text != "Status: done"; i++)
 		{

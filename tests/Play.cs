@@ -3,9 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Starts the game from the host's scenes, as `dotnet run --project host` does, and drives it with
@@ -24,7 +27,7 @@ public static class Play
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		// A device of its own: the Facebook session file lives beside the PlayerPrefs file.
-		PrefsFile = prefsFile ?? Path.Combine(Directory.CreateTempSubdirectory("game-test-").FullName, "playerprefs.json");
+		PrefsFile = prefsFile ?? NewPrefsFile();
 		Engine.Reset();
 		ResetGameStatics();
 		Engine.PlayerPrefsPath = PrefsFile;
@@ -38,6 +41,58 @@ public static class Play
 		Engine.Frame();
 	}
 
+	/// <summary>
+	/// A player past the intro comic and the tutorials, never signed in.
+	/// </summary>
+	public static UserData Player()
+	{
+		UserData data = new UserData();
+		data.ApplicationFirstLaunch = false;
+		data.TutorialSelectionComplete = true;
+		data.TutorialNormalModeComplete = true;
+		data.TutorialJarModeComplete = true;
+		data.TutorialTimeModeComplete = true;
+		return data;
+	}
+
+	/// <summary>
+	/// The player's data in the PlayerPrefs file (by default one in a new temp folder), as an
+	/// earlier launch leaves it; returns the file.
+	/// </summary>
+	public static string Save(UserData data, string prefsFile = null)
+	{
+		prefsFile = prefsFile ?? NewPrefsFile();
+		Engine.PlayerPrefsPath = prefsFile;
+		Engine.Reset();
+		PlayerPrefsSaver.WriteUserData(data);
+		return prefsFile;
+	}
+
+	/// <summary>
+	/// From the menu: the invite offer closed if it is up, then Play opens the map.
+	/// </summary>
+	public static void OpenMap()
+	{
+		if (AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.InviteFriends))
+		{
+			Run("click InviteCloseButton");
+		}
+		Run("click PlayAsGuestButton", "frames 3");
+		Assert.Equal("map", Application.loadedLevelName);
+	}
+
+	/// <summary>
+	/// A port on 127.0.0.1 nothing listens on: a server that is down.
+	/// </summary>
+	public static int ClosedPort()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+
 	public static void Run(params string[] commands)
 	{
 		foreach (string command in commands)
@@ -49,6 +104,11 @@ public static class Play
 	public static string Screen()
 	{
 		return Program.Screen();
+	}
+
+	private static string NewPrefsFile()
+	{
+		return Path.Combine(Directory.CreateTempSubdirectory("game-test-").FullName, "playerprefs.json");
 	}
 
 	private static readonly List<KeyValuePair<FieldInfo, object>> Statics = new List<KeyValuePair<FieldInfo, object>>();

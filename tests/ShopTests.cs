@@ -1,12 +1,12 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Billing;
 using Notifications;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 /// <summary>
 /// The shop (jobs.md J21, J23, J24, J38): the bank over the store stand-in, the map's special offer,
@@ -17,21 +17,18 @@ public class ShopTests : IDisposable
 {
 	private const string Time = "yyyy.MM.dd HH:mm:ss";
 
-	private readonly string _prefs = Path.Combine(Path.GetTempPath(), "game-shop-" + Guid.NewGuid().ToString("N") + ".json");
-
 	/// <summary>
 	/// The store answers unpaid again.
 	/// </summary>
 	public void Dispose()
 	{
 		Store.PayNextPurchases = false;
-		File.Delete(_prefs);
 	}
 
 	[Fact]
 	public void TheBankShowsPricesAndAnUnpaidPurchaseSaysSoAndGivesNoCoins()
 	{
-		OpenMap(Player());
+		OpenMap(Play.Player());
 		Play.Run("click CoinsButton", "frames 5");
 		Assert.Equal("Coins: 250", Text("BankUserCoins"));
 		Assert.Equal(new[] { "$0.99", "$2.99", "$9.99", "$19.99" }, Enumerable.Range(1, 4).Select(i => Text("BankPackage" + i + "/Price")));
@@ -46,7 +43,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void APaidPackageCreditsItsCoinsAndTheCoinsPanelShowsThem()
 	{
-		OpenMap(Player());
+		OpenMap(Play.Player());
 		Store.PayNextPurchases = true;
 		Play.Run("click CoinsButton", "click BankPackage2", "frames 5");
 		Assert.Equal(LangManager.GetText(LangElement.PurchaseSuccessMessage), Text("Message"));
@@ -59,7 +56,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void ClosingTheBankWithoutBuyingOffersCoinsFromFriendsOnceADay()
 	{
-		OpenMap(Player());
+		OpenMap(Play.Player());
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Play.Run("click CoinsButton", "click BankCloseButton");
 		Assert.True(windows.HasActiveWindow(WindowType.CoinsFromFriends));
@@ -71,7 +68,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void AfterThreeDaysTheMapOffersTheFirstSpecialOfferAndItBuysThroughTheStore()
 	{
-		UserData data = Player();
+		UserData data = Play.Player();
 		data.SpecialActionTime = DateTime.Now.AddDays(-4).ToString(Time);
 		OpenMap(data);
 		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.Action));
@@ -91,7 +88,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void OutOfMovesAfterFiveTriesAVideoGivesThreeMovesAndDecliningItGivesNothing()
 	{
-		UserData data = Player();
+		UserData data = Play.Player();
 		data.Unlimited = DateTime.Now.ToString(Time);
 		OpenMap(data);
 		for (int i = 0; i < 5; i++)
@@ -104,7 +101,7 @@ public class ShopTests : IDisposable
 
 		RunOutOfMoves();
 		Assert.True(windows.HasActiveWindow(WindowType.EndMoves));
-		Assert.Equal("Dragon_with_moves", Find("AdDragon").GetComponent<tk2dSprite>().CurrentSpriteName);
+		Assert.Equal("Dragon_with_moves", Sprite("AdDragon"));
 		Play.Run("click AdCloseButton", "frames 10");
 		Assert.True(windows.HasActiveWindow(WindowType.EndMoves));
 		Assert.Equal(0, UnityEngine.Object.FindObjectOfType<TaskController>().GetCurrentMoves());
@@ -122,7 +119,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void AVideoGivesALifeOnceADay()
 	{
-		UserData data = Player();
+		UserData data = Play.Player();
 		data.Lives = 0;
 		OpenMap(data);
 		Play.Run("click Level1", "click BuyLivesWatchButton", "frames 10");
@@ -131,13 +128,13 @@ public class ShopTests : IDisposable
 
 		Play.Run("click LivesButton");
 		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.BuyLives));
-		Assert.False(Find("BuyLivesWatchButton").activeInHierarchy);
+		Assert.False(Find("BuyLivesWatchButton", true).activeInHierarchy);
 	}
 
 	[Fact]
 	public void PausingSchedulesTheRemindersAndResumingCancelsThem()
 	{
-		UserData data = Player();
+		UserData data = Play.Player();
 		data.Lives = 4;
 		OpenMap(data);
 		Play.Run("pause", "frames 10");
@@ -158,38 +155,13 @@ public class ShopTests : IDisposable
 	}
 
 	/// <summary>
-	/// A player past the intro comic and the tutorials, never signed in.
-	/// </summary>
-	private static UserData Player()
-	{
-		UserData data = new UserData();
-		data.ApplicationFirstLaunch = false;
-		data.TutorialSelectionComplete = true;
-		data.TutorialNormalModeComplete = true;
-		data.TutorialJarModeComplete = true;
-		data.TutorialTimeModeComplete = true;
-		return data;
-	}
-
-	/// <summary>
 	/// A start with the saved player (or the data saved so far, for null), the invite offer closed,
 	/// the map opened from the menu.
 	/// </summary>
-	private void OpenMap(UserData data)
+	private static void OpenMap(UserData data)
 	{
-		if (data != null)
-		{
-			Engine.PlayerPrefsPath = _prefs;
-			Engine.Reset();
-			PlayerPrefsSaver.WriteUserData(data);
-		}
-		Play.Start(_prefs);
-		if (AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.InviteFriends))
-		{
-			Play.Run("click InviteCloseButton");
-		}
-		Play.Run("click PlayAsGuestButton", "frames 3");
-		Assert.Equal("map", Application.loadedLevelName);
+		Play.Start(data != null ? Play.Save(data) : Play.PrefsFile);
+		Play.OpenMap();
 	}
 
 	private static void StartLevel1()
@@ -213,35 +185,5 @@ public class ShopTests : IDisposable
 			Play.Run("tap " + item.Coords.I + " " + item.Coords.J);
 		}
 		Play.Run("wait 5");
-	}
-
-	private static string Text(string path)
-	{
-		return Find(path).GetComponent<TextMesh>().text;
-	}
-
-	/// <summary>
-	/// The newest object at the path "Name/Child/...", active or not.
-	/// </summary>
-	private static GameObject Find(string path)
-	{
-		string[] names = path.Split('/');
-		GameObject found = null;
-		foreach (GameObject root in Engine.RootObjects())
-		{
-			foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-			{
-				if (t.name == names[0])
-				{
-					Transform child = names.Length > 1 ? t.Find(path.Substring(names[0].Length + 1)) : t;
-					if (child != null)
-					{
-						found = child.gameObject;
-					}
-				}
-			}
-		}
-		Assert.NotNull(found);
-		return found;
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -11,6 +10,7 @@ using Facebook.Unity;
 using ServerDataModel;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 /// <summary>
 /// Social login, friends and the game server (jobs.md J25-J35) against the servers stand-in
@@ -42,7 +42,7 @@ public class SocialTests : IDisposable
 		int level2 = Stamp() + 1;
 		// Another device of the player's saved level 1 on the server; this one has won level 2.
 		Server("refreshSeasonUser", Seasons((1, level1)), "100");
-		UserData player = Player();
+		UserData player = Play.Player();
 		Won(player, 1, level2);
 		Start(NewDevice(player));
 		int coins = UserDataHolder.GetCoins();
@@ -62,7 +62,7 @@ public class SocialTests : IDisposable
 		Assert.Equal(stored[1]["point"].GetValue<int>(), levels[1].point);
 		Assert.Equal(coins + 500, UserDataHolder.GetCoins());
 		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.AuthSuccess));
-		Assert.Equal("iconLogoutFB", Find("LogoutIcon").GetComponent<tk2dSprite>().CurrentSpriteName);
+		Assert.Equal("iconLogoutFB", Sprite("LogoutIcon"));
 
 		// The next login on this device is not the first one.
 		Play.Run("click SettingsPanelButton", "click LogoutButton", "frames 3", "click FBAuthButton");
@@ -79,7 +79,7 @@ public class SocialTests : IDisposable
 	{
 		string events = Environment.GetEnvironmentVariable("SERVERS_ANALYTICS");
 		long from = File.Exists(events) ? new FileInfo(events).Length : 0;
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		string installTime = PlayerPrefs.GetString("install_time");
 		Login();
 		// The events wait in one package, sent SessionDuration (10 s) after the first.
@@ -110,7 +110,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void LogoutSignsOutAndForgetsTheFriends()
 	{
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		Login();
 		Play.Run("click AuthSuccessOkButton", "click SettingsPanelButton", "click LogoutButton", "frames 3");
 
@@ -128,10 +128,10 @@ public class SocialTests : IDisposable
 	public void WithTheServerDownTheLoginFailsWithAMessageAndTheMenuWorks()
 	{
 		string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
-		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", ClosedPort().ToString());
+		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", Play.ClosedPort().ToString());
 		try
 		{
-			Start(NewDevice(Player()));
+			Start(NewDevice(Play.Player()));
 		}
 		finally
 		{
@@ -143,7 +143,7 @@ public class SocialTests : IDisposable
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Until(() => windows.HasActiveWindow(WindowType.Info));
 
-		Assert.Equal(LangManager.GetText(LangElement.NoInternetHeader), Find("Header").GetComponent<TextMesh>().text);
+		Assert.Equal(LangManager.GetText(LangElement.NoInternetHeader), Text("Header"));
 		Assert.False(Integration.IsLogined());
 		Assert.Null(Find("Indicator"));
 		Assert.Equal(coins, UserDataHolder.GetCoins());
@@ -156,12 +156,12 @@ public class SocialTests : IDisposable
 	public void ProgressSavedAtOneLoginComesBackOnANewDevice()
 	{
 		int points = Stamp();
-		UserData player = Player();
+		UserData player = Play.Player();
 		Won(player, 0, points);
 		Start(NewDevice(player));
 		Login();
 
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		Assert.False(UserDataHolder.GetSocialPlayerProgress().user.seasons[0].checkpoints[0].win);
 		Login();
 
@@ -177,7 +177,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void FriendsProgressShowsInTheFriendPanelWithAvatars()
 	{
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		Login();
 		SocialWorker worker = AppController.GetInstance().SocialWorker;
 		FriendsProgress ahead = worker.GetFriendProgress("102");
@@ -188,19 +188,19 @@ public class SocialTests : IDisposable
 		Assert.Equal("map", Application.loadedLevelName);
 		Until(() => Find("Friend2/DefaultAvatar") == null && Find("RandomDefaultAvatar") == null);
 
-		Assert.Equal(new[] { "3", "14", "1", "" }, Enumerable.Range(1, 4).Select(i => Find("Friend" + i + "/Level").GetComponent<TextMesh>().text));
+		Assert.Equal(new[] { "3", "14", "1", "" }, Enumerable.Range(1, 4).Select(i => Text("Friend" + i + "/Level")));
 		FriendNode node = Find("Friend2").GetComponent<FriendNode>();
 		Assert.Equal("John Smith", node.Data.Name);
 		Assert.True(node.ImageRenderer.enabled);
 		Assert.NotNull(node.ImageRenderer.material.mainTexture);
-		Assert.Equal("avatarPlus", Find("Friend4/DefaultAvatar").GetComponent<tk2dSprite>().CurrentSpriteName);
+		Assert.Equal("avatarPlus", Sprite("Friend4/DefaultAvatar"));
 		Assert.True(Find("RandomAvatar").GetComponent<MeshRenderer>().enabled);
 	}
 
 	[Fact]
 	public void FriendsTopOfALevelIsFetchedAndKept()
 	{
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		Login();
 		SocialWorker worker = AppController.GetInstance().SocialWorker;
 		FriendScoreData top = null;
@@ -223,7 +223,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void AskingFriendsForLivesLeavesThemARequest()
 	{
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		Login();
 		int before = Mail("101").Count(m => m["type"].GetValue<string>() == "life_request" && m["from"].GetValue<string>() == "100");
 		int asked = -1;
@@ -245,22 +245,22 @@ public class SocialTests : IDisposable
 		Server("getLifeAddFriend", new JsonArray("102"), "100");
 		JsonNode request = Mail("102").Last(m => m["type"].GetValue<string>() == "life_request" && m["from"].GetValue<string>() == "100");
 		Server("getMailItemUser", request["id"].GetValue<int>(), "102");
-		UserData player = Player();
+		UserData player = Play.Player();
 		player.Lives = 3;
 		player.LiveTime = DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss");
 		Start(NewDevice(player));
 		Login();
 		Play.Run("click AuthSuccessOkButton", "click PlayButton", "frames 3");
-		Assert.Equal("!", Find("MailButton/Quantity").GetComponent<TextMesh>().text);
+		Assert.Equal("!", Text("MailButton/Quantity"));
 		int count = ViralController.GetTotalMessagesCount();
 		int index = ViralController.GetMessages().FindIndex(m => m.type == "life" && m.from == "102");
 		int id = ViralController.GetMessages()[index].id;
 
 		Play.Run("click MailButton", "frames 2");
 		string node = "MailNode" + (index + 1);
-		Assert.Equal("John", Find(node + "/FirstName").GetComponent<TextMesh>().text);
-		Assert.Equal(LangManager.GetText(LangElement.MailWindowLable1), Find(node + "/Message").GetComponent<TextMesh>().text);
-		Assert.Equal(LangManager.GetText(LangElement.MailWindowTakeButton), Find(node + "/Label").GetComponent<TextMesh>().text);
+		Assert.Equal("John", Text(node + "/FirstName"));
+		Assert.Equal(LangManager.GetText(LangElement.MailWindowLable1), Text(node + "/Message"));
+		Assert.Equal(LangManager.GetText(LangElement.MailWindowTakeButton), Text(node + "/Label"));
 		Play.Run("click " + node);
 		Until(() => ViralController.GetTotalMessagesCount() < count);
 
@@ -304,7 +304,7 @@ public class SocialTests : IDisposable
 
 	private void OpenCoinsFromFriends()
 	{
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		Login();
 		Play.Run("click AuthSuccessOkButton", "click PlayButton", "frames 3", "click CoinsButton", "click BankCloseButton", "frames 2");
 	}
@@ -312,7 +312,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void InviteFriendsFromAnEmptyFriendSlot()
 	{
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		Login();
 		InviteData sent = null;
 		AppController.GetInstance().SocialWorker.OnInviteFinished += (bool success, InviteData data) => sent = success ? data : new InviteData();
@@ -333,7 +333,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void AskFriendsForMovesLogsInThroughTheAuthWindowFirst()
 	{
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		SocialWorker worker = AppController.GetInstance().SocialWorker;
 		bool? result = null;
 		InviteData sent = null;
@@ -344,7 +344,7 @@ public class SocialTests : IDisposable
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Until(() => windows.HasActiveWindow(WindowType.StepsFromFriend));
 		Play.Run("frames 2");
-		Assert.Equal("3 " + LangManager.GetText(LangElement.MovesFromFriendsWindowMoreFriends), Find("MovesSelected").GetComponent<TextMesh>().text);
+		Assert.Equal("3 " + LangManager.GetText(LangElement.MovesFromFriendsWindowMoreFriends), Text("MovesSelected"));
 		Play.Run("click MovesAskButton");
 		Until(() => result != null);
 
@@ -366,7 +366,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void ShareToTheWallShowsProgressThenTheResult()
 	{
-		Start(NewDevice(Player()));
+		Start(NewDevice(Play.Player()));
 		Login();
 		SocialWorker worker = AppController.GetInstance().SocialWorker;
 		GameObject view = new GameObject("Share");
@@ -407,20 +407,6 @@ public class SocialTests : IDisposable
 		}
 	}
 
-	/// <summary>
-	/// A player past the intro comic and the map tutorials.
-	/// </summary>
-	private static UserData Player()
-	{
-		UserData data = new UserData();
-		data.ApplicationFirstLaunch = false;
-		data.TutorialSelectionComplete = true;
-		data.TutorialNormalModeComplete = true;
-		data.TutorialJarModeComplete = true;
-		data.TutorialTimeModeComplete = true;
-		return data;
-	}
-
 	private static void Won(UserData data, int level, int points)
 	{
 		data.Seasons[0].Levels[level].Win = true;
@@ -437,10 +423,7 @@ public class SocialTests : IDisposable
 		string device = Path.Combine(Path.GetTempPath(), "game-social-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(device);
 		_devices.Add(device);
-		Engine.PlayerPrefsPath = Path.Combine(device, "prefs.json");
-		Engine.Reset();
-		PlayerPrefsSaver.WriteUserData(data);
-		return Engine.PlayerPrefsPath;
+		return Play.Save(data, Path.Combine(device, "prefs.json"));
 	}
 
 	private static void Start(string prefs)
@@ -479,15 +462,6 @@ public class SocialTests : IDisposable
 	private static int Stamp()
 	{
 		return (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1700000000L);
-	}
-
-	private static int ClosedPort()
-	{
-		TcpListener listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
 	}
 
 	private static string[] ReadFrom(string path, long offset)
@@ -537,37 +511,5 @@ public class SocialTests : IDisposable
 			HttpResponseMessage reply = client.PostAsync("http://127.0.0.1:" + port + "/dragonFBTest/Amfphp/?contentType=application/json", new StringContent(body, Encoding.UTF8)).Result;
 			return JsonNode.Parse(reply.Content.ReadAsStringAsync().Result);
 		}
-	}
-
-	/// <summary>
-	/// The newest active object at the path "Name/Child/...".
-	/// </summary>
-	private static GameObject Find(string path)
-	{
-		return All(path).LastOrDefault();
-	}
-
-	/// <summary>
-	/// The active objects at the path "Name/Child/...", oldest first.
-	/// </summary>
-	private static List<GameObject> All(string path)
-	{
-		string[] names = path.Split('/');
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject root in Engine.RootObjects())
-		{
-			foreach (Transform t in root.GetComponentsInChildren<Transform>())
-			{
-				if (t.name == names[0] && t.gameObject.activeInHierarchy)
-				{
-					Transform child = names.Length > 1 ? t.Find(path.Substring(names[0].Length + 1)) : t;
-					if (child != null && child.gameObject.activeInHierarchy)
-					{
-						found.Add(child.gameObject);
-					}
-				}
-			}
-		}
-		return found;
 	}
 }

@@ -1,0 +1,383 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The bonuses in a level (jobs J15, J22): each bonus button clicked and the board tapped as a
+/// player does. The level is season 1 level 6 (every bonus open, no tutorial) on a fixed board
+/// with no line; new fish come in red and orange, colours the board does not use.
+/// Board cells are (column, row), row 0 on top.
+/// </summary>
+public class BonusTests
+{
+	[Fact]
+	public void TheHoopDestroysThePickedFishAndTheColumnFalls()
+	{
+		StartLevel(Player());
+		BaseItem above = Board()[3, 3];
+		int points = Points();
+
+		Play.Run("click TailButton");
+		Assert.Contains("BonusDescription \"Hoop: clears one piece\"", Play.Screen());
+		Play.Run("tap 3 4");
+		Settle();
+
+		Assert.Same(above, Board()[3, 4]);
+		Assert.True(Points() > points);
+		Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.Tail));
+		Assert.Equal(0, PlayerPrefsSaver.ReadUserData().Hoops);
+		AssertButtonsBack();
+	}
+
+	[Fact]
+	public void TheDolphinClearsThePickedFishsRow()
+	{
+		StartLevel(Player());
+		BaseItem[] above = Row(3);
+
+		Play.Run("click MagicWandButton", "tap 5 4");
+		Assert.Contains("Dolphin <dolphin>", Play.Screen());
+		Settle();
+
+		Assert.Equal(above, Row(4));
+		Assert.DoesNotContain("Dolphin", Play.Screen());
+		Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.MagicWand));
+		Assert.Equal(0, PlayerPrefsSaver.ReadUserData().Dolphins);
+		AssertButtonsBack();
+	}
+
+	[Fact]
+	public void TheHandSwapsTwoFarFishAndPlacesBoth()
+	{
+		StartLevel(Player());
+		BaseItem grabbed = Board()[2, 4];
+		BaseItem second = Board()[6, 1];
+
+		Play.Run("click HandButton", "tap 2 4");
+		Assert.True(((Fish)grabbed).SelectionIndicator.activeSelf);
+		Play.Run("tap 6 1");
+		Settle();
+
+		Assert.Same(grabbed, Board()[6, 1]);
+		Assert.Same(second, Board()[2, 4]);
+		Assert.Equal(new Vector3(6 * 64, -1 * 64, 0), grabbed.transform.localPosition);
+		Assert.Equal(new Vector3(2 * 64, -4 * 64, 0), second.transform.localPosition);
+		Assert.False(((Fish)grabbed).SelectionIndicator.activeSelf);
+		Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.Hand));
+		Assert.Equal(0, PlayerPrefsSaver.ReadUserData().Hands);
+		Assert.Contains("Moves \"20\"", Play.Screen());
+		AssertButtonsBack();
+	}
+
+	[Fact]
+	public void TheTornadoSpinsAndShufflesTheBoard()
+	{
+		StartLevel(Player());
+		Dictionary<BaseItem, ItemCoords> before = Items().ToDictionary(item => item, item => item.Coords);
+
+		Play.Run("click TornadoButton", "tap 0 0");
+		Assert.Contains("TornadoGraphics <tornado>", Play.Screen());
+		Settle();
+
+		Assert.DoesNotContain("TornadoGraphics", Play.Screen());
+		Assert.Contains(before, p => p.Key.Coords.I != p.Value.I || p.Key.Coords.J != p.Value.J);
+		Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.Tornado));
+		Assert.Equal(0, PlayerPrefsSaver.ReadUserData().Tornados);
+		Assert.Contains("Moves \"20\"", Play.Screen());
+		AssertButtonsBack();
+	}
+
+	/// <summary>
+	/// The red move in row 7 drops columns 3-5 by one, and each row lines up on both sides: fourteen
+	/// automatic combinations charge the dragon.
+	/// </summary>
+	[Fact]
+	public void CascadesChargeTheDragonAndItsFireHitsThreeFish()
+	{
+		StartLevel(Player(), DragonBoard(), others: 1);
+		Dragon dragon = Field().BonusesController.Dragon;
+		// Not charged yet: nothing happens.
+		Play.Run("click DragonButton");
+		Settle();
+		Assert.Equal(0, dragon.GetCounter());
+
+		Play.Run("tap 4 6", "tap 4 7");
+		Settle();
+		Assert.True(dragon.GetCounter() >= Constants.DRAGON_COMBOS);
+		int points = Points();
+
+		Play.Run("click DragonButton");
+		Assert.Equal(0, dragon.GetCounter());
+		Assert.Contains("DragonFire <fire>", Play.Screen());
+		// The fish whose sprite goes out before the fire's destroy sequence ends (before anything falls).
+		TilesDestroyer destroyer = (TilesDestroyer)typeof(FieldController).GetField("_tilesDestroyer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Field());
+		HashSet<BaseItem> hit = new HashSet<BaseItem>();
+		for (int i = 0; i < 300 && destroyer.IsAnimated(); i++)
+		{
+			hit.UnionWith(Items().OfType<Fish>().Where(f => !f.MainSprite.renderer.enabled));
+			Engine.Frame();
+		}
+		Settle();
+
+		Assert.Equal(3, hit.Count);
+		Assert.True(Points() > points);
+		Assert.DoesNotContain("DragonFire", Play.Screen());
+	}
+
+	[Fact]
+	public void WithNoneHeldTheBuyWindowSellsAPackForCoinsAndTheBonusIsThenUsed()
+	{
+		UserData data = Player(500);
+		data.Hoops = 0;
+		StartLevel(data);
+		WindowsController windows = AppController.GetInstance().WindowsController;
+
+		Play.Run("click TailButton");
+		Assert.True(windows.HasActiveWindow(WindowType.BuyBonus));
+		Assert.Contains("BonusTitle \"Hoop\"", Play.Screen());
+		Play.Run("click BonusBuyButton1");
+		Assert.False(windows.HasActiveWindow(WindowType.BuyBonus));
+		Assert.True(windows.HasActiveWindow(WindowType.Reward));
+		Assert.Equal(100, UserDataHolder.GetCoins());
+		Assert.Equal(3, UserDataHolder.GetBonus(BonusTypes.Tail));
+		Assert.Contains("TailQuantity \"3\"", Play.Screen());
+		Play.Run("click RewardTakeButton", "frames 5");
+
+		BaseItem above = Board()[3, 3];
+		Play.Run("click TailButton", "tap 3 4");
+		Settle();
+		Assert.Same(above, Board()[3, 4]);
+		Assert.Equal(2, UserDataHolder.GetBonus(BonusTypes.Tail));
+		Assert.Equal(100, UserDataHolder.GetCoins());
+		Assert.Equal(2, PlayerPrefsSaver.ReadUserData().Hoops);
+	}
+
+	[Fact]
+	public void WithTooFewCoinsTheBuyWindowOpensTheBank()
+	{
+		UserData data = Player(300);
+		data.Dolphins = 0;
+		StartLevel(data);
+		WindowsController windows = AppController.GetInstance().WindowsController;
+
+		Play.Run("click MagicWandButton", "click BonusBuyButton1");
+		Assert.True(windows.HasActiveWindow(WindowType.Bank));
+		Assert.True(windows.HasActiveWindow(WindowType.BuyBonus));
+		Assert.Equal(300, UserDataHolder.GetCoins());
+		Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.MagicWand));
+	}
+
+	[Fact]
+	public void ABonusStartedAndCancelledLeavesTheBoardAndTheCount()
+	{
+		StartLevel(Player());
+		Dictionary<BaseItem, ItemCoords> before = Items().ToDictionary(item => item, item => item.Coords);
+
+		foreach (string bonus in new[] { "Tail", "MagicWand", "Tornado", "Hand" })
+		{
+			Play.Run("click " + bonus + "Button");
+			if (bonus == "Hand")
+			{
+				Play.Run("tap 2 4", "frames 2");
+			}
+			Play.Run("click CancelButton");
+			Settle();
+			AssertButtonsBack();
+		}
+		// A cancelled bonus leaves the board free for a move.
+		Play.Run("tap 2 4");
+		Assert.True(((Fish)Board()[2, 4]).SelectionIndicator.activeSelf);
+
+		Assert.Equal(before.Count, Items().Count());
+		Assert.All(before, p => Assert.Same(p.Key, Board()[p.Value.I, p.Value.J]));
+		Assert.All(new[] { BonusTypes.Tail, BonusTypes.MagicWand, BonusTypes.Tornado, BonusTypes.Hand }, b => Assert.Equal(1, UserDataHolder.GetBonus(b)));
+		Assert.Equal(250, UserDataHolder.GetCoins());
+	}
+
+	/// <summary>
+	/// The hoop's tutorial level (season 0 level 9) teaches it for free: the tips step on with the
+	/// pick and the use, and the count stays.
+	/// </summary>
+	[Fact]
+	public void TheHoopTutorialLevelTeachesTheHoopWithoutSpendingOne()
+	{
+		StartLevel(Player(), season: 0, level: 8);
+		Assert.Contains("Tip \"Tap the hoop, then a piece\"", Play.Screen());
+		BaseItem above = Board()[3, 3];
+
+		Play.Run("click TailButton");
+		Assert.Contains("Tip \"Use the hoop to clear one piece\"", Play.Screen());
+		Play.Run("tap 3 4");
+		Settle();
+
+		Assert.Same(above, Board()[3, 4]);
+		Assert.Contains("YourselfText \"Now try it yourself!\"", Play.Screen());
+		Assert.Equal(1, UserDataHolder.GetBonus(BonusTypes.Tail));
+		AssertButtonsBack();
+	}
+
+	// ---- helpers ----
+
+	/// <summary>
+	/// A saved player with one of each bonus and the given coins.
+	/// </summary>
+	private static UserData Player(int coins = 250)
+	{
+		UserData data = new UserData();
+		data.Coins = coins;
+		return data;
+	}
+
+	/// <summary>
+	/// A run with the player saved, the levels replaced by the fixed board, and season 1 level 6
+	/// started as the level start window's Play does.
+	/// </summary>
+	private static void StartLevel(UserData data, string[,] board = null, int others = 0, int season = 1, int level = 5)
+	{
+		string prefs = Path.Combine(Directory.CreateTempSubdirectory("game-test-").FullName, "playerprefs.json");
+		Engine.PlayerPrefsPath = prefs;
+		Engine.Reset();
+		PlayerPrefsSaver.WriteUserData(data);
+		Play.Start(prefs);
+		AppController app = AppController.GetInstance();
+		app.RefreshLevels(Levels(board ?? Filler(), others));
+		app.currentSeason = season;
+		app.currentLevel = level;
+		app.currentLevelVersion = LevelType.Normal;
+		app.StartBattle();
+		for (int i = 0; i < 60 && Application.loadedLevelName != "game"; i++)
+		{
+			Engine.Frame();
+		}
+		Engine.Frames(2);
+		Settle();
+	}
+
+	/// <summary>
+	/// Frames until the board has been still for half a second.
+	/// </summary>
+	private static void Settle()
+	{
+		int quiet = 0;
+		for (int i = 0; i < 1500 && quiet < 15; i++)
+		{
+			Engine.Frame();
+			quiet = !Field().GetInputLockedState() ? quiet + 1 : 0;
+		}
+	}
+
+	private static void AssertButtonsBack()
+	{
+		string screen = Play.Screen();
+		Assert.Contains("TailButton <bonus_1>", screen);
+		Assert.DoesNotContain("CancelButton", screen);
+		Assert.DoesNotContain("BackgroundShadow", screen);
+		Assert.False(Field().GetSelectionModeState());
+	}
+
+	private static int Points()
+	{
+		return Field().TaskController.GetCurrentPoints();
+	}
+
+	private static IEnumerable<BaseItem> Items()
+	{
+		return Board().Cast<BaseItem>().Where(item => item != null);
+	}
+
+	private static BaseItem[] Row(int row)
+	{
+		return Enumerable.Range(0, 8).Select(i => Board()[i, row]).ToArray();
+	}
+
+	private static FieldController Field()
+	{
+		return UnityEngine.Object.FindObjectOfType<FieldController>();
+	}
+
+	private static BaseItem[,] Board()
+	{
+		return BoardView.Items(Field(), "_mainField");
+	}
+
+	/// <summary>
+	/// Fixed tiles with no line: each column takes two of yellow, purple and white by turns, and no
+	/// three neighbouring columns share a colour. The given cells ("C R x") are set: r g b y p w a
+	/// tile of that colour, . a random fish.
+	/// </summary>
+	private static string[,] Filler(params string[] cells)
+	{
+		string[,] board = new string[8, 8];
+		for (int i = 0; i < 8; i++)
+		{
+			for (int j = 0; j < 8; j++)
+			{
+				board[i, j] = "ypwy"[i % 3 + j % 2].ToString();
+			}
+		}
+		foreach (string cell in cells)
+		{
+			string[] p = cell.Split(' ');
+			board[int.Parse(p[0]), int.Parse(p[1])] = p[2];
+		}
+		return board;
+	}
+
+	/// <summary>
+	/// Rows 1-7 hold a green or orange pair in columns 1-2 and 6-7 (by turns), the colour of the
+	/// row below in columns 3 and 5; a red in (3,7), (5,7) and (4,6).
+	/// </summary>
+	private static string[,] DragonBoard()
+	{
+		string[,] board = Filler("3 7 r", "5 7 r", "4 6 r");
+		for (int j = 1; j < 8; j++)
+		{
+			string colour = j % 2 == 1 ? "g" : "b";
+			board[1, j] = board[2, j] = board[6, j] = board[7, j] = colour;
+			board[3, j - 1] = board[5, j - 1] = colour;
+		}
+		return board;
+	}
+
+	/// <summary>
+	/// Two seasons of twelve copies of the level; new fish in red and orange.
+	/// </summary>
+	private static string Levels(string[,] board, int others)
+	{
+		Dictionary<string, string> cells = new Dictionary<string, string>
+		{
+			{ "r", "{\"tile\":\"red\"}" }, { "g", "{\"tile\":\"green\"}" }, { "b", "{\"tile\":\"orange\"}" },
+			{ "y", "{\"tile\":\"yellow\"}" }, { "p", "{\"tile\":\"purple\"}" }, { "w", "{\"tile\":\"blue\"}" }, { ".", "{}" }
+		};
+		StringBuilder items = new StringBuilder("[");
+		for (int j = 0; j < 8; j++)
+		{
+			items.Append(j > 0 ? ",[" : "[");
+			for (int i = 0; i < 8; i++)
+			{
+				items.Append(i > 0 ? "," : "").Append(cells[board[i, j]]);
+			}
+			items.Append("]");
+		}
+		items.Append("]");
+		StringBuilder seasons = new StringBuilder();
+		for (int season = 0; season < 2; season++)
+		{
+			StringBuilder levels = new StringBuilder();
+			for (int level = 0; level < 12; level++)
+			{
+				levels.Append(level > 0 ? "," : "").Append("{\"id\":" + (12 * season + level) + ",\"season\":" + season + ",\"level\":" + level
+					+ ",\"cols\":8,\"rows\":8,\"moves\":20,\"bronze\":100000,\"silver\":200000,\"gold\":300000,\"bossColor\":\"\","
+					+ "\"factor\":{\"red\":1,\"green\":" + others + ",\"orange\":1,\"yellow\":" + others + ",\"purple\":" + others + ",\"blue\":" + others + ",\"rune\":0},"
+					+ "\"factor2\":{},\"target1\":{},\"target2\":{},\"items\":" + items + "}");
+			}
+			seasons.Append(season > 0 ? "," : "").Append("{\"id\":" + season + ",\"coins\":0,\"star\":0,\"is_close\":false,\"levels\":[" + levels + "]}");
+		}
+		return "{\"seasons\":[" + seasons + "]}";
+	}
+}
