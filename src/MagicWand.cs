@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,28 +6,9 @@ using UnityEngine;
 /// The dolphin bonus: the player picks a piece, the dolphin swims along that piece's row from
 /// left to right and hits every piece of the row as it passes.
 /// </summary>
-public class MagicWand : MonoBehaviour
+public class MagicWand : SelectionBonus
 {
 	private const float CELL = 64f;
-	private const float SPEED = 1125f;
-
-	public FieldController FieldController;
-	// The swimming dolphin; shown only while it swims.
-	public GameObject Graphics;
-
-	private Action _onEnd;
-	private Action _onConsume;
-
-	public void Use(Action onEnd, Action onConsume)
-	{
-		_onEnd = onEnd;
-		_onConsume = onConsume;
-
-		SelectionFilter filter = new SelectionFilter();
-		filter.IncludeBlock = true;
-		filter.IncludeSuperLong = true;
-		FieldController.PrepareSelectionMode(OnItemSelected, filter);
-	}
 
 	/// <summary>
 	/// Called by the destroyer when every piece of the row has been hit and its damage played out.
@@ -39,18 +19,8 @@ public class MagicWand : MonoBehaviour
 		_onEnd();
 	}
 
-	/// <summary>
-	/// A null item means the selection was cancelled; nothing is charged then.
-	/// </summary>
-	private void OnItemSelected(SelectableItem item)
+	protected override void OnTargetSelected(SelectableItem item)
 	{
-		if (item == null)
-		{
-			_onEnd();
-			return;
-		}
-
-		_onConsume();
 		List<BaseItem> items = FieldController.UseMagicWand(item.Coords, this);
 		StartCoroutine(Swim(item.transform.parent, item.Coords.J, items));
 	}

@@ -1,32 +1,12 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
 /// <summary>
 /// The hoop bonus: the player picks a piece, the hoop flies to it and destroys that one piece.
 /// </summary>
-public class Tail : MonoBehaviour
+public class Tail : SelectionBonus
 {
-	private const float SPEED = 1125f;
-
-	public FieldController FieldController;
-	// The flying hoop; shown only during the flight.
-	public GameObject Graphics;
-
-	private Action _onEnd;
-	private Action _onConsume;
 	private SelectableItem _target;
-
-	public void Use(Action onEnd, Action onConsume)
-	{
-		_onEnd = onEnd;
-		_onConsume = onConsume;
-
-		SelectionFilter filter = new SelectionFilter();
-		filter.IncludeBlock = true;
-		filter.IncludeSuperLong = true;
-		FieldController.PrepareSelectionMode(OnItemSelected, filter);
-	}
 
 	/// <summary>
 	/// Called by the destroyer when the piece's damage has played out.
@@ -37,18 +17,8 @@ public class Tail : MonoBehaviour
 		_onEnd();
 	}
 
-	/// <summary>
-	/// A null item means the selection was cancelled; nothing is charged then.
-	/// </summary>
-	private void OnItemSelected(SelectableItem item)
+	protected override void OnTargetSelected(SelectableItem item)
 	{
-		if (item == null)
-		{
-			_onEnd();
-			return;
-		}
-
-		_onConsume();
 		_target = item;
 		FieldController.PrepareHoop(item, this);
 		StartCoroutine(FlyToTarget());

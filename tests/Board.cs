@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,34 @@ using Xunit;
 /// </summary>
 public static class Board
 {
+	/// <summary>
+	/// A fresh run (with the given PlayerPrefs file, if any), the given levels in place of the
+	/// bundled ones, and the level started as the level start window's Play does (a life taken, the
+	/// game scene loaded).
+	/// </summary>
+	public static void StartLevel(int season, int level, string levels = null, bool settle = true, string prefs = null)
+	{
+		Play.Start(prefs);
+		AppController app = AppController.GetInstance();
+		if (levels != null)
+		{
+			app.RefreshLevels(levels);
+		}
+		app.currentSeason = season;
+		app.currentLevel = level;
+		app.currentLevelVersion = LevelType.Normal;
+		app.StartBattle();
+		for (int i = 0; i < 60 && Application.loadedLevelName != "game"; i++)
+		{
+			Engine.Frame();
+		}
+		Engine.Frames(2);
+		if (settle)
+		{
+			Settle();
+		}
+	}
+
 	/// <summary>
 	/// Frames until the board has been still for half a second.
 	/// </summary>
@@ -155,5 +184,71 @@ public static class Board
 			}
 		}
 		return run;
+	}
+
+	// ---- level files ----
+
+	/// <summary>
+	/// A board of fixed tiles with no line: each column takes two of yellow, purple and white by
+	/// turns, and no three neighbouring columns share a colour, so falls never line them up. The
+	/// given cells ("C R x") are set: r g b y p w a tile of that colour (b is the file's "orange"),
+	/// u a rune, B an orange stone, . a random fish.
+	/// </summary>
+	public static string[,] Filler(params string[] cells)
+	{
+		string[,] board = new string[8, 8];
+		for (int i = 0; i < 8; i++)
+		{
+			for (int j = 0; j < 8; j++)
+			{
+				board[i, j] = "ypwy"[i % 3 + j % 2].ToString();
+			}
+		}
+		foreach (string cell in cells)
+		{
+			string[] p = cell.Split(' ');
+			board[int.Parse(p[0]), int.Parse(p[1])] = p[2];
+		}
+		return board;
+	}
+
+	/// <summary>
+	/// Seasons of twelve copies of the level (formats.md §2). New fish come in red and orange,
+	/// colours the filler does not use; with others, in every colour.
+	/// </summary>
+	public static string Levels(string[,] board, string target = "{}", int moves = 20, int bronze = 100000, int others = 0, int seasons = 1)
+	{
+		Dictionary<string, string> cells = new Dictionary<string, string>
+		{
+			{ "r", "{\"tile\":\"red\"}" }, { "g", "{\"tile\":\"green\"}" }, { "b", "{\"tile\":\"orange\"}" },
+			{ "y", "{\"tile\":\"yellow\"}" }, { "p", "{\"tile\":\"purple\"}" }, { "w", "{\"tile\":\"blue\"}" },
+			{ "u", "{\"rune\":true}" }, { "B", "{\"cstone\":true,\"color\":\"orange\"}" }, { ".", "{}" }
+		};
+		StringBuilder items = new StringBuilder("[");
+		for (int j = 0; j < 8; j++)
+		{
+			items.Append(j > 0 ? ",[" : "[");
+			for (int i = 0; i < 8; i++)
+			{
+				items.Append(i > 0 ? "," : "").Append(cells[board[i, j]]);
+			}
+			items.Append("]");
+		}
+		items.Append("]");
+		StringBuilder file = new StringBuilder();
+		for (int season = 0; season < seasons; season++)
+		{
+			StringBuilder levels = new StringBuilder();
+			for (int level = 0; level < 12; level++)
+			{
+				levels.Append(level > 0 ? "," : "").Append("{\"id\":" + (12 * season + level) + ",\"season\":" + season + ",\"level\":" + level
+					+ ",\"cols\":8,\"rows\":8,\"moves\":" + moves + ",\"bronze\":" + bronze + ",\"silver\":" + (2 * bronze)
+					+ ",\"gold\":" + (3 * bronze) + ",\"bossColor\":\"\","
+					+ "\"factor\":{\"red\":1,\"green\":" + others + ",\"orange\":1,\"yellow\":" + others + ",\"purple\":" + others + ",\"blue\":" + others + ",\"rune\":0},"
+					+ "\"factor2\":{},\"target1\":" + target + ",\"target2\":{},\"items\":" + items + "}");
+			}
+			file.Append(season > 0 ? "," : "").Append("{\"id\":" + season + ",\"coins\":0,\"star\":0,\"is_close\":false,\"levels\":[" + levels + "]}");
+		}
+		return "{\"seasons\":[" + file + "]}";
 	}
 }

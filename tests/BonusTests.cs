@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using UnityEngine;
 using Xunit;
+using static Board;
 
 /// <summary>
 /// The bonuses in a level (jobs J15, J22): each bonus button clicked and the board tapped as a
@@ -19,7 +18,7 @@ public class BonusTests
 	public void TheHoopDestroysThePickedFishAndTheColumnFalls()
 	{
 		StartLevel(Player());
-		BaseItem above = Board()[3, 3];
+		BaseItem above = Items()[3, 3];
 		int points = Points();
 
 		Play.Run("click TailButton");
@@ -27,7 +26,7 @@ public class BonusTests
 		Play.Run("tap 3 4");
 		Settle();
 
-		Assert.Same(above, Board()[3, 4]);
+		Assert.Same(above, Items()[3, 4]);
 		Assert.True(Points() > points);
 		Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.Tail));
 		Assert.Equal(0, PlayerPrefsSaver.ReadUserData().Hoops);
@@ -55,16 +54,16 @@ public class BonusTests
 	public void TheHandSwapsTwoFarFishAndPlacesBoth()
 	{
 		StartLevel(Player());
-		BaseItem grabbed = Board()[2, 4];
-		BaseItem second = Board()[6, 1];
+		BaseItem grabbed = Items()[2, 4];
+		BaseItem second = Items()[6, 1];
 
 		Play.Run("click HandButton", "tap 2 4");
 		Assert.True(((Fish)grabbed).SelectionIndicator.activeSelf);
 		Play.Run("tap 6 1");
 		Settle();
 
-		Assert.Same(grabbed, Board()[6, 1]);
-		Assert.Same(second, Board()[2, 4]);
+		Assert.Same(grabbed, Items()[6, 1]);
+		Assert.Same(second, Items()[2, 4]);
 		Assert.Equal(new Vector3(6 * 64, -1 * 64, 0), grabbed.transform.localPosition);
 		Assert.Equal(new Vector3(2 * 64, -4 * 64, 0), second.transform.localPosition);
 		Assert.False(((Fish)grabbed).SelectionIndicator.activeSelf);
@@ -78,7 +77,7 @@ public class BonusTests
 	public void TheTornadoSpinsAndShufflesTheBoard()
 	{
 		StartLevel(Player());
-		Dictionary<BaseItem, ItemCoords> before = Items().ToDictionary(item => item, item => item.Coords);
+		Dictionary<BaseItem, ItemCoords> before = Pieces().ToDictionary(item => item, item => item.Coords);
 
 		Play.Run("click TornadoButton", "tap 0 0");
 		Assert.Contains("TornadoGraphics <tornado>", Play.Screen());
@@ -119,7 +118,7 @@ public class BonusTests
 		HashSet<BaseItem> hit = new HashSet<BaseItem>();
 		for (int i = 0; i < 300 && destroyer.IsAnimated(); i++)
 		{
-			hit.UnionWith(Items().OfType<Fish>().Where(f => !f.MainSprite.renderer.enabled));
+			hit.UnionWith(Pieces().OfType<Fish>().Where(f => !f.MainSprite.renderer.enabled));
 			Engine.Frame();
 		}
 		Settle();
@@ -148,10 +147,10 @@ public class BonusTests
 		Assert.Contains("TailQuantity \"3\"", Play.Screen());
 		Play.Run("click RewardTakeButton", "frames 5");
 
-		BaseItem above = Board()[3, 3];
+		BaseItem above = Items()[3, 3];
 		Play.Run("click TailButton", "tap 3 4");
 		Settle();
-		Assert.Same(above, Board()[3, 4]);
+		Assert.Same(above, Items()[3, 4]);
 		Assert.Equal(2, UserDataHolder.GetBonus(BonusTypes.Tail));
 		Assert.Equal(100, UserDataHolder.GetCoins());
 		Assert.Equal(2, PlayerPrefsSaver.ReadUserData().Hoops);
@@ -176,7 +175,7 @@ public class BonusTests
 	public void ABonusStartedAndCancelledLeavesTheBoardAndTheCount()
 	{
 		StartLevel(Player());
-		Dictionary<BaseItem, ItemCoords> before = Items().ToDictionary(item => item, item => item.Coords);
+		Dictionary<BaseItem, ItemCoords> before = Pieces().ToDictionary(item => item, item => item.Coords);
 
 		foreach (string bonus in new[] { "Tail", "MagicWand", "Tornado", "Hand" })
 		{
@@ -191,10 +190,10 @@ public class BonusTests
 		}
 		// A cancelled bonus leaves the board free for a move.
 		Play.Run("tap 2 4");
-		Assert.True(((Fish)Board()[2, 4]).SelectionIndicator.activeSelf);
+		Assert.True(((Fish)Items()[2, 4]).SelectionIndicator.activeSelf);
 
-		Assert.Equal(before.Count, Items().Count());
-		Assert.All(before, p => Assert.Same(p.Key, Board()[p.Value.I, p.Value.J]));
+		Assert.Equal(before.Count, Pieces().Count());
+		Assert.All(before, p => Assert.Same(p.Key, Items()[p.Value.I, p.Value.J]));
 		Assert.All(new[] { BonusTypes.Tail, BonusTypes.MagicWand, BonusTypes.Tornado, BonusTypes.Hand }, b => Assert.Equal(1, UserDataHolder.GetBonus(b)));
 		Assert.Equal(250, UserDataHolder.GetCoins());
 	}
@@ -208,14 +207,14 @@ public class BonusTests
 	{
 		StartLevel(Player(), season: 0, level: 8);
 		Assert.Contains("Tip \"Tap the hoop, then a piece\"", Play.Screen());
-		BaseItem above = Board()[3, 3];
+		BaseItem above = Items()[3, 3];
 
 		Play.Run("click TailButton");
 		Assert.Contains("Tip \"Use the hoop to clear one piece\"", Play.Screen());
 		Play.Run("tap 3 4");
 		Settle();
 
-		Assert.Same(above, Board()[3, 4]);
+		Assert.Same(above, Items()[3, 4]);
 		Assert.Contains("YourselfText \"Now try it yourself!\"", Play.Screen());
 		Assert.Equal(1, UserDataHolder.GetBonus(BonusTypes.Tail));
 		AssertButtonsBack();
@@ -228,47 +227,18 @@ public class BonusTests
 	/// </summary>
 	private static UserData Player(int coins = 250)
 	{
-		UserData data = new UserData();
+		UserData data = Play.Player();
 		data.Coins = coins;
 		return data;
 	}
 
 	/// <summary>
-	/// A run with the player saved, the levels replaced by the fixed board, and season 1 level 6
-	/// started as the level start window's Play does.
+	/// A run with the player saved, the levels replaced by two seasons of the fixed board, and
+	/// season 1 level 6 started as the level start window's Play does.
 	/// </summary>
 	private static void StartLevel(UserData data, string[,] board = null, int others = 0, int season = 1, int level = 5)
 	{
-		string prefs = Path.Combine(Directory.CreateTempSubdirectory("game-test-").FullName, "playerprefs.json");
-		Engine.PlayerPrefsPath = prefs;
-		Engine.Reset();
-		PlayerPrefsSaver.WriteUserData(data);
-		Play.Start(prefs);
-		AppController app = AppController.GetInstance();
-		app.RefreshLevels(Levels(board ?? Filler(), others));
-		app.currentSeason = season;
-		app.currentLevel = level;
-		app.currentLevelVersion = LevelType.Normal;
-		app.StartBattle();
-		for (int i = 0; i < 60 && Application.loadedLevelName != "game"; i++)
-		{
-			Engine.Frame();
-		}
-		Engine.Frames(2);
-		Settle();
-	}
-
-	/// <summary>
-	/// Frames until the board has been still for half a second.
-	/// </summary>
-	private static void Settle()
-	{
-		int quiet = 0;
-		for (int i = 0; i < 1500 && quiet < 15; i++)
-		{
-			Engine.Frame();
-			quiet = !Field().GetInputLockedState() ? quiet + 1 : 0;
-		}
+		Board.StartLevel(season, level, Levels(board ?? Filler(), others: others, seasons: 2), prefs: Play.Save(data));
 	}
 
 	private static void AssertButtonsBack()
@@ -285,47 +255,14 @@ public class BonusTests
 		return Field().TaskController.GetCurrentPoints();
 	}
 
-	private static IEnumerable<BaseItem> Items()
+	private static IEnumerable<BaseItem> Pieces()
 	{
-		return Board().Cast<BaseItem>().Where(item => item != null);
+		return Items().Cast<BaseItem>().Where(item => item != null);
 	}
 
 	private static BaseItem[] Row(int row)
 	{
-		return Enumerable.Range(0, 8).Select(i => Board()[i, row]).ToArray();
-	}
-
-	private static FieldController Field()
-	{
-		return UnityEngine.Object.FindObjectOfType<FieldController>();
-	}
-
-	private static BaseItem[,] Board()
-	{
-		return BoardView.Items(Field(), "_mainField");
-	}
-
-	/// <summary>
-	/// Fixed tiles with no line: each column takes two of yellow, purple and white by turns, and no
-	/// three neighbouring columns share a colour. The given cells ("C R x") are set: r g b y p w a
-	/// tile of that colour, . a random fish.
-	/// </summary>
-	private static string[,] Filler(params string[] cells)
-	{
-		string[,] board = new string[8, 8];
-		for (int i = 0; i < 8; i++)
-		{
-			for (int j = 0; j < 8; j++)
-			{
-				board[i, j] = "ypwy"[i % 3 + j % 2].ToString();
-			}
-		}
-		foreach (string cell in cells)
-		{
-			string[] p = cell.Split(' ');
-			board[int.Parse(p[0]), int.Parse(p[1])] = p[2];
-		}
-		return board;
+		return Enumerable.Range(0, 8).Select(i => Items()[i, row]).ToArray();
 	}
 
 	/// <summary>
@@ -342,42 +279,5 @@ public class BonusTests
 			board[3, j - 1] = board[5, j - 1] = colour;
 		}
 		return board;
-	}
-
-	/// <summary>
-	/// Two seasons of twelve copies of the level; new fish in red and orange.
-	/// </summary>
-	private static string Levels(string[,] board, int others)
-	{
-		Dictionary<string, string> cells = new Dictionary<string, string>
-		{
-			{ "r", "{\"tile\":\"red\"}" }, { "g", "{\"tile\":\"green\"}" }, { "b", "{\"tile\":\"orange\"}" },
-			{ "y", "{\"tile\":\"yellow\"}" }, { "p", "{\"tile\":\"purple\"}" }, { "w", "{\"tile\":\"blue\"}" }, { ".", "{}" }
-		};
-		StringBuilder items = new StringBuilder("[");
-		for (int j = 0; j < 8; j++)
-		{
-			items.Append(j > 0 ? ",[" : "[");
-			for (int i = 0; i < 8; i++)
-			{
-				items.Append(i > 0 ? "," : "").Append(cells[board[i, j]]);
-			}
-			items.Append("]");
-		}
-		items.Append("]");
-		StringBuilder seasons = new StringBuilder();
-		for (int season = 0; season < 2; season++)
-		{
-			StringBuilder levels = new StringBuilder();
-			for (int level = 0; level < 12; level++)
-			{
-				levels.Append(level > 0 ? "," : "").Append("{\"id\":" + (12 * season + level) + ",\"season\":" + season + ",\"level\":" + level
-					+ ",\"cols\":8,\"rows\":8,\"moves\":20,\"bronze\":100000,\"silver\":200000,\"gold\":300000,\"bossColor\":\"\","
-					+ "\"factor\":{\"red\":1,\"green\":" + others + ",\"orange\":1,\"yellow\":" + others + ",\"purple\":" + others + ",\"blue\":" + others + ",\"rune\":0},"
-					+ "\"factor2\":{},\"target1\":{},\"target2\":{},\"items\":" + items + "}");
-			}
-			seasons.Append(season > 0 ? "," : "").Append("{\"id\":" + season + ",\"coins\":0,\"star\":0,\"is_close\":false,\"levels\":[" + levels + "]}");
-		}
-		return "{\"seasons\":[" + seasons + "]}";
 	}
 }
