@@ -5,9 +5,9 @@ using UnityEngine;
 /// are the season's levels (index = level), BonusButtons its bonus levels (index = bonus level);
 /// each checkpoint's object carries the tk2dUIItem that is clicked. It lays them out from the
 /// player's progress, scrolls the map to the checkpoint in play, puts the mermaid on the next
-/// level to play, changes season on a swipe or the arrow buttons, and opens the level start
-/// window for a clicked checkpoint (the buy-lives window when no life is left) and the mail window
-/// for the mail button.
+/// level to play, changes season on a swipe or the arrow buttons (offering to open a closed season
+/// past the last won level), and opens the level start window for a clicked checkpoint (the
+/// buy-lives window when no life is left) and the mail window for the mail button.
 /// </summary>
 public class MapGUIController : MonoBehaviour
 {
@@ -110,7 +110,23 @@ public class MapGUIController : MonoBehaviour
 		{
 			_season++;
 			OnSeasonChanged();
+			// Past the last won level the next season is opened here, for stars or coins.
+			if (!UserDataHolder.IsSeasonOpened(_season) && UserDataHolder.IsLevelPassed(_season - 1, Constants.MAX_LEVEL_IN_SEASON - 1, LevelType.Normal))
+			{
+				GoodiesClosedSeasonWindow window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.ClosedSeason) as GoodiesClosedSeasonWindow;
+				window.Init(_season);
+				window.OnWindowClosed += OnClosedSeasonWindowClosed;
+			}
 		}
+	}
+
+	/// <summary>
+	/// An opened season shows its first level in play.
+	/// </summary>
+	private void OnClosedSeasonWindowClosed()
+	{
+		_openedLevel = UserDataHolder.GetOpenedLevel();
+		ShowSeason();
 	}
 
 	public void DecreaseSeason(tk2dUIItem item)

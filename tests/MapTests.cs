@@ -197,6 +197,35 @@ public class MapTests
 		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.Mail));
 	}
 
+	[Fact]
+	public void PastTheLastWonLevelTheNextSeasonOpensForCoinsOrForStars()
+	{
+		UserData data = Won(12, Play.Player());
+		for (int i = 0; i < 12; i++)
+		{
+			data.Seasons[0].Levels[i].Stars = 1;
+		}
+		data.Coins = 500;
+		OpenMap(data);
+		WindowsController windows = AppController.GetInstance().WindowsController;
+		Play.Run("click NextSeasonButton");
+		Assert.True(windows.HasActiveWindow(WindowType.ClosedSeason));
+		Assert.Equal(("12/24", "400"), (Text("ClosedSeasonStars"), Text("ClosedSeasonPrice")));
+		Assert.Null(Find("ClosedSeasonStarsButton"));
+
+		Play.Run("click ClosedSeasonBuyButton", "wait 1.1");
+		Assert.Equal(0, windows.WindowsCount());
+		Assert.Equal("13", Text("Level1/Number"));
+		Assert.Equal(("checkPoint", "checkPoint_disabled"), (Sprite("Level1"), Sprite("Level2")));
+		Assert.Equal((true, 100), (UserDataHolder.IsSeasonOpened(1), UserDataHolder.GetCoins()));
+
+		// 24 stars open it for nothing.
+		OpenMap(Won(12, Play.Player()));
+		Play.Run("click NextSeasonButton", "click ClosedSeasonStarsButton", "wait 1.1");
+		Assert.Equal(("13", "checkPoint"), (Text("Level1/Number"), Sprite("Level1")));
+		Assert.Equal((true, 250), (UserDataHolder.IsSeasonOpened(1), UserDataHolder.GetCoins()));
+	}
+
 	private static UserData Won(int levels, UserData data)
 	{
 		for (int i = 0; i < levels; i++)

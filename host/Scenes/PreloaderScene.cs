@@ -92,7 +92,7 @@ public static class PreloaderScene
 			WindowType.BadSocialNetworkWindow, WindowType.Comics, WindowType.CoinsFromFriends,
 			WindowType.Ad, WindowType.ExitGame, WindowType.Settings, WindowType.Help, WindowType.Mail,
 			WindowType.WinLevel, WindowType.EndMoves, WindowType.LooseLevel, WindowType.OpenSeason,
-			WindowType.Seashell, WindowType.Treasure
+			WindowType.Seashell, WindowType.Treasure, WindowType.ClosedSeason
 		};
 		windows.Windows = new WindowInfo[types.Length];
 		for (int i = 0; i < types.Length; i++)
