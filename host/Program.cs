@@ -117,13 +117,13 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// `type NAME TEXT`: the InputField on the active object so named gets the text (raising its
+	/// `type NAME TEXT`: the InputField on the newest active object so named gets the text (raising its
 	/// value-change event) and then its end-edit event, as when the player finishes typing.
 	/// </summary>
 	private static void TypeText(string rest)
 	{
 		string[] words = rest.Split(' ', 2);
-		GameObject go = FindActive(words[0]);
+		GameObject go = Engine.FindActive(words[0]);
 		InputField field = go != null ? go.GetComponent<InputField>() : null;
 		if (field == null)
 		{
@@ -132,35 +132,6 @@ public static partial class Program
 		}
 		field.text = words.Length > 1 ? words[1] : "";
 		field.onEndEdit.Invoke(field.text);
-	}
-
-	/// <summary>
-	/// The active object so named; among several, the last in depth-first order.
-	/// </summary>
-	private static GameObject FindActive(string name)
-	{
-		GameObject found = null;
-		foreach (GameObject root in Engine.RootObjects())
-		{
-			FindActive(root.transform, name, ref found);
-		}
-		return found;
-	}
-
-	private static void FindActive(Transform t, string name, ref GameObject found)
-	{
-		if (!t.gameObject.activeSelf)
-		{
-			return;
-		}
-		if (t.name == name)
-		{
-			found = t.gameObject;
-		}
-		for (int i = 0; i < t.childCount; i++)
-		{
-			FindActive(t.GetChild(i), name, ref found);
-		}
 	}
 
 	/// <summary>

@@ -12,7 +12,6 @@ using ZenviFen;
 /// </summary>
 public class ActionsController : MonoBehaviour
 {
-	private const string TIME_PATTERN = "yyyy.MM.dd HH:mm:ss";
 	private const int SHOW_INTERVAL_MINUTES = 1440;
 
 	private ActionsDataModel _data;
@@ -42,7 +41,7 @@ public class ActionsController : MonoBehaviour
 		ActionType type = _prepared[0];
 		_prepared.Clear();
 
-		_data.SetLastShowTime(type, DateTime.Now.ToString(TIME_PATTERN));
+		_data.SetLastShowTime(type, DateTime.Now.ToString(UserData.TIME_PATTERN));
 		PlayerPrefsSaver.WriteActionsData(_data);
 
 		return type;
@@ -91,7 +90,7 @@ public class ActionsController : MonoBehaviour
 			return true;
 		}
 
-		DateTime lastShow = DateTime.ParseExact(lastShowTime, TIME_PATTERN, CultureInfo.InvariantCulture);
+		DateTime lastShow = DateTime.ParseExact(lastShowTime, UserData.TIME_PATTERN, CultureInfo.InvariantCulture);
 		return (DateTime.Now - lastShow).TotalMinutes >= SHOW_INTERVAL_MINUTES;
 	}
 }

@@ -31,7 +31,7 @@ public static class AdHelper
 		}
 	}
 
-	public static void ShowNoVideoMessage()
+	private static void ShowNoVideoMessage()
 	{
 		GoodiesInfoWindow window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Info) as GoodiesInfoWindow;
 		window.Init(LangElement.NoVideoHeader, LangElement.NoVideoMessage, null);

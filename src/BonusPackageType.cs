@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The bonus packages sold for coins, two for each bonus; they mirror TransactionItem.Package1..8.
 /// </summary>

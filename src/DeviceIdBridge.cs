@@ -3,26 +3,22 @@ using UnityEngine;
 
 /// <summary>
 /// The device's ids for analytics and the app-info window: the Android id and the vendor or
-/// advertising id (idfv on iOS, gadid on Android), both taken from SystemInfo.
+/// advertising id (idfv on iOS, gadid on Android), both SystemInfo's device id here.
 /// </summary>
 public class DeviceIdBridge : MonoBehaviour
 {
-	private string _androidId;
-	private string _idfvGadid;
-
+	// The ids need no native plug-in to start.
 	public void Init()
 	{
-		_androidId = SystemInfo.deviceUniqueIdentifier;
-		_idfvGadid = SystemInfo.deviceUniqueIdentifier;
 	}
 
 	public string GetAndroidID()
 	{
-		return _androidId;
+		return SystemInfo.deviceUniqueIdentifier;
 	}
 
 	public void Getidfv_gadid(Action<string> callback)
 	{
-		callback(_idfvGadid);
+		callback(SystemInfo.deviceUniqueIdentifier);
 	}
 }

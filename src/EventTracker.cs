@@ -19,7 +19,6 @@ using UnityEngine;
 public class EventTracker : IConfigurable
 {
 	private const string EVENT_TIME_KEY = "event_time";
-	private const string TIME_FORMAT = "yyyy.MM.dd HH:mm:ss";
 	private const string PUMP_NAME = "EventTracker";
 
 	private static EventTracker _instance;
@@ -83,7 +82,7 @@ public class EventTracker : IConfigurable
 		JSON ev = new JSON(json);
 		if (!ev.fields.ContainsKey(EVENT_TIME_KEY))
 		{
-			ev.fields.Add(EVENT_TIME_KEY, DateTime.Now.ToString(TIME_FORMAT));
+			ev.fields.Add(EVENT_TIME_KEY, DateTime.Now.ToString(UserData.TIME_PATTERN));
 		}
 		return ev.serialized;
 	}

@@ -4,7 +4,7 @@ using System;
 /// Refills lives to the maximum for coins (Constants.LIVES_PRICE). With too few coins the bank
 /// opens on top and this window stays. Opened with Init from the level's store, or bare from the
 /// lives panel; the reason then follows from the lives left. Short of lives, the day's free life
-/// is offered for a rewarded video (WatchButton).
+/// is offered for a rewarded video (WatchButton). AskButton asks all the in-app friends for lives.
 /// </summary>
 public class GoodiesBuyLivesWindow : BaseWindow
 {
@@ -14,6 +14,7 @@ public class GoodiesBuyLivesWindow : BaseWindow
 	public tk2dUIItem BuyButton;
 	public tk2dUIItem exitButton;
 	public tk2dUIItem WatchButton;
+	public tk2dUIItem AskButton;
 
 	private BuyLivesReason _reason;
 
@@ -36,6 +37,7 @@ public class GoodiesBuyLivesWindow : BaseWindow
 		BuyButton.OnClickUIItem += new Action<tk2dUIItem>(OnBuyClick);
 		exitButton.OnClickUIItem += new Action<tk2dUIItem>(OnExitClick);
 		WatchButton.OnClickUIItem += new Action<tk2dUIItem>(OnWatchClick);
+		AskButton.OnClickUIItem += new Action<tk2dUIItem>(OnAskClick);
 		// Also redrawn when the bank on top closes.
 		RefreshWindow();
 	}
@@ -45,6 +47,7 @@ public class GoodiesBuyLivesWindow : BaseWindow
 		BuyButton.OnClickUIItem -= new Action<tk2dUIItem>(OnBuyClick);
 		exitButton.OnClickUIItem -= new Action<tk2dUIItem>(OnExitClick);
 		WatchButton.OnClickUIItem -= new Action<tk2dUIItem>(OnWatchClick);
+		AskButton.OnClickUIItem -= new Action<tk2dUIItem>(OnAskClick);
 	}
 
 	private void RefreshWindow()
@@ -82,6 +85,20 @@ public class GoodiesBuyLivesWindow : BaseWindow
 	{
 		UserDataHolder.videoResult = VideoResultAction.FreeLifes;
 		AdHelper.ShowAd();
+		OnWindowClose();
+	}
+
+	/// <summary>
+	/// No friend picker exists for lives; the request goes to every in-app friend.
+	/// </summary>
+	private void OnAskClick(tk2dUIItem obj)
+	{
+		SocialWorker worker = AppController.GetInstance().SocialWorker;
+		InviteData data = new InviteData();
+		data.UserIds = worker.GetAppFriends().ConvertAll(friend => friend.Uid).ToArray();
+		data.Title = LangManager.GetText(LangElement.BuyLivesWindowFriendButton);
+		data.Message = LangManager.GetText(LangElement.LivesFriendNotificaionMessage);
+		worker.SendLiveRequest(data);
 		OnWindowClose();
 	}
 

@@ -48,19 +48,15 @@ public class GoodiesCoinsFromFriendsWindow : FriendsListWindow
 		{
 			return;
 		}
-		_sending = true;
-		InviteData data = new InviteData();
-		data.UserIds = new List<string>(_selected).ToArray();
-		data.Title = LangManager.GetText(LangElement.CoinsFromFriendsTitle);
-		data.Message = LangManager.GetText(LangElement.CoinsFriendNotificationMessage);
+		FillData(LangElement.CoinsFromFriendsTitle, LangElement.CoinsFriendNotificationMessage);
 		SocialWorker worker = AppController.GetInstance().SocialWorker;
 		worker.OnGetCoinsFromFriendFinished += OnAsked;
-		worker.GetCoinsFromFriends(data);
+		worker.GetCoinsFromFriends(_data);
 	}
 
 	private void OnAsked(bool success, InviteData data)
 	{
 		AppController.GetInstance().SocialWorker.OnGetCoinsFromFriendFinished -= OnAsked;
-		OnWindowClose();
+		Finish(success);
 	}
 }

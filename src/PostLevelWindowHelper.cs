@@ -5,19 +5,24 @@ using UnityEngine;
 /// Opens the windows that end a level and carries out the player's choice: the win window (with
 /// the treasure, conch and new-island windows over it), the out-of-moves offer and the lose
 /// window. Those views have no classes of their own; their buttons are tk2dUIItems found by
-/// object name: win "Next", "Replay", "AnotherMode", "Close"; out of moves "Buy", "Close"; lose
-/// "Replay", "Close"; the win window shows the score in a TextMeshController named "Points".
+/// object name: win "Next", "Replay", "AnotherMode", "Close"; out of moves "Buy", "AskFriends"
+/// (the moves-from-friends window), "Close"; lose "Replay", "Close"; the win window shows the
+/// score in a TextMeshController named "Points" and offers "Share", posting the win to the wall
+/// while its ShareIndication shows progress and result.
 /// </summary>
-public class PostLevelWindowHelper : MonoBehaviour
+public class PostLevelWindowHelper : MonoBehaviour, IShareReciever
 {
 	private const string NEXT_BUTTON = "Next";
 	private const string REPLAY_BUTTON = "Replay";
 	private const string MODE_BUTTON = "AnotherMode";
 	private const string CLOSE_BUTTON = "Close";
 	private const string BUY_BUTTON = "Buy";
+	private const string ASK_BUTTON = "AskFriends";
 	private const string POINTS_TEXT = "Points";
+	private const string SHARE_BUTTON = "Share";
 
 	private EndBattleResult _winResult;
+	private ShareIndication _share;
 	private BaseWindow _endMovesWindow;
 	private Action<bool> _onMovesPurchased;
 
@@ -46,6 +51,9 @@ public class PostLevelWindowHelper : MonoBehaviour
 		OnClick(window, REPLAY_BUTTON, () => OnVictoryWindowResult(VictoryWindowResult.Replay));
 		OnClick(window, MODE_BUTTON, () => OnVictoryWindowResult(VictoryWindowResult.AnoterMode));
 		OnClick(window, CLOSE_BUTTON, () => OnVictoryWindowResult(VictoryWindowResult.Close));
+		_share = window.GetComponent<ShareIndication>();
+		_share.Init(this);
+		OnClick(window, SHARE_BUTTON, OnShareClick);
 
 		// Stacked over the win window: the last opened shows first, and closing each one shows the
 		// one below, down to the win window.
@@ -64,6 +72,28 @@ public class PostLevelWindowHelper : MonoBehaviour
 	}
 
 	/// <summary>
+	/// PostWall logs in first if needed; code 10 is success.
+	/// </summary>
+	private void OnShareClick()
+	{
+		LevelEndData level = _winResult.levelWinData;
+		PostWallData post = new PostWallData();
+		post.Message = string.Format(LangManager.GetText(LangElement.LevelWinPostMessagePattern), level.Season * 12 + level.LevelNumber + 1);
+		post.Link = Constants.APP_LINK_FB;
+		post.PictureUrl = PostWallPictures.GetPictureUrl(LangElement.ShareLevelText);
+		_share.StartShare();
+		AppController.GetInstance().SocialWorker.PostWall(post, response => _share.OnShareFinished(response.Code == 10));
+	}
+
+	/// <summary>
+	/// After the success blink the buttons come back (after a failure the indication does that).
+	/// </summary>
+	public void OnShareEnds()
+	{
+		_share.Controlls.SetActive(true);
+	}
+
+	/// <summary>
 	/// Buying 5 moves answers true; so does a watched video (3 moves), offered in the ad window on
 	/// top when the player has failed this level often enough. Giving up answers false, and the
 	/// lose window follows.
@@ -75,6 +105,7 @@ public class PostLevelWindowHelper : MonoBehaviour
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		_endMovesWindow = windows.ShowWindow(WindowType.EndMoves);
 		OnClick(_endMovesWindow, BUY_BUTTON, OnBuyMovesClick);
+		OnClick(_endMovesWindow, ASK_BUTTON, () => AppController.GetInstance().SocialWorker.ShowAppRequestWindow());
 		OnClick(_endMovesWindow, CLOSE_BUTTON, OnGiveUpClick);
 
 		if (UserDataHolder.MovesForVideoAvailable())

@@ -10,8 +10,6 @@ using ViralDataModel;
 /// </summary>
 public static class ViralController
 {
-	private const string TIME_FORMAT = "yyyy.MM.dd HH:mm:ss";
-
 	private static ViralData _data = new ViralData();
 
 	public static void Init()
@@ -81,7 +79,7 @@ public static class ViralController
 	public static void ReportAskLives()
 	{
 		_data.AskLivesCount++;
-		_data.LastAskLivesTime = DateTime.Now.ToString(TIME_FORMAT);
+		_data.LastAskLivesTime = DateTime.Now.ToString(UserData.TIME_PATTERN);
 		Write();
 	}
 
@@ -129,7 +127,7 @@ public static class ViralController
 			_data.FriendsWithCoin.Remove(id);
 		}
 		_data.CoinsRequestsCount += friendIds.Length;
-		_data.LastCoinsRequestTime = DateTime.Now.ToString(TIME_FORMAT);
+		_data.LastCoinsRequestTime = DateTime.Now.ToString(UserData.TIME_PATTERN);
 		Write();
 	}
 
@@ -159,7 +157,7 @@ public static class ViralController
 		int removed = _data.Messages.RemoveAll((MailPrize message) =>
 		{
 			DateTime sent;
-			return DateTime.TryParseExact(message.time, TIME_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out sent)
+			return DateTime.TryParseExact(message.time, UserData.TIME_PATTERN, CultureInfo.InvariantCulture, DateTimeStyles.None, out sent)
 				&& (now - sent).TotalHours > Constants.MESSAGE_LIVE_TIME;
 		});
 		return removed > 0;

@@ -18,7 +18,7 @@ public class MapTests
 	[Fact]
 	public void MapOpensAtTheNextLevelScrollsAndChangesSeasonOnASwipe()
 	{
-		OpenMap(Won(5, Play.Player()));
+		Play.OpenMap(Won(5, Play.Player()));
 		Transform level6 = GameObject.Find("Level6").transform;
 		Assert.Equal(384f, level6.position.y, 1);
 		Assert.Equal("checkPoint", Sprite("Level6"));
@@ -48,7 +48,7 @@ public class MapTests
 	[Fact]
 	public void AnOpenedCheckpointStartsItsLevelAndALockedOneDoesNothing()
 	{
-		OpenMap(Won(5, Play.Player()));
+		Play.OpenMap(Won(5, Play.Player()));
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Play.Run("click Level7");
 		Assert.Equal(0, windows.WindowsCount());
@@ -76,7 +76,7 @@ public class MapTests
 		data.Lives = 3;
 		data.LiveTime = DateTime.Now.AddSeconds(-(1800 + 1796)).ToString(Time);
 		DateTime due = DateTime.ParseExact(data.LiveTime, Time, null).AddSeconds(2 * 1800 + 1);
-		OpenMap(data);
+		Play.OpenMap(data);
 		Assert.Equal("4", Text("LivesPanel/Lives"));
 		Assert.Matches("^00:0[0-3]$", Text("LivesPanel/LivesTimer"));
 		Assert.NotNull(GameObject.Find("LivesButton"));
@@ -100,7 +100,7 @@ public class MapTests
 		UserData data = Play.Player();
 		data.Lives = 2;
 		data.Unlimited = DateTime.Now.AddHours(-1).ToString(Time);
-		OpenMap(data);
+		Play.OpenMap(data);
 		Assert.Equal("5", Text("LivesPanel/Lives"));
 		Assert.Equal(LangManager.GetText(LangElement.UnlimLabel), Text("LivesPanel/Unlimited"));
 		Assert.Equal("3 " + LangManager.GetText(LangElement.UnlimDays).Split('|')[1], Text("LivesPanel/LivesTimer"));
@@ -112,7 +112,7 @@ public class MapTests
 	{
 		UserData data = Play.Player();
 		data.Lives = 0;
-		OpenMap(data);
+		Play.OpenMap(data);
 		Assert.Equal("250", Text("CoinsPanel/Coins"));
 
 		Play.Run("click LivesButton");
@@ -135,7 +135,7 @@ public class MapTests
 		UserData data = Play.Player();
 		data.Lives = 0;
 		data.Coins = 60;
-		OpenMap(data);
+		Play.OpenMap(data);
 		Play.Run("click LivesButton", "click BuyLivesBuyButton");
 		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.Bank));
 		Assert.Equal((0, 60), (UserDataHolder.GetLives(), UserDataHolder.GetCoins()));
@@ -146,7 +146,7 @@ public class MapTests
 	{
 		UserData data = Play.Player();
 		data.Lives = 0;
-		OpenMap(data);
+		Play.OpenMap(data);
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Play.Run("click Level1");
 		Assert.True(windows.HasActiveWindow(WindowType.BuyLives));
@@ -161,7 +161,7 @@ public class MapTests
 	{
 		UserData data = new UserData();
 		data.ApplicationFirstLaunch = false;
-		OpenMap(data);
+		Play.OpenMap(data);
 		Assert.Equal(LangManager.GetText(LangElement.TutorialMap1), Text("TutorialHint/Tip"));
 		Transform level1 = GameObject.Find("Level1").transform;
 		float y = level1.position.y;
@@ -177,7 +177,7 @@ public class MapTests
 	[Fact]
 	public void DragonShowsItsMessageOnceAndAClickHidesIt()
 	{
-		OpenMap(Play.Player());
+		Play.OpenMap(Play.Player());
 		Assert.Null(GameObject.Find("DragonBubble"));
 		Play.Run("wait 1.5");
 		Assert.Equal(LangManager.GetText(LangElement.ViralQuestDragonMessage), Text("Bubble/Message"));
@@ -206,7 +206,7 @@ public class MapTests
 			data.Seasons[0].Levels[i].Stars = 1;
 		}
 		data.Coins = 500;
-		OpenMap(data);
+		Play.OpenMap(data);
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Play.Run("click NextSeasonButton");
 		Assert.True(windows.HasActiveWindow(WindowType.ClosedSeason));
@@ -220,7 +220,7 @@ public class MapTests
 		Assert.Equal((true, 100), (UserDataHolder.IsSeasonOpened(1), UserDataHolder.GetCoins()));
 
 		// 24 stars open it for nothing.
-		OpenMap(Won(12, Play.Player()));
+		Play.OpenMap(Won(12, Play.Player()));
 		Play.Run("click NextSeasonButton", "click ClosedSeasonStarsButton", "wait 1.1");
 		Assert.Equal(("13", "checkPoint"), (Text("Level1/Number"), Sprite("Level1")));
 		Assert.Equal((true, 250), (UserDataHolder.IsSeasonOpened(1), UserDataHolder.GetCoins()));
@@ -236,12 +236,6 @@ public class MapTests
 			data.Seasons[0].Levels[i].PlayCount = 1;
 		}
 		return data;
-	}
-
-	private static void OpenMap(UserData data)
-	{
-		Play.Start(Play.Save(data));
-		Play.OpenMap();
 	}
 
 	/// <summary>

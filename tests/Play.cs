@@ -69,10 +69,12 @@ public static class Play
 	}
 
 	/// <summary>
-	/// From the menu: the invite offer closed if it is up, then Play opens the map.
+	/// A start with the saved player (or the data saved so far, for null), then from the menu: the
+	/// invite offer closed if it is up, and Play opens the map.
 	/// </summary>
-	public static void OpenMap()
+	public static void OpenMap(UserData data)
 	{
+		Start(data != null ? Save(data) : PrefsFile);
 		if (AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.InviteFriends))
 		{
 			Run("click InviteCloseButton");

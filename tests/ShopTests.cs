@@ -28,7 +28,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void TheBankShowsPricesAndAnUnpaidPurchaseSaysSoAndGivesNoCoins()
 	{
-		OpenMap(Play.Player());
+		Play.OpenMap(Play.Player());
 		Play.Run("click CoinsButton", "frames 5");
 		Assert.Equal("Coins: 250", Text("BankUserCoins"));
 		Assert.Equal(new[] { "$0.99", "$2.99", "$9.99", "$19.99" }, Enumerable.Range(1, 4).Select(i => Text("BankPackage" + i + "/Price")));
@@ -43,7 +43,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void APaidPackageCreditsItsCoinsAndTheCoinsPanelShowsThem()
 	{
-		OpenMap(Play.Player());
+		Play.OpenMap(Play.Player());
 		Store.PayNextPurchases = true;
 		Play.Run("click CoinsButton", "click BankPackage2", "frames 5");
 		Assert.Equal(LangManager.GetText(LangElement.PurchaseSuccessMessage), Text("Message"));
@@ -56,7 +56,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void ClosingTheBankWithoutBuyingOffersCoinsFromFriendsOnceADay()
 	{
-		OpenMap(Play.Player());
+		Play.OpenMap(Play.Player());
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Play.Run("click CoinsButton", "click BankCloseButton");
 		Assert.True(windows.HasActiveWindow(WindowType.CoinsFromFriends));
@@ -70,7 +70,7 @@ public class ShopTests : IDisposable
 	{
 		UserData data = Play.Player();
 		data.SpecialActionTime = DateTime.Now.AddDays(-4).ToString(Time);
-		OpenMap(data);
+		Play.OpenMap(data);
 		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.Action));
 		Assert.Equal("200 coins", Text("TwoPanelEN/Buy"));
 		Assert.Equal("for $0.99", Text("TwoPanelEN/For"));
@@ -81,7 +81,7 @@ public class ShopTests : IDisposable
 		Assert.Equal(250 + Constants.ACTION_1_COINS, UserDataHolder.GetCoins());
 
 		// Shown once a day: the next start has none.
-		OpenMap(null);
+		Play.OpenMap(null);
 		Assert.False(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.Action));
 	}
 
@@ -90,7 +90,7 @@ public class ShopTests : IDisposable
 	{
 		UserData data = Play.Player();
 		data.Unlimited = DateTime.Now.ToString(Time);
-		OpenMap(data);
+		Play.OpenMap(data);
 		for (int i = 0; i < 5; i++)
 		{
 			StartLevel1();
@@ -121,7 +121,7 @@ public class ShopTests : IDisposable
 	{
 		UserData data = Play.Player();
 		data.Lives = 0;
-		OpenMap(data);
+		Play.OpenMap(data);
 		Play.Run("click Level1", "click BuyLivesWatchButton", "frames 10");
 		Assert.Equal(1, UserDataHolder.GetLives());
 		Assert.Equal(250, UserDataHolder.GetCoins());
@@ -136,7 +136,7 @@ public class ShopTests : IDisposable
 	{
 		UserData data = Play.Player();
 		data.Lives = 4;
-		OpenMap(data);
+		Play.OpenMap(data);
 		Play.Run("pause", "frames 10");
 		int[] days = { 1, 2, 5, 7, 10, 14, 17, 21 };
 		Assert.Equal(days.Length, DeviceNotifications.Scheduled.Count);
@@ -152,16 +152,6 @@ public class ShopTests : IDisposable
 
 		Play.Run("resume");
 		Assert.Empty(DeviceNotifications.Scheduled);
-	}
-
-	/// <summary>
-	/// A start with the saved player (or the data saved so far, for null), the invite offer closed,
-	/// the map opened from the menu.
-	/// </summary>
-	private static void OpenMap(UserData data)
-	{
-		Play.Start(data != null ? Play.Save(data) : Play.PrefsFile);
-		Play.OpenMap();
 	}
 
 	private static void StartLevel1()

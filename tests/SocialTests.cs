@@ -217,23 +217,24 @@ public class SocialTests : IDisposable
 	}
 
 	/// <summary>
-	/// No window in src asks for lives (the buy-lives and friend-tired windows offer no such
-	/// button), so the request is made through SocialWorker.SendLiveRequest.
+	/// The buy-lives window's Ask friends goes to every friend who plays.
 	/// </summary>
 	[Fact]
 	public void AskingFriendsForLivesLeavesThemARequest()
 	{
-		Start(NewDevice(Play.Player()));
+		UserData player = Play.Player();
+		player.Lives = 0;
+		Start(NewDevice(player));
 		Login();
 		int before = Mail("101").Count(m => m["type"].GetValue<string>() == "life_request" && m["from"].GetValue<string>() == "100");
 		int asked = -1;
-		SocialWorker worker = AppController.GetInstance().SocialWorker;
-		worker.OnLiveRequestSendFinished += (int count) => asked = count;
+		AppController.GetInstance().SocialWorker.OnLiveRequestSendFinished += (int count) => asked = count;
 
-		worker.SendLiveRequest(new InviteData { UserIds = new[] { "101", "103" }, Title = "Lives", Message = "A life, please" });
+		Play.Run("click AuthSuccessOkButton", "click PlayButton", "frames 3", "click LivesButton", "click BuyLivesAskButton");
 		Until(() => asked >= 0);
 
-		Assert.Equal(2, asked);
+		Assert.Equal(3, asked);
+		Assert.False(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.BuyLives));
 		Assert.Equal(before + 1, Mail("101").Count(m => m["type"].GetValue<string>() == "life_request" && m["from"].GetValue<string>() == "100"));
 		Assert.Contains(Mail("103"), m => m["type"].GetValue<string>() == "life_request" && m["from"].GetValue<string>() == "100");
 	}
@@ -327,20 +328,21 @@ public class SocialTests : IDisposable
 	}
 
 	/// <summary>
-	/// Signed out, the moves window asks to log in first (the Auth window); nothing in src opens it,
-	/// so SocialWorker.ShowAppRequestWindow is called as a post-level window would.
+	/// The out-of-moves window's Ask friends; signed out, the moves window asks to log in first
+	/// (the Auth window).
 	/// </summary>
 	[Fact]
 	public void AskFriendsForMovesLogsInThroughTheAuthWindowFirst()
 	{
-		Start(NewDevice(Play.Player()));
+		Board.StartLevel(0, 0, Board.Levels(Board.Filler("0 7 r", "1 7 r", "2 6 r"), "{\"red\":30}", moves: 1), prefs: NewDevice(Play.Player()));
+		Play.Run("tap 2 6", "tap 2 7");
+		Board.Settle();
 		SocialWorker worker = AppController.GetInstance().SocialWorker;
 		bool? result = null;
 		InviteData sent = null;
 		worker.OnAppRequestWindowFinished += (bool success, InviteData data) => { result = success; sent = data; };
 
-		worker.ShowAppRequestWindow();
-		Play.Run("frames 2", "click AuthLoginButton");
+		Play.Run("click AskFriends", "frames 2", "click AuthLoginButton");
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Until(() => windows.HasActiveWindow(WindowType.StepsFromFriend));
 		Play.Run("frames 2");
@@ -354,57 +356,34 @@ public class SocialTests : IDisposable
 
 		// Closing the window sends nothing.
 		result = null;
-		worker.ShowAppRequestWindow();
-		Play.Run("frames 2", "click MovesCloseButton");
+		Play.Run("click AskFriends", "frames 2", "click MovesCloseButton");
 		Assert.False(result.Value);
 	}
 
 	/// <summary>
-	/// No window offering a share is there yet: ShareIndication is driven as such a window drives
-	/// it, from SocialWorker.PostWallNoCallback's OnPostFinished.
+	/// The win window's Share; PostWall logs in on its own first.
 	/// </summary>
 	[Fact]
 	public void ShareToTheWallShowsProgressThenTheResult()
 	{
-		Start(NewDevice(Play.Player()));
-		Login();
-		SocialWorker worker = AppController.GetInstance().SocialWorker;
-		GameObject view = new GameObject("Share");
-		ShareIndication share = view.AddComponent<ShareIndication>();
-		share.Controlls = new GameObject("Controls");
-		share.ProgressGroup = new GameObject("Progress");
-		share.Success = new GameObject("Success").AddComponent<tk2dSprite>();
-		share.Failed = new GameObject("Failed").AddComponent<tk2dSprite>();
-		Receiver receiver = new Receiver();
-		share.Init(receiver);
-		worker.OnPostFinished += (bool success, PostWallData data) => share.OnShareFinished(success);
-		PostWallData post = new PostWallData { Message = "Level 3 done!", Link = Constants.APP_LINK_FB, PictureUrl = PostWallPictures.GetPictureUrl(LangElement.ShareLevelText) };
-
-		share.StartShare();
-		worker.PostWallNoCallback(post);
-		Assert.True(share.ProgressGroup.activeSelf);
-		Assert.False(share.Controlls.activeSelf);
-		Play.Run("wait 3");
-		Assert.Equal(1, receiver.Ends);
-		Assert.True(share.Success.gameObject.activeSelf);
+		Board.StartLevel(0, 0, Board.Levels(Board.Filler("0 7 r", "1 7 r", "2 6 r"), "{\"red\":3}", moves: 5, bronze: 100), prefs: NewDevice(Play.Player()));
+		Play.Run("tap 2 6", "tap 2 7");
+		Board.Settle();
+		Play.Run("wait 4", "click SeashellOkButton", "click Share");
+		Assert.Equal(LangManager.GetText(LangElement.ShareProgressText), Text("ShareStatus"));
+		Assert.Null(Find("Next"));
+		Until(() => Find("Next") != null);
+		Assert.Equal(LangManager.GetText(LangElement.ShareSuccess), Text("ShareStatus"));
+		Assert.NotNull(Find("ShareSuccess"));
+		Assert.True(Integration.IsLogined());
 
 		// Cancelled in the dialog: the failure blinks and the controls come back.
 		FB.NextDialogCancelled = true;
-		share.StartShare();
-		worker.PostWallNoCallback(post);
+		Play.Run("click Share", "frames 5");
+		Assert.Equal(LangManager.GetText(LangElement.ShareFailed), Text("ShareStatus"));
+		Assert.Null(Find("Next"));
 		Play.Run("wait 3");
-		Assert.Equal(1, receiver.Ends);
-		Assert.True(share.Controlls.activeSelf);
-	}
-
-	private class Receiver : IShareReciever
-	{
-		public int Ends;
-
-		public void OnShareEnds()
-		{
-			Ends++;
-		}
+		Assert.NotNull(Find("Next"));
 	}
 
 	private static void Won(UserData data, int level, int points)

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,8 +25,7 @@ public static class CheatScene
 		Button(root, "ExitButton").onClick.AddListener(cheat.OnExitButtonPressed);
 
 		// The analytics test buttons only write their label (a private serialized field).
-		FieldInfo label = typeof(CheatSceneController).GetField("analyticsStatusText", BindingFlags.NonPublic | BindingFlags.Instance);
-		label.SetValue(cheat, Parts.Add<Text>(root, "AnalyticsStatusText"));
+		Parts.SetPrivate(cheat, "analyticsStatusText", Parts.Add<Text>(root, "AnalyticsStatusText"));
 		Button(root, "StartSessionButton").onClick.AddListener(cheat.StartSession);
 		Button(root, "EndSessionButton").onClick.AddListener(cheat.EndSession);
 		Button(root, "SendEventButton").onClick.AddListener(cheat.SendEvent);

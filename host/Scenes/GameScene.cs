@@ -139,7 +139,7 @@ public static class GameScene
 			AudioSource source = Parts.Add<AudioSource>(sounds.gameObject, name);
 			source.playOnAwake = false;
 			source.clip = new AudioClip { name = name };
-			SetPrivate(sounds, name, source);
+			Parts.SetPrivate(sounds, name, source);
 		}
 		return sounds;
 	}
@@ -159,7 +159,7 @@ public static class GameScene
 		particles.Aquarium2 = new ParticleSystem[0];
 		particles.Conch = ParticleSet(go, "StonePiece", 4);
 		// Blue, green, purple, red, white, yellow (EmmitStone's order).
-		SetPrivate(particles, "stoneColors", new Color[]
+		Parts.SetPrivate(particles, "stoneColors", new Color[]
 		{
 			new Color(0.2f, 0.5f, 1f), new Color(0.3f, 0.8f, 0.2f), new Color(0.6f, 0.3f, 0.8f),
 			new Color(0.9f, 0.2f, 0.2f), new Color(1f, 1f, 1f), new Color(1f, 0.9f, 0.2f)
@@ -495,20 +495,9 @@ public static class GameScene
 
 	private static TextMeshController Text(GameObject parent, string name, Vector3 position)
 	{
-		GameObject go = Parts.Child(parent, name);
-		go.transform.localPosition = position;
-		TextMeshController text = go.AddComponent<TextMeshController>();
-		text.Mesh = go.AddComponent<TextMesh>();
-		text.EffectMeshes = new TextMesh[0];
+		TextMeshController text = Parts.Text(parent, name);
+		text.transform.localPosition = position;
 		return text;
-	}
-
-	/// <summary>
-	/// An inspector value the class keeps private ([SerializeField]).
-	/// </summary>
-	private static void SetPrivate(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 }
 

@@ -56,7 +56,7 @@ public static class MapScene
 		tutorial.SelectCheckpointGroup = Parts.Hidden(Parts.Child(content, "TutorialHint"));
 		tutorial.SelectCheckpointGroup.transform.localPosition = new Vector3(300f, 260f, 0f);
 		Parts.Sprite(tutorial.SelectCheckpointGroup, "Wand", "wand");
-		tutorial.SelectCheckPointTip = Text(tutorial.SelectCheckpointGroup, "Tip");
+		tutorial.SelectCheckPointTip = Parts.Text(tutorial.SelectCheckpointGroup, "Tip");
 		tutorial.MapScrollController = map.MapScrollController;
 		tutorial.NormalModeGroups = new GameObject[0];
 		tutorial.NormalModeTips = new TextMeshController[0];
@@ -82,7 +82,8 @@ public static class MapScene
 
 		Lives(hud);
 		Coins(hud);
-		Settings(hud);
+		SettingsPanelController settings = Parts.SettingsPanel(hud);
+		settings.OpenSettingsButton = Parts.Button(settings.gameObject, "SettingsWindowButton", "buttonSettings");
 		Friends(hud);
 		map.MapDragonButton = Dragon(hud);
 		map.MapMailButton = Mail(hud);
@@ -105,7 +106,7 @@ public static class MapScene
 		button.IsBonus = bonus;
 		button.LevelNumber = index;
 		button.SeasonNumber = 0;
-		button.LevelNumberTextMesh = Text(go, "Number");
+		button.LevelNumberTextMesh = Parts.Text(go, "Number");
 		if (bonus)
 		{
 			button.LockIcon = Parts.Sprite(go, "Lock", "lock");
@@ -160,9 +161,9 @@ public static class MapScene
 	{
 		GameObject go = Parts.Child(hud, "LivesPanel");
 		LivesPanelController lives = go.AddComponent<LivesPanelController>();
-		lives.LivesText = Text(go, "Lives");
-		lives.TimerText = Text(go, "LivesTimer");
-		lives.UnlimitedText = Text(go, "Unlimited");
+		lives.LivesText = Parts.Text(go, "Lives");
+		lives.TimerText = Parts.Text(go, "LivesTimer");
+		lives.UnlimitedText = Parts.Text(go, "Unlimited");
 		lives.LivesButton = Parts.Button(go, "LivesButton", "buttonPlus");
 		lives.BubblesGroup = Parts.Child(go, "Hearts");
 		lives.Bubbles = new GameObject[5];
@@ -177,25 +178,8 @@ public static class MapScene
 	{
 		GameObject go = Parts.Child(hud, "CoinsPanel");
 		CoinsPanelController coins = go.AddComponent<CoinsPanelController>();
-		coins.CoinsText = Text(go, "Coins");
+		coins.CoinsText = Parts.Text(go, "Coins");
 		coins.CoinsButton = Parts.Button(go, "CoinsButton", "buttonPlus");
-	}
-
-	/// <summary>
-	/// The menu's settings drop-down, with a button for the Settings window.
-	/// </summary>
-	private static void Settings(GameObject hud)
-	{
-		GameObject go = Parts.Child(hud, "SettingsPanel");
-		SettingsPanelController panel = go.AddComponent<SettingsPanelController>();
-		panel.SettingsAnimator = go.AddComponent<Animator>();
-		panel.SettingsButton = Parts.Button(go, "SettingsPanelButton", "buttonGear");
-		panel.MusicButton = Parts.Button(go, "MusicButton", "buttonMusic");
-		panel.MusicLine = Parts.Sprite(panel.MusicButton.gameObject, "MusicLine", "line").gameObject;
-		panel.SoundButton = Parts.Button(go, "SoundButton", "buttonSound");
-		panel.SoundLine = Parts.Sprite(panel.SoundButton.gameObject, "SoundLine", "line").gameObject;
-		panel.ExitButton = Parts.Button(go, "SettingsPanelCloseButton", "buttonClose");
-		panel.OpenSettingsButton = Parts.Button(go, "SettingsWindowButton", "buttonSettings");
 	}
 
 	/// <summary>
@@ -235,7 +219,7 @@ public static class MapScene
 		dragon.DragonUI_Item = Parts.Button(go, "DragonButton", "dragon");
 		dragon.Bubble = Parts.Hidden(Parts.Child(go, "Bubble"));
 		dragon.BubbleUI_Item = Parts.Button(dragon.Bubble, "DragonBubble", "bubble");
-		dragon.MessageTextMesh = Text(dragon.Bubble, "Message");
+		dragon.MessageTextMesh = Parts.Text(dragon.Bubble, "Message");
 		dragon.MaxShowTime = 3;
 		dragon.MaxHideTime = 1;
 		return dragon;
@@ -246,19 +230,7 @@ public static class MapScene
 		GameObject go = Parts.Child(hud, "Mail");
 		MapMailButton mail = go.AddComponent<MapMailButton>();
 		mail.MainButton = Parts.Button(go, "MailButton", "buttonMail");
-		mail.QuantityTextMesh = Text(mail.MainButton.gameObject, "Quantity");
+		mail.QuantityTextMesh = Parts.Text(mail.MainButton.gameObject, "Quantity");
 		return mail;
-	}
-
-	/// <summary>
-	/// A text the code writes: TextMesh and its TextMeshController.
-	/// </summary>
-	private static TextMeshController Text(GameObject parent, string name)
-	{
-		GameObject go = Parts.Child(parent, name);
-		TextMeshController text = go.AddComponent<TextMeshController>();
-		text.Mesh = go.AddComponent<TextMesh>();
-		text.EffectMeshes = new TextMesh[0];
-		return text;
 	}
 }

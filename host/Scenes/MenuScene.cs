@@ -46,17 +46,9 @@ public static class MenuScene
 		menu.UnactiveLanguageButton = Parts.Button(languages, "UnactiveLanguageButton", "iconRu");
 		menu.LangAnotherIcon = menu.UnactiveLanguageButton.GetComponent<tk2dSprite>();
 
-		// Settings drop-down: music and sound switches (struck out when off) and the logout button.
-		GameObject panelObject = Parts.Child(root, "SettingsPanel");
-		SettingsPanelController panel = panelObject.AddComponent<SettingsPanelController>();
-		panel.SettingsAnimator = panelObject.AddComponent<Animator>();
-		panel.SettingsButton = Parts.Button(panelObject, "SettingsPanelButton", "buttonGear");
-		panel.MusicButton = Parts.Button(panelObject, "MusicButton", "buttonMusic");
-		panel.MusicLine = Parts.Sprite(panel.MusicButton.gameObject, "MusicLine", "line").gameObject;
-		panel.SoundButton = Parts.Button(panelObject, "SoundButton", "buttonSound");
-		panel.SoundLine = Parts.Sprite(panel.SoundButton.gameObject, "SoundLine", "line").gameObject;
-		panel.ExitButton = Parts.Button(panelObject, "SettingsPanelCloseButton", "buttonClose");
-		menu.LogoutButton = Parts.Button(panelObject, "LogoutButton", "buttonLogout");
+		// Settings drop-down with the logout button.
+		SettingsPanelController panel = Parts.SettingsPanel(root);
+		menu.LogoutButton = Parts.Button(panel.gameObject, "LogoutButton", "buttonLogout");
 		Parts.Hidden(menu.LogoutButton.gameObject);
 		menu.LogoutIcon = Parts.Sprite(menu.LogoutButton.gameObject, "LogoutIcon", "iconLogoutFB");
 		menu.SettingsAnimator = panel.SettingsAnimator;

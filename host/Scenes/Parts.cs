@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -47,17 +48,49 @@ public static class Parts
 	}
 
 	/// <summary>
+	/// The settings drop-down: its gear button, music and sound switches (struck out when off) and close button.
+	/// </summary>
+	public static SettingsPanelController SettingsPanel(GameObject parent)
+	{
+		GameObject go = Child(parent, "SettingsPanel");
+		SettingsPanelController panel = go.AddComponent<SettingsPanelController>();
+		panel.SettingsAnimator = go.AddComponent<Animator>();
+		panel.SettingsButton = Button(go, "SettingsPanelButton", "buttonGear");
+		panel.MusicButton = Button(go, "MusicButton", "buttonMusic");
+		panel.MusicLine = Sprite(panel.MusicButton.gameObject, "MusicLine", "line").gameObject;
+		panel.SoundButton = Button(go, "SoundButton", "buttonSound");
+		panel.SoundLine = Sprite(panel.SoundButton.gameObject, "SoundLine", "line").gameObject;
+		panel.ExitButton = Button(go, "SettingsPanelCloseButton", "buttonClose");
+		return panel;
+	}
+
+	/// <summary>
+	/// A text the code writes: TextMesh and its TextMeshController on a child.
+	/// </summary>
+	public static TextMeshController Text(GameObject parent, string name)
+	{
+		GameObject go = Child(parent, name);
+		TextMeshController text = go.AddComponent<TextMeshController>();
+		text.Mesh = go.AddComponent<TextMesh>();
+		return text;
+	}
+
+	/// <summary>
 	/// A text in the current language: TextMesh, TextMeshController and GUILocalizedText on a child "Label".
 	/// </summary>
 	public static GUILocalizedText Label(GameObject parent, LangElement element)
 	{
-		GameObject go = Child(parent, "Label");
-		TextMeshController text = go.AddComponent<TextMeshController>();
-		text.Mesh = go.AddComponent<TextMesh>();
-		text.EffectMeshes = new TextMesh[0];
-		GUILocalizedText localized = go.AddComponent<GUILocalizedText>();
+		GUILocalizedText localized = Text(parent, "Label").gameObject.AddComponent<GUILocalizedText>();
 		localized.Element = element;
 		return localized;
+	}
+
+	/// <summary>
+	/// An inspector value the class keeps private ([SerializeField]).
+	/// </summary>
+	public static void SetPrivate(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	/// <summary>

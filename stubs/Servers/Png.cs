@@ -1,18 +1,18 @@
-// Stand-in for the social networks' avatar pictures: a blank 50x50 grey PNG built in code.
+// Stand-in for the PNG bytes of the social networks' avatar pictures and of Texture2D.EncodeToPNG: a PNG of one colour built in code (also compiled into the UnityEngine stand-in).
 using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
 
-public static class Png
+internal static class Png
 {
-	public static readonly byte[] Blank = Build(50, 50);
-
-	private static byte[] Build(int width, int height)
+	// A width x height PNG with every pixel the given colour: 3 bytes (RGB) or 4 (RGBA).
+	public static byte[] Build(int width, int height, params byte[] pixel)
 	{
-		var raw = new byte[height * (1 + width * 3)];
+		int stride = 1 + width * pixel.Length;
+		var raw = new byte[height * stride];
 		for (int i = 0; i < raw.Length; i++)
-			raw[i] = (i % (1 + width * 3)) == 0 ? (byte)0 : (byte)200;
+			raw[i] = i % stride == 0 ? (byte)0 : pixel[(i % stride - 1) % pixel.Length];
 		var packed = new MemoryStream();
 		using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true))
 			z.Write(raw, 0, raw.Length);
@@ -21,7 +21,7 @@ public static class Png
 		WriteInt(header, 0, width);
 		WriteInt(header, 4, height);
 		header[8] = 8;
-		header[9] = 2;
+		header[9] = pixel.Length == 4 ? (byte)6 : (byte)2;
 
 		var png = new MemoryStream();
 		png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);

@@ -7,16 +7,10 @@ namespace UnityEngine
 	public static class Application
 	{
 		internal static string levelName = "";
-		internal static int levelIndex;
 
 		public static string loadedLevelName
 		{
 			get { return levelName; }
-		}
-
-		public static int loadedLevel
-		{
-			get { return levelIndex; }
 		}
 
 		// Switches scenes at the end of this frame; the code after the call still runs in the old scene.

@@ -4,10 +4,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 
 		private bool playing;
@@ -17,9 +15,6 @@ namespace UnityEngine
 		{
 			get { return playing; }
 		}
-
-		// Name of the last clip given to PlayOneShot (for tests and the host).
-		public AudioClip LastOneShot { get; private set; }
 
 		public void Play()
 		{
@@ -38,12 +33,10 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip)
 		{
-			LastOneShot = clip;
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
-			LastOneShot = clip;
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Engine internals (no Unity counterpart): Instantiate's deep copy of a GameObject tree with references remapped.
+// Stand-in for the Unity player's internals (no public API): Instantiate's deep copy of a GameObject tree with references remapped.
 using System;
 using System.Collections;
 using System.Collections.Generic;

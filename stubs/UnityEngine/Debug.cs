@@ -20,11 +20,6 @@ namespace UnityEngine
 			Console.Out.WriteLine("ERROR: " + Text(message));
 		}
 
-		public static void LogException(Exception exception)
-		{
-			Console.Out.WriteLine(Messages.Describe(exception));
-		}
-
 		private static string Text(object message)
 		{
 			return message == null ? "Null" : message.ToString();

@@ -1,4 +1,4 @@
-// Not a Unity API: the host-facing side of the engine stand-in; it does the Unity player's part (scenes, frames, input).
+// Stand-in for the Unity player itself (not a Unity API): the host-facing side of the engine; it does the player's part (scenes, frames, input).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -151,17 +151,24 @@ namespace UnityEngine
 			}
 		}
 
+		// The newest active scene object so named, or null.
+		public static GameObject FindActive(string name)
+		{
+			GameObject found = null;
+			foreach (GameObject go in World.SceneObjects())
+			{
+				if (go.name == name && go.activeInHierarchy && (found == null || go.order > found.order))
+				{
+					found = go;
+				}
+			}
+			return found;
+		}
+
 		// Clicks the newest active scene object so named: its IClickable, else OnMouseDown then OnMouseUp.
 		public static bool Click(string name)
 		{
-			GameObject target = null;
-			foreach (GameObject go in World.SceneObjects())
-			{
-				if (go.name == name && go.activeInHierarchy && (target == null || go.order > target.order))
-				{
-					target = go;
-				}
-			}
+			GameObject target = FindActive(name);
 			if (target == null)
 			{
 				return false;
@@ -229,7 +236,6 @@ namespace UnityEngine
 			Time.frameDelta = 0f;
 			Time.frames = 0;
 			Application.levelName = "";
-			Application.levelIndex = 0;
 			QuitRequested = false;
 			Random.ResetSeed();
 			PlayerPrefs.Load();
@@ -271,11 +277,6 @@ namespace UnityEngine
 			{
 				MarkAsset(child.owner);
 			}
-		}
-
-		public static void Seed(int seed)
-		{
-			Random.seed = seed;
 		}
 	}
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public class Material : Object
 	{
-		private Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
 		public Texture mainTexture;
 
@@ -14,13 +14,6 @@ namespace UnityEngine
 			// Defaults of Unity's built-in shaders (_TintColor from the particle shaders).
 			colors["_Color"] = Color.white;
 			colors["_TintColor"] = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		}
-
-		public Material(Material source)
-		{
-			colors = new Dictionary<string, Color>(source.colors);
-			mainTexture = source.mainTexture;
-			name = source.name;
 		}
 
 		public Color color
@@ -39,11 +32,6 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color)
 		{
 			colors[propertyName] = color;
-		}
-
-		public bool HasProperty(string propertyName)
-		{
-			return colors.ContainsKey(propertyName);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Engine internals (no Unity counterpart): finds message methods by name on the runtime type and calls them.
+// Stand-in for the Unity player's internals (no public API): finds message methods by name on the runtime type and calls them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,11 +37,6 @@ namespace UnityEngine
 			}
 			cache[(type, name)] = found;
 			return found;
-		}
-
-		internal static bool Has(MonoBehaviour target, string name)
-		{
-			return Find(target.GetType(), name) != null;
 		}
 
 		// Calls the message if the behaviour has it; an exception is logged and swallowed. Coroutine messages are started.

@@ -19,16 +19,6 @@ namespace UnityEngine
 			return Scheduler.Start(this, routine);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			Scheduler.Stop(routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Scheduler.Stop(this, routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			Scheduler.StopAll(this);

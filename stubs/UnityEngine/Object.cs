@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Object: identity, "destroyed equals null", Destroy, Instantiate, Find*.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -21,11 +20,6 @@ namespace UnityEngine
 		{
 			get { return objectName; }
 			set { objectName = value; }
-		}
-
-		public int GetInstanceID()
-		{
-			return instanceId;
 		}
 
 		public override string ToString()
@@ -106,32 +100,12 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (Object o in World.FindAll(type, true))
-			{
-				return o;
-			}
-			return null;
+			return World.FindFirst(type);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			return (T)FindObjectOfType(typeof(T));
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return World.FindAll(type, false).ToArray();
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<Object> all = World.FindAll(typeof(T), false);
-			T[] result = new T[all.Count];
-			for (int i = 0; i < all.Count; i++)
-			{
-				result[i] = (T)all[i];
-			}
-			return result;
 		}
 
 		// Lets the cloner copy plain assets (textures, materials...).

@@ -1,4 +1,4 @@
-// Stand-in for Unity 4's legacy UnityEngine.ParticleSystem: the start* values and Emit; particles are counted, not simulated.
+// Stand-in for Unity 4's legacy UnityEngine.ParticleSystem: the start* values and Emit; nothing is simulated.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
@@ -19,14 +19,9 @@ namespace UnityEngine
 		public float startLifetime = 5f;
 		public float startSpeed = 5f;
 		public float startRotation;
-		public bool enableEmission = true;
 		public bool loop = true;
 
 		private bool playing;
-
-		// How many particles were emitted, and the last one given to Emit(Particle).
-		public int EmittedCount { get; private set; }
-		public Particle LastParticle { get; private set; }
 
 		public bool isPlaying
 		{
@@ -35,13 +30,10 @@ namespace UnityEngine
 
 		public void Emit(int count)
 		{
-			EmittedCount += count;
 		}
 
 		public void Emit(Particle particle)
 		{
-			EmittedCount++;
-			LastParticle = particle;
 		}
 
 		public void Play()

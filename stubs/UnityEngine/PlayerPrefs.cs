@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.PlayerPrefs: key/value settings kept in a JSON file (Engine.PlayerPrefsPath), written on Save.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -23,7 +22,7 @@ namespace UnityEngine
 			}
 		}
 
-		// File form: { "key": "string" | integer | float-with-point }.
+		// File form: { "key": "string" | integer }.
 		internal static void Load()
 		{
 			values = new Dictionary<string, object>();
@@ -36,21 +35,14 @@ namespace UnityEngine
 			{
 				foreach (JsonProperty p in doc.RootElement.EnumerateObject())
 				{
+					int i;
 					if (p.Value.ValueKind == JsonValueKind.String)
 					{
 						values[p.Name] = p.Value.GetString();
 					}
-					else if (p.Value.ValueKind == JsonValueKind.Number)
+					else if (p.Value.ValueKind == JsonValueKind.Number && p.Value.TryGetInt32(out i))
 					{
-						int i;
-						if (p.Value.TryGetInt32(out i) && !p.Value.GetRawText().Contains("."))
-						{
-							values[p.Name] = i;
-						}
-						else
-						{
-							values[p.Name] = (float)p.Value.GetDouble();
-						}
+						values[p.Name] = i;
 					}
 				}
 			}
@@ -72,20 +64,9 @@ namespace UnityEngine
 						{
 							w.WriteString(kv.Key, (string)kv.Value);
 						}
-						else if (kv.Value is int)
-						{
-							w.WriteNumber(kv.Key, (int)kv.Value);
-						}
 						else
 						{
-							w.WritePropertyName(kv.Key);
-							float f = (float)kv.Value;
-							string text = f.ToString("R", CultureInfo.InvariantCulture);
-							if (!text.Contains(".") && !text.Contains("E"))
-							{
-								text += ".0";
-							}
-							w.WriteRawValue(text);
+							w.WriteNumber(kv.Key, (int)kv.Value);
 						}
 					}
 					w.WriteEndObject();
@@ -126,28 +107,12 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Values[key] = value ?? "";
 		}
 
 		public static void SetInt(string key, int value)
-		{
-			Values[key] = value;
-		}
-
-		public static void SetFloat(string key, float value)
 		{
 			Values[key] = value;
 		}

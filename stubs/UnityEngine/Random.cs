@@ -5,8 +5,7 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		private static int currentSeed = DefaultSeed();
-		private static System.Random rng = new System.Random(currentSeed);
+		private static System.Random rng = new System.Random(DefaultSeed());
 
 		private static int DefaultSeed()
 		{
@@ -17,17 +16,7 @@ namespace UnityEngine
 
 		internal static void ResetSeed()
 		{
-			seed = DefaultSeed();
-		}
-
-		public static int seed
-		{
-			get { return currentSeed; }
-			set
-			{
-				currentSeed = value;
-				rng = new System.Random(value);
-			}
+			rng = new System.Random(DefaultSeed());
 		}
 
 		// Between 0 and 1, both included.

@@ -1,13 +1,11 @@
-// Stand-in for Unity's UnityEngine.Renderer: an enabled flag and the material (copied from sharedMaterial on first use).
+// Stand-in for Unity's UnityEngine.Renderer: an enabled flag and its material.
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
 		[SerializeField]
 		private bool m_Enabled = true;
-		[SerializeField]
-		private Material m_SharedMaterial;
-		private Material instanceMaterial;
+		private Material m_Material;
 
 		public bool enabled
 		{
@@ -15,28 +13,16 @@ namespace UnityEngine
 			set { m_Enabled = value; }
 		}
 
-		public Material sharedMaterial
-		{
-			get { return m_SharedMaterial; }
-			set { m_SharedMaterial = value; }
-		}
-
-		// Unity gives each renderer its own copy of the shared material when this is first read.
+		// No view sets a shared material, so a renderer's own material starts with the defaults.
 		public Material material
 		{
 			get
 			{
-				if (instanceMaterial == null || instanceMaterial != m_SharedMaterial)
+				if (m_Material == null)
 				{
-					instanceMaterial = m_SharedMaterial != null ? new Material(m_SharedMaterial) : new Material();
-					m_SharedMaterial = instanceMaterial;
+					m_Material = new Material();
 				}
-				return instanceMaterial;
-			}
-			set
-			{
-				instanceMaterial = value;
-				m_SharedMaterial = value;
+				return m_Material;
 			}
 		}
 	}

@@ -1,4 +1,4 @@
-// Engine internals (no Unity counterpart): runs coroutines and resumes them per what they yield.
+// Stand-in for the Unity player's internals (no public API): runs coroutines and resumes them per what they yield.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,6 @@ namespace UnityEngine
 		{
 			Coroutine co = new Coroutine();
 			co.owner = owner;
-			co.routine = routine;
 			if (routine == null)
 			{
 				co.done = true;
@@ -29,25 +28,6 @@ namespace UnityEngine
 			running.Add(co);
 			Step(co);
 			return co;
-		}
-
-		internal static void Stop(Coroutine co)
-		{
-			if (co != null)
-			{
-				Finish(co);
-			}
-		}
-
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in running.ToArray())
-			{
-				if (co.owner == (object)owner && co.routine == routine)
-				{
-					Finish(co);
-				}
-			}
 		}
 
 		internal static void StopAll(MonoBehaviour owner)

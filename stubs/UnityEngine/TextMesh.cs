@@ -6,7 +6,6 @@ namespace UnityEngine
 		public string text = "";
 		public Color color = Color.white;
 		public TextAnchor anchor = TextAnchor.UpperLeft;
-		public float characterSize = 1f;
 		public int fontSize;
 	}
 }

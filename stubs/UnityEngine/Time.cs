@@ -24,10 +24,5 @@ namespace UnityEngine
 		{
 			get { return gameTime + RealtimeOffset; }
 		}
-
-		public static int frameCount
-		{
-			get { return frames; }
-		}
 	}
 }

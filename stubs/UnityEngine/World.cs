@@ -1,4 +1,4 @@
-// Engine internals (no Unity counterpart): the scene's objects, activation messages, destroys and scene switches.
+// Stand-in for the Unity player's internals (no public API): the scene's objects, activation messages, destroys and scene switches.
 using System;
 using System.Collections.Generic;
 
@@ -38,9 +38,9 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static List<Object> FindAll(Type type, bool firstOnly)
+		// The oldest active scene object of the type, or the first such component on it; null if none.
+		internal static Object FindFirst(Type type)
 		{
-			List<Object> result = new List<Object>();
 			foreach (GameObject go in SceneObjects())
 			{
 				if (!go.activeInHierarchy)
@@ -49,24 +49,17 @@ namespace UnityEngine
 				}
 				if (type.IsInstanceOfType(go))
 				{
-					result.Add(go);
+					return go;
 				}
-				else
+				foreach (Component c in go.components)
 				{
-					foreach (Component c in go.components)
+					if (type.IsInstanceOfType(c) && !c.destroyed)
 					{
-						if (type.IsInstanceOfType(c) && !c.destroyed)
-						{
-							result.Add(c);
-						}
+						return c;
 					}
 				}
-				if (firstOnly && result.Count > 0)
-				{
-					break;
-				}
 			}
-			return result;
+			return null;
 		}
 
 		internal static Component CreateComponent(GameObject go, Type type)
@@ -314,7 +307,6 @@ namespace UnityEngine
 			}
 			ApplyDestroys();
 			Application.levelName = name;
-			Application.levelIndex = index;
 			try
 			{
 				build();

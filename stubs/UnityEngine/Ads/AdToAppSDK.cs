@@ -8,17 +8,15 @@ namespace AdToApp
 		private const int VideoFrames = 5;
 		private static string receiver;
 
-		public static int Sessions { get; private set; }
-
 		// The SDK's callbacks go as messages to the scene object so named.
 		public static void Start(string receiverObjectName)
 		{
 			receiver = receiverObjectName;
 		}
 
+		// Sessions only feed the SDK's own statistics.
 		public static void SessionStarted()
 		{
-			Sessions++;
 		}
 
 		public static bool IsRewardedVideoAvailable()

@@ -22,8 +22,6 @@ namespace Facebook.Unity
 		private const string PluginName = "UnityFacebookSDKPlugin";
 		private static int lastId = 1000;
 
-		public static bool IsInitialized { get; private set; }
-
 		public static bool IsLoggedIn
 		{
 			get { return AccessToken.CurrentAccessToken != null; }
@@ -34,7 +32,6 @@ namespace Facebook.Unity
 		{
 			SocialGraph.Load();
 			AccessToken.CurrentAccessToken = SocialGraph.ReadSession();
-			IsInitialized = true;
 			if (onInitComplete != null)
 			{
 				onInitComplete();

@@ -1,5 +1,4 @@
 // Stand-in for the device's local-notification service (an Android/iOS notifications plug-in): keeps the scheduled one-shot reminders until cancelled; none is shown.
-using System;
 using System.Collections.Generic;
 
 namespace Notifications
@@ -8,7 +7,6 @@ namespace Notifications
 	{
 		public int Id;
 		public int DelaySeconds;
-		public DateTime FireTime;
 		public string Title;
 		public string Text;
 	}
@@ -29,7 +27,6 @@ namespace Notifications
 			ScheduledNotification notification = new ScheduledNotification();
 			notification.Id = id;
 			notification.DelaySeconds = delaySeconds;
-			notification.FireTime = DateTime.Now.AddSeconds(delaySeconds);
 			notification.Title = title;
 			notification.Text = text;
 			scheduled.Add(notification);

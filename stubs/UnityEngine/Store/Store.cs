@@ -14,12 +14,9 @@ namespace Billing
 		private const int AnswerFrames = 3;
 		private static readonly Dictionary<string, float> products = new Dictionary<string, float>();
 
-		public static string StoreName { get; private set; }
-
 		// The products as listed in the store's console: id and price in US dollars.
 		public static void Init(string storeName, Dictionary<string, float> productPrices)
 		{
-			StoreName = storeName;
 			products.Clear();
 			foreach (KeyValuePair<string, float> product in productPrices)
 			{

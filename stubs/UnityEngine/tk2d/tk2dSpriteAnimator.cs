@@ -3,22 +3,17 @@ using UnityEngine;
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	// The clip Play() starts when none was named before; a view may set it.
-	public string defaultClipName;
-
 	public string CurrentClipName { get; private set; }
 	public bool Playing { get; private set; }
-	public int CurrentFrame { get; private set; }
 
 	public void Play()
 	{
-		Play(CurrentClipName ?? defaultClipName);
+		Play(CurrentClipName);
 	}
 
 	public void Play(string name)
 	{
 		CurrentClipName = name;
-		CurrentFrame = 0;
 		Playing = true;
 	}
 
@@ -30,6 +25,5 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	public void StopAndResetFrame()
 	{
 		Playing = false;
-		CurrentFrame = 0;
 	}
 }
