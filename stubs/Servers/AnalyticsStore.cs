@@ -22,7 +22,9 @@ public class AnalyticsStore
 			if (root.ValueKind == JsonValueKind.Array)
 			{
 				foreach (JsonElement ev in root.EnumerateArray())
+				{
 					Store(ev);
+				}
 			}
 			else
 			{
@@ -45,7 +47,9 @@ public class AnalyticsStore
 	{
 		JsonElement value;
 		if (ev.ValueKind != JsonValueKind.Object || !ev.TryGetProperty(name, out value))
+		{
 			return "-";
+		}
 		return value.ValueKind == JsonValueKind.String ? value.GetString() : value.GetRawText();
 	}
 }

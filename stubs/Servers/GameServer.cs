@@ -47,9 +47,13 @@ public class GameServer
 		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(seedPath)))
 		{
 			foreach (JsonElement u in doc.RootElement.GetProperty("users").EnumerateArray())
+			{
 				Merge(GetUser(Str(u.GetProperty("net")), Str(u.GetProperty("uid"))), u.GetProperty("seasons"));
+			}
 			foreach (JsonElement m in doc.RootElement.GetProperty("mail").EnumerateArray())
+			{
 				AddMail(GetUser(Str(m.GetProperty("net")), Str(m.GetProperty("to"))), Str(m.GetProperty("type")), Str(m.GetProperty("from")), Int(m.GetProperty("count")));
+			}
 		}
 	}
 
@@ -63,9 +67,13 @@ public class GameServer
 			string method = root.GetProperty("methodName").GetString();
 			JsonElement[] p = root.GetProperty("parameters").EnumerateArray().ToArray();
 			if (service == "EditorService" && method == "getWorldData")
+			{
 				return File.ReadAllText(_levelsPath);
+			}
 			if (service != "UserService")
+			{
 				throw new InvalidOperationException("unknown service " + service);
+			}
 
 			string uid = Str(p[p.Length - 2]);
 			lock (_lock)
@@ -84,13 +92,17 @@ public class GameServer
 						return LevelTop(net, Int(p[1]), Int(p[0]), p[2]);
 					case "getLifeAddFriend":
 						foreach (string friend in Ids(p[0]))
+						{
 							AddMail(GetUser(net, friend), "life_request", uid, 1);
+						}
 						return Result(true);
 					case "getMailItemUser":
 						return Result(TakeMail(net, uid, user, Int(p[0])));
 					case "setFriendCoinsM":
 						foreach (string friend in Ids(p[0]))
+						{
 							_coinTakes.Add(CoinKey(net, uid, friend));
+						}
 						return Result(true);
 				}
 			}
@@ -102,10 +114,14 @@ public class GameServer
 	{
 		Dictionary<string, User> users;
 		if (!_users.TryGetValue(net, out users))
+		{
 			_users[net] = users = new Dictionary<string, User>();
+		}
 		User user;
 		if (!users.TryGetValue(uid, out user))
+		{
 			users[uid] = user = new User { user_key = "key" + (++_keyCounter) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8) };
+		}
 		return user;
 	}
 
@@ -125,7 +141,9 @@ public class GameServer
 			int seasonId = s.TryGetProperty("season_id", out value) ? Int(value) : seasonIndex;
 			Dictionary<int, Checkpoint> stored;
 			if (!user.seasons.TryGetValue(seasonId, out stored))
+			{
 				user.seasons[seasonId] = stored = new Dictionary<int, Checkpoint>();
+			}
 			int index = 0;
 			foreach (JsonElement c in s.GetProperty("checkpoints").EnumerateArray())
 			{
@@ -133,13 +151,21 @@ public class GameServer
 				int number = c.TryGetProperty("checkpoint_number", out value) ? Int(value) : index;
 				Checkpoint cp;
 				if (!stored.TryGetValue(number, out cp))
+				{
 					stored[number] = cp = new Checkpoint();
+				}
 				if (c.TryGetProperty("point", out value))
+				{
 					cp.point = Math.Max(cp.point, Int(value));
+				}
 				if (c.TryGetProperty("play_count", out value))
+				{
 					cp.play_count = Math.Max(cp.play_count, Int(value));
+				}
 				if (c.TryGetProperty("win", out value))
+				{
 					cp.win = cp.win || Bool(value);
+				}
 			}
 		}
 	}
@@ -158,7 +184,9 @@ public class GameServer
 			{
 				Checkpoint cp = null;
 				if (stored == null || !stored.TryGetValue(n, out cp))
+				{
 					cp = new Checkpoint();
+				}
 				checkpoints.Add(new JsonObject
 				{
 					["checkpoint_id"] = n + (s - 1) * CheckpointsPerSeason,
@@ -177,7 +205,9 @@ public class GameServer
 	{
 		var mail = new JsonArray();
 		foreach (MailItem m in user.mail)
+		{
 			mail.Add(new JsonObject { ["id"] = m.id, ["type"] = m.type, ["from"] = m.from, ["count"] = m.count, ["time"] = m.time });
+		}
 		return new JsonObject { ["result"] = true, ["seasons"] = SeasonsJson(user), ["mail"] = new JsonObject { ["mail"] = mail } };
 	}
 
@@ -188,7 +218,9 @@ public class GameServer
 		foreach (string friend in Ids(ids))
 		{
 			if (!Known(net, friend))
+			{
 				continue;
+			}
 			friends.Add(new JsonObject
 			{
 				["user_uid"] = friend,
@@ -206,7 +238,9 @@ public class GameServer
 		foreach (string friend in Ids(ids))
 		{
 			if (!Known(net, friend))
+			{
 				continue;
+			}
 			Dictionary<int, Checkpoint> stored;
 			Checkpoint cp;
 			int point = _users[net][friend].seasons.TryGetValue(season, out stored) && stored.TryGetValue(level, out cp) ? cp.point : 0;
@@ -214,7 +248,9 @@ public class GameServer
 		}
 		var friends = new JsonArray();
 		foreach (KeyValuePair<string, int> entry in top.OrderByDescending(e => e.Value))
+		{
 			friends.Add(new JsonObject { ["user_uid"] = entry.Key, ["point"] = entry.Value });
+		}
 		return new JsonObject { ["friends"] = friends }.ToJsonString();
 	}
 
@@ -228,10 +264,14 @@ public class GameServer
 	{
 		MailItem item = user.mail.FirstOrDefault(m => m.id == id);
 		if (item == null)
+		{
 			return false;
+		}
 		user.mail.Remove(item);
 		if (item.type == "life_request")
+		{
 			AddMail(GetUser(net, item.from), "life", uid, item.count);
+		}
 		return true;
 	}
 

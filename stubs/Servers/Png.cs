@@ -12,7 +12,9 @@ internal static class Png
 		int stride = 1 + width * pixel.Length;
 		var raw = new byte[height * stride];
 		for (int i = 0; i < raw.Length; i++)
+		{
 			raw[i] = i % stride == 0 ? (byte)0 : pixel[(i % stride - 1) % pixel.Length];
+		}
 		var packed = new MemoryStream();
 		using (var z = new ZLibStream(packed, CompressionLevel.Optimal, true))
 			z.Write(raw, 0, raw.Length);
@@ -48,7 +50,9 @@ internal static class Png
 		{
 			crc ^= bytes[i];
 			for (int k = 0; k < 8; k++)
+			{
 				crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+			}
 		}
 		return ~crc;
 	}
