@@ -74,5 +74,4 @@ public class SavedDataTests : IDisposable
 		Assert.Equal(0, UserDataHolder.GetBonus(BonusTypes.Tail));
 		Assert.Equal(1, UserDataHolder.GetBonus(BonusTypes.Tornado));
 	}
-
 }
