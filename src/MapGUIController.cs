@@ -6,8 +6,10 @@ using UnityEngine;
 /// each checkpoint's object carries the tk2dUIItem that is clicked. It lays them out from the
 /// player's progress, scrolls the map to the checkpoint in play, puts the mermaid on the next
 /// level to play, changes season on a swipe or the arrow buttons (offering to open a closed season
-/// past the last won level), and opens the level start window for a clicked checkpoint (the
-/// buy-lives window when no life is left) and the mail window for the mail button.
+/// past the last won level), and opens the level start window for a clicked level checkpoint (the
+/// buy-lives window when no life is left; there is no bonus level to play, so a bonus checkpoint
+/// only shows its conches) and the mail window for the mail button. A player signed in before is
+/// synced with the game server when the map opens.
 /// </summary>
 public class MapGUIController : MonoBehaviour
 {
@@ -64,35 +66,36 @@ public class MapGUIController : MonoBehaviour
 		MapDragonButton.Init();
 		MapMailButton.RefreshState();
 		AppController.GetInstance().ActionsController.ShowMapAction();
+
+		// A player signed in before sends the progress made since and gets the server's back.
+		SocialWorker socialWorker = AppController.GetInstance().SocialWorker;
+		if (socialWorker.WasLoginedBefore())
+		{
+			socialWorker.StartSync();
+		}
 	}
 
 	private void OnEnable()
 	{
 		MapMailButton.OnButtonPressed += OnMailButtonPressed;
+		AppController.GetInstance().SocialWorker.OnServerSyncFinished += OnServerSyncFinished;
 		PrevSeasonButton.OnClickUIItem += DecreaseSeason;
 		NextSeasonButton.OnClickUIItem += IncreaseSeason;
 		for (int i = 0; i < PlayButtons.Length; i++)
 		{
 			PlayButtons[i].GetComponent<tk2dUIItem>().OnClickUIItem += OnCheckpointClick;
 		}
-		for (int i = 0; i < BonusButtons.Length; i++)
-		{
-			BonusButtons[i].GetComponent<tk2dUIItem>().OnClickUIItem += OnCheckpointClick;
-		}
 	}
 
 	private void OnDisable()
 	{
 		MapMailButton.OnButtonPressed -= OnMailButtonPressed;
+		AppController.GetInstance().SocialWorker.OnServerSyncFinished -= OnServerSyncFinished;
 		PrevSeasonButton.OnClickUIItem -= DecreaseSeason;
 		NextSeasonButton.OnClickUIItem -= IncreaseSeason;
 		for (int i = 0; i < PlayButtons.Length; i++)
 		{
 			PlayButtons[i].GetComponent<tk2dUIItem>().OnClickUIItem -= OnCheckpointClick;
-		}
-		for (int i = 0; i < BonusButtons.Length; i++)
-		{
-			BonusButtons[i].GetComponent<tk2dUIItem>().OnClickUIItem -= OnCheckpointClick;
 		}
 	}
 
@@ -247,7 +250,7 @@ public class MapGUIController : MonoBehaviour
 		AppController appController = AppController.GetInstance();
 		appController.currentSeason = button.GetSeasonNumber();
 		appController.currentLevel = button.GetLevelNumber();
-		appController.currentLevelVersion = button.IsBonus ? LevelType.Bonus : LevelType.Normal;
+		appController.currentLevelVersion = LevelType.Normal;
 
 		MapTutorialsController.OnCheckpointSelected();
 		// StartBattle takes no life from an empty stock: with none left, lives are bought first.
@@ -258,6 +261,18 @@ public class MapGUIController : MonoBehaviour
 			return;
 		}
 		appController.WindowsController.ShowWindow(WindowType.LevelStart);
+	}
+
+	/// <summary>
+	/// The checkpoints show the progress merged with the server's.
+	/// </summary>
+	private void OnServerSyncFinished(bool success)
+	{
+		if (success)
+		{
+			_openedLevel = UserDataHolder.GetOpenedLevel();
+			ShowSeason();
+		}
 	}
 
 	/// <summary>

@@ -782,7 +782,7 @@ public class UserDataHolder
             }
 
         } else {
-            // A loss also keeps the best stars and score, and records Win as false; this path does
+            // A loss also keeps the best stars and score, and leaves Win as it is; this path does
             // not write to storage itself.
             endData.levelLoseData = data;
 
@@ -791,8 +791,6 @@ public class UserDataHolder
             if (data.Points > _userData.Seasons [data.Season].Levels [data.LevelNumber].Score)
                 _userData.Seasons [data.Season].Levels [data.LevelNumber].Score = data.Points;
                 _userData.Seasons [data.Season].Levels [data.LevelNumber].Moves = data.Moves;
-            
-            _userData.Seasons [data.Season].Levels [data.LevelNumber].Win = data.IsWin;
 
         }
 

@@ -431,6 +431,25 @@ public class GameTests
 	}
 
 	[Fact]
+	public void ALossAfterAWinKeepsTheNextLevelOpen()
+	{
+		UserData player = Play.Player();
+		for (int i = 0; i < 5; i++)
+		{
+			player.Seasons[0].Levels[i].Win = true;
+		}
+		StartLevel(0, 4, Levels(Random("0 7 r", "1 7 r", "2 6 r"), "{\"red\":30}", moves: 1, others: 1), prefs: Play.Save(player));
+		Play.Run("tap 2 6", "tap 2 7");
+		Settle();
+		Play.Run("click Close", "click Close");
+		Settle();
+
+		Assert.Equal("map", Application.loadedLevelName);
+		Assert.True(UserDataHolder.IsLevelPassed(0, 4));
+		Assert.Equal("checkPoint", Scene.Sprite("Level6"));
+	}
+
+	[Fact]
 	public void OutOfMovesWithTooFewCoinsOpensTheBank()
 	{
 		Play.Start();

@@ -171,6 +171,31 @@ public class SocialTests : IDisposable
 	}
 
 	/// <summary>
+	/// A level won while signed in goes up to the server when the map opens after it (slip S11).
+	/// </summary>
+	[Fact]
+	public void ALevelWonWhileSignedInReachesTheServerWhenTheMapOpens()
+	{
+		string prefs = NewDevice(Play.Player());
+		Start(prefs);
+		Login();
+
+		Board.StartLevel(0, 7, Board.Levels(Board.Filler("0 7 r", "1 7 r", "2 6 r"), "{\"red\":3}", moves: 5, bronze: 100), prefs: prefs);
+		Play.Run("tap 2 6", "tap 2 7");
+		Board.Settle();
+		Play.Run("wait 4", "click SeashellOkButton", "click Close");
+		int points = UserDataHolder.GetScoreForLevel(0, 7);
+		Until(() => Application.loadedLevelName == "map");
+		Play.Run("frames 2");
+		Assert.True(AppController.GetInstance().SocialWorker.IsSyncStarted());
+		Until(() => !AppController.GetInstance().SocialWorker.IsSyncStarted());
+
+		JsonNode level8 = ServerSeasons("100")[0]["checkpoints"].AsArray().First(c => c["checkpoint_number"].GetValue<int>() == 8);
+		Assert.True(level8["win"].GetValue<bool>());
+		Assert.Equal(points, level8["point"].GetValue<int>());
+	}
+
+	/// <summary>
 	/// The map itself marks no friends (MapGUIController has no friend markers): their progress is
 	/// asserted through the social data, and shown by the friend panel.
 	/// </summary>
@@ -275,8 +300,7 @@ public class SocialTests : IDisposable
 
 	/// <summary>
 	/// The map's coins button opens the bank; closed without a purchase, it offers the coins from
-	/// friends. Friends already asked today (by an earlier run on the same server) are no longer
-	/// offered.
+	/// friends. Friends already asked today are no longer offered.
 	/// </summary>
 	[Fact]
 	public void CoinsFromFriendsGive10CoinsAFriendOnceADay()
@@ -286,10 +310,11 @@ public class SocialTests : IDisposable
 		int coins = UserDataHolder.GetCoins();
 		WindowsController windows = AppController.GetInstance().WindowsController;
 		Assert.True(windows.HasActiveWindow(WindowType.CoinsFromFriends));
+		Assert.Equal(3, friends);
 		Assert.Equal(friends, All("CoinsNode(Clone)/Check").Count);
 
 		Play.Run("click CoinsAskButton");
-		Until(() => friends == 0 || !windows.HasActiveWindow(WindowType.CoinsFromFriends));
+		Until(() => !windows.HasActiveWindow(WindowType.CoinsFromFriends));
 
 		Assert.Equal(coins + 10 * friends, UserDataHolder.GetCoins());
 		Assert.Empty(ViralController.GetFriendsWithCoin());

@@ -84,19 +84,17 @@ namespace UnityEngine
 			return dst;
 		}
 
-		// Every instance field from the runtime type down to (not including) the engine's own bases.
+		// The serialized fields from the runtime type down to (not including) the engine's own bases.
 		private static void CopyFields(object from, object to, Dictionary<object, object> map)
 		{
 			for (Type type = from.GetType(); type != null && !IsEngineBase(type); type = type.BaseType)
 			{
 				foreach (FieldInfo f in type.GetFields(Fields))
 				{
-					object value = f.GetValue(from);
-					if (typeof(Delegate).IsAssignableFrom(f.FieldType) || IsUnsharedCollection(value))
+					if (IsSerialized(f))
 					{
-						continue;
+						f.SetValue(to, CloneValue(f.GetValue(from), map));
 					}
-					f.SetValue(to, CloneValue(value, map));
 				}
 			}
 			Behaviour b = from as Behaviour;
@@ -111,20 +109,29 @@ namespace UnityEngine
 			return type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component) || type == typeof(Object) || type == typeof(object);
 		}
 
-		// Unity does not copy these (dictionaries, sets, queues...): the clone keeps what its constructor made.
-		private static bool IsUnsharedCollection(object value)
+		// Unity copies what it serializes: public or [SerializeField] fields of serializable types.
+		// Every other field keeps what the clone's constructor left.
+		private static bool IsSerialized(FieldInfo f)
 		{
-			if (value == null || value is Array || value is string)
+			if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
 			{
 				return false;
 			}
-			Type t = value.GetType();
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			Type t = f.FieldType;
+			if (t.IsArray)
+			{
+				t = t.GetElementType();
+			}
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				t = t.GetGenericArguments()[0];
+			}
+			if (typeof(Delegate).IsAssignableFrom(t))
 			{
 				return false;
 			}
-			string ns = t.Namespace ?? "";
-			return ns.StartsWith("System.Collections", StringComparison.Ordinal);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly
+				|| (t.IsDefined(typeof(SerializableAttribute), false) && !IsFramework(t));
 		}
 
 		private static object CloneValue(object value, Dictionary<object, object> map)
