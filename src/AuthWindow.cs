@@ -5,45 +5,39 @@ using System;
 /// offers), the exit button cancels. The window closes, then calls back once with the choice,
 /// None on cancel.
 /// </summary>
-public class AuthWindow : BaseWindow
+public class AuthWindow : GoodiesBaseWindow
 {
-	public tk2dUIItem LoginButton;
-	public tk2dUIItem exitButton;
+    public tk2dUIItem LoginButton;
 
-	private Action<SocialNetworkType> _callback;
-	private SocialNetworkType _choice = SocialNetworkType.None;
+    private Action<SocialNetworkType> _callback;
+    private SocialNetworkType _choice = SocialNetworkType.None;
 
-	public void Init(Action<SocialNetworkType> callback)
-	{
-		_callback = callback;
-		OnWindowClosed += OnClosed;
-	}
+    public void Init(Action<SocialNetworkType> callback)
+    {
+        _callback = callback;
+        OnWindowClosed += OnClosed;
+    }
 
-	private void OnEnable()
-	{
-		LoginButton.OnClickUIItem += new Action<tk2dUIItem>(OnLoginClick);
-		exitButton.OnClickUIItem += new Action<tk2dUIItem>(OnExitClick);
-	}
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        LoginButton.OnClickUIItem += new Action<tk2dUIItem>(OnLoginClick);
+    }
 
-	private void OnDisable()
-	{
-		LoginButton.OnClickUIItem -= new Action<tk2dUIItem>(OnLoginClick);
-		exitButton.OnClickUIItem -= new Action<tk2dUIItem>(OnExitClick);
-	}
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        LoginButton.OnClickUIItem -= new Action<tk2dUIItem>(OnLoginClick);
+    }
 
-	private void OnLoginClick(tk2dUIItem obj)
-	{
-		_choice = SocialNetworkType.Facebook;
-		OnWindowClose();
-	}
+    private void OnLoginClick(tk2dUIItem obj)
+    {
+        _choice = SocialNetworkType.Facebook;
+        OnWindowClose();
+    }
 
-	private void OnExitClick(tk2dUIItem obj)
-	{
-		OnWindowClose();
-	}
-
-	private void OnClosed()
-	{
-		_callback(_choice);
-	}
+    private void OnClosed()
+    {
+        _callback(_choice);
+    }
 }

@@ -24,6 +24,18 @@ public class FriendInviteNode : MonoBehaviour
         _id = profile.Uid;
     }
 
+    /// <summary>
+    /// A shown copy of this hidden template under parent, index steps from the template's place.
+    /// </summary>
+    public FriendInviteNode CloneAt(Transform parent, Vector3 step, int index)
+    {
+        FriendInviteNode node = Instantiate(this) as FriendInviteNode;
+        node.transform.parent = parent;
+        node.transform.localPosition = transform.localPosition + step * index;
+        node.gameObject.SetActive(true);
+        return node;
+    }
+
     private void OnEnable()
     {
         // Subscribed while enabled only, so a disabled node ignores avatar events and the loader

@@ -2,41 +2,35 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Asks whether to leave the game: Exit quits the application, Cancel and the exit button close
+/// Asks whether to leave the game: Exit (QuitButton) quits the application, Cancel and the exit button close
 /// the window. The callback runs when the window closes.
 /// </summary>
-public class GoodiesExitWindow : BaseWindow
+public class GoodiesExitWindow : GoodiesBaseWindow
 {
-	public tk2dUIItem ExitButton;
-	public tk2dUIItem CancelButton;
-	public tk2dUIItem exitButton;
+    public tk2dUIItem QuitButton;
+    public tk2dUIItem CancelButton;
 
-	public void SetCallback(Action callback)
-	{
-		OnWindowClosed += callback;
-	}
+    public void SetCallback(Action callback)
+    {
+        OnWindowClosed += callback;
+    }
 
-	private void OnEnable()
-	{
-		ExitButton.OnClickUIItem += new Action<tk2dUIItem>(OnExitClick);
-		CancelButton.OnClickUIItem += new Action<tk2dUIItem>(OnCancelClick);
-		exitButton.OnClickUIItem += new Action<tk2dUIItem>(OnCancelClick);
-	}
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        QuitButton.OnClickUIItem += new Action<tk2dUIItem>(OnQuitClick);
+        CancelButton.OnClickUIItem += new Action<tk2dUIItem>(OnExitButtonClick);
+    }
 
-	private void OnDisable()
-	{
-		ExitButton.OnClickUIItem -= new Action<tk2dUIItem>(OnExitClick);
-		CancelButton.OnClickUIItem -= new Action<tk2dUIItem>(OnCancelClick);
-		exitButton.OnClickUIItem -= new Action<tk2dUIItem>(OnCancelClick);
-	}
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        QuitButton.OnClickUIItem -= new Action<tk2dUIItem>(OnQuitClick);
+        CancelButton.OnClickUIItem -= new Action<tk2dUIItem>(OnExitButtonClick);
+    }
 
-	private void OnExitClick(tk2dUIItem obj)
-	{
-		Application.Quit();
-	}
-
-	private void OnCancelClick(tk2dUIItem obj)
-	{
-		OnWindowClose();
-	}
+    private void OnQuitClick(tk2dUIItem obj)
+    {
+        Application.Quit();
+    }
 }

@@ -5,12 +5,12 @@ using System;
 /// </summary>
 public class GoodiesInfoWindow : InfoWindow
 {
-	public void Init(LangElement header, LangElement message, Action onClose)
-	{
-		Init(header, message);
-		if (onClose != null)
-		{
-			OnWindowClosed += onClose;
-		}
-	}
+    public void Init(LangElement header, LangElement message, Action onClose)
+    {
+        Init(header, message);
+        if (onClose != null)
+        {
+            OnWindowClosed += onClose;
+        }
+    }
 }

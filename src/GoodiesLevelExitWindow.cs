@@ -5,25 +5,25 @@
 /// </summary>
 public class GoodiesLevelExitWindow : GoodiesBaseWindow
 {
-	public tk2dUIItem leaveButton;
+    public tk2dUIItem leaveButton;
 
-	protected override void OnEnable()
-	{
-		base.OnEnable();
-		leaveButton.OnClickUIItem += OnLeaveButtonClick;
-	}
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        leaveButton.OnClickUIItem += OnLeaveButtonClick;
+    }
 
-	protected override void OnDisable()
-	{
-		base.OnDisable();
-		leaveButton.OnClickUIItem -= OnLeaveButtonClick;
-	}
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        leaveButton.OnClickUIItem -= OnLeaveButtonClick;
+    }
 
-	private void OnLeaveButtonClick(tk2dUIItem obj)
-	{
-		AppController controller = AppController.GetInstance();
-		controller.AnalyticsSender.FReplayReason = FieldReplayReason.LevelExit;
-		OnWindowClose();
-		controller.LoadSceneAsync(AppController.MAP_SCENE_NAME);
-	}
+    private void OnLeaveButtonClick(tk2dUIItem obj)
+    {
+        AppController controller = AppController.GetInstance();
+        controller.AnalyticsSender.FReplayReason = FieldReplayReason.LevelExit;
+        OnWindowClose();
+        controller.LoadSceneAsync(AppController.MAP_SCENE_NAME);
+    }
 }

@@ -4,35 +4,29 @@ using System;
 /// A message window: a header and a message from the language tables, closed by OK or the exit
 /// button.
 /// </summary>
-public class InfoWindow : BaseWindow
+public class InfoWindow : GoodiesBaseWindow
 {
-	public TextMeshController HeaderText;
-	public TextMeshController MessageText;
-	public tk2dUIItem OkButton;
-	public tk2dUIItem exitButton;
+    public TextMeshController HeaderText;
+    public TextMeshController MessageText;
+    public tk2dUIItem OkButton;
 
-	public void Init(LangElement header, LangElement message)
-	{
-		HeaderText.Text = LangManager.GetText(header);
-		HeaderText.Commit();
-		MessageText.Text = LangManager.GetText(message);
-		MessageText.Commit();
-	}
+    public void Init(LangElement header, LangElement message)
+    {
+        HeaderText.Text = LangManager.GetText(header);
+        HeaderText.Commit();
+        MessageText.Text = LangManager.GetText(message);
+        MessageText.Commit();
+    }
 
-	protected virtual void OnEnable()
-	{
-		OkButton.OnClickUIItem += new Action<tk2dUIItem>(OnCloseClick);
-		exitButton.OnClickUIItem += new Action<tk2dUIItem>(OnCloseClick);
-	}
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        OkButton.OnClickUIItem += new Action<tk2dUIItem>(OnExitButtonClick);
+    }
 
-	protected virtual void OnDisable()
-	{
-		OkButton.OnClickUIItem -= new Action<tk2dUIItem>(OnCloseClick);
-		exitButton.OnClickUIItem -= new Action<tk2dUIItem>(OnCloseClick);
-	}
-
-	private void OnCloseClick(tk2dUIItem obj)
-	{
-		OnWindowClose();
-	}
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        OkButton.OnClickUIItem -= new Action<tk2dUIItem>(OnExitButtonClick);
+    }
 }

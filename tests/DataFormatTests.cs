@@ -112,8 +112,9 @@ public class DataFormatTests
 
 			Engine.Reset();
 			LevelsTopData data = PlayerPrefsSaver.ReadLevelsTopData();
-			Assert.Equal("2024.05.01 10:20:30", Assert.Single(data.Times).Value);
-			FriendData[] top = data.Friends[(1, 4)];
+			LevelsTopData.LevelTop levelTop = Assert.Single(data.Tops);
+			Assert.Equal((1, 4, "2024.05.01 10:20:30"), (levelTop.Season, levelTop.Level, levelTop.Time));
+			FriendData[] top = levelTop.Friends;
 			Assert.Equal(3, top.Length);
 			Assert.Equal(("102", "Ann", 900, "http://127.0.0.1/102.png"), (top[0].userId, top[0].name, top[0].scores, top[0].pictureUrl));
 			Assert.Null(top[1]);

@@ -213,7 +213,7 @@ public class SocialTests : IDisposable
 		Assert.Equal(new[] { "102", "101", "100" }, top.Data.Select(f => f.userId));
 		Assert.Equal(new[] { 3900, 1800, 0 }, top.Data.Select(f => f.scores));
 		Assert.Equal("John Smith", top.Data[0].name);
-		Assert.Equal(new[] { "102", "101", "100" }, PlayerPrefsSaver.ReadLevelsTopData().Friends[(0, 2)].Select(f => f.userId));
+		Assert.Equal(new[] { "102", "101", "100" }, PlayerPrefsSaver.ReadLevelsTopData().Tops.Single(t => t.Season == 0 && t.Level == 2).Friends.Select(f => f.userId));
 	}
 
 	/// <summary>

@@ -10,19 +10,30 @@ namespace LevelsTop
 	/// </summary>
 	public class LevelsTopData
 	{
-		public Dictionary<(int season, int level), FriendData[]> Friends = new Dictionary<(int season, int level), FriendData[]>();
-		public Dictionary<(int season, int level), string> Times = new Dictionary<(int season, int level), string>();
+		public class LevelTop
+		{
+			public int Season;
+			public int Level;
+			public FriendData[] Friends;
+			public string Time;
+		}
+
+		public List<LevelTop> Tops = new List<LevelTop>();
 
 		public void SetTop(int season, int level, FriendData[] friends, string time)
 		{
-			Friends[(season, level)] = friends;
-			Times[(season, level)] = time;
+			Tops.RemoveAll(top => top.Season == season && top.Level == level);
+			LevelTop levelTop = new LevelTop();
+			levelTop.Season = season;
+			levelTop.Level = level;
+			levelTop.Friends = friends;
+			levelTop.Time = time;
+			Tops.Add(levelTop);
 		}
 
 		public void Clear()
 		{
-			Friends.Clear();
-			Times.Clear();
+			Tops.Clear();
 		}
 
 		public void ReadFromJson(JSON json)
@@ -48,17 +59,17 @@ namespace LevelsTop
 		public string ToJsonString()
 		{
 			List<JSON> tops = new List<JSON>();
-			foreach (KeyValuePair<(int season, int level), FriendData[]> entry in Friends)
+			foreach (LevelTop levelTop in Tops)
 			{
-				object[] friends = new object[entry.Value.Length];
+				object[] friends = new object[levelTop.Friends.Length];
 				for (int i = 0; i < friends.Length; i++)
 				{
-					friends[i] = entry.Value[i] == null ? null : entry.Value[i].ToJsonObject();
+					friends[i] = levelTop.Friends[i] == null ? null : levelTop.Friends[i].ToJsonObject();
 				}
 				JSON top = new JSON();
-				top.fields.Add("season", entry.Key.season);
-				top.fields.Add("level", entry.Key.level);
-				top.fields.Add("time", Times[entry.Key]);
+				top.fields.Add("season", levelTop.Season);
+				top.fields.Add("level", levelTop.Level);
+				top.fields.Add("time", levelTop.Time);
 				top.fields.Add("friends", friends);
 				tops.Add(top);
 			}

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
+using JsonObject;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -28,7 +29,7 @@ namespace Facebook.Unity
 			string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
 			string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Facebook", "social.json"));
 			text = text.Replace("{port}", string.IsNullOrEmpty(port) ? "8085" : port);
-			Dictionary<string, object> graph = (Dictionary<string, object>)Parse(text);
+			Dictionary<string, object> graph = (Dictionary<string, object>)Plain(new JSON(text));
 			me = (Dictionary<string, object>)graph["me"];
 			friends = (List<object>)graph["friends"];
 			invitableFriends = (List<object>)graph["invitable_friends"];
@@ -113,7 +114,7 @@ namespace Facebook.Unity
 			{
 				return null;
 			}
-			Dictionary<string, object> session = (Dictionary<string, object>)Parse(File.ReadAllText(SessionPath));
+			Dictionary<string, object> session = (Dictionary<string, object>)Plain(new JSON(File.ReadAllText(SessionPath)));
 			return new AccessToken((string)session["access_token"], (string)session["user_id"]);
 		}
 
@@ -130,50 +131,21 @@ namespace Facebook.Unity
 			File.Delete(SessionPath);
 		}
 
-		// JSON as the SDK's MiniJSON gives it: Dictionary<string, object>, List<object>, string, long, double, bool, null.
-		private static object Parse(string text)
+		// JSON as the SDK's MiniJSON gives it: the JSON reader's objects as Dictionary<string, object>, its arrays as List<object>.
+		private static object Plain(object value)
 		{
-			JsonDocumentOptions options = new JsonDocumentOptions();
-			options.CommentHandling = JsonCommentHandling.Skip;
-			using (JsonDocument doc = JsonDocument.Parse(text, options))
+			JSON json = value as JSON;
+			List<object> list = value as List<object>;
+			if (json != null)
 			{
-				return Value(doc.RootElement);
+				Dictionary<string, object> obj = new Dictionary<string, object>();
+				foreach (KeyValuePair<string, object> p in json.fields)
+				{
+					obj[p.Key] = Plain(p.Value);
+				}
+				return obj;
 			}
-		}
-
-		private static object Value(JsonElement e)
-		{
-			switch (e.ValueKind)
-			{
-				case JsonValueKind.Object:
-					Dictionary<string, object> obj = new Dictionary<string, object>();
-					foreach (JsonProperty p in e.EnumerateObject())
-					{
-						obj[p.Name] = Value(p.Value);
-					}
-					return obj;
-				case JsonValueKind.Array:
-					List<object> list = new List<object>();
-					foreach (JsonElement item in e.EnumerateArray())
-					{
-						list.Add(Value(item));
-					}
-					return list;
-				case JsonValueKind.String:
-					return e.GetString();
-				case JsonValueKind.Number:
-					long n;
-					if (e.TryGetInt64(out n))
-					{
-						return n;
-					}
-					return e.GetDouble();
-				case JsonValueKind.True:
-					return true;
-				case JsonValueKind.False:
-					return false;
-			}
-			return null;
+			return list != null ? list.ConvertAll(Plain) : value;
 		}
 	}
 }
