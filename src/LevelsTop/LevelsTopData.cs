@@ -22,13 +22,16 @@ namespace LevelsTop
 
 		public void SetTop(int season, int level, FriendData[] friends, string time)
 		{
-			Tops.RemoveAll(top => top.Season == season && top.Level == level);
-			LevelTop levelTop = new LevelTop();
-			levelTop.Season = season;
-			levelTop.Level = level;
+			LevelTop levelTop = Tops.Find(top => top.Season == season && top.Level == level);
+			if (levelTop == null)
+			{
+				levelTop = new LevelTop();
+				levelTop.Season = season;
+				levelTop.Level = level;
+				Tops.Add(levelTop);
+			}
 			levelTop.Friends = friends;
 			levelTop.Time = time;
-			Tops.Add(levelTop);
 		}
 
 		public void Clear()
