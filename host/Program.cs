@@ -6,15 +6,15 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Does Unity's part: registers a builder for each scene the code loads, loads "preloader", then
-/// reads typed commands from stdin, one a line (README). A command that acts (click, tap, key, type,
-/// pause, resume) is followed by one frame so its effect shows; frames and wait run their own
-/// frames; screen runs none. End of input, or the game quitting (Application.Quit), ends the run as
-/// `quit` does.
+/// reads typed commands from stdin, one a line (README). A command that acts (click, tap, drag, key,
+/// type, pause, resume) is followed by one frame so its effect shows; frames and wait run their own
+/// frames; screen and where run none. End of input, or the game quitting (Application.Quit), ends
+/// the run as `quit` does.
 /// </summary>
-public static partial class Program
+public static class Program
 {
 	/// <summary>
-	/// The board's tap at column, row: set by the game scene's registration; returns false when no
+	/// The board's tap at column, row: set with the game scene's registration; returns false when no
 	/// board is open.
 	/// </summary>
 	public static Func<int, int, bool> TapItem;
@@ -41,15 +41,10 @@ public static partial class Program
 		Engine.RegisterScene("preloader", PreloaderScene.Build);
 		Engine.RegisterScene("menu", MenuScene.Build);
 		Engine.RegisterScene("cheat", CheatScene.Build);
-		RegisterMap();
-		RegisterGame();
+		Engine.RegisterScene("map", MapScene.Build);
+		Engine.RegisterScene("game", GameScene.Build);
+		TapItem = GameScene.Tap;
 	}
-
-	// Written in Scenes/MapScene.cs and Scenes/GameScene.cs, e.g.
-	// static partial void RegisterMap() { Engine.RegisterScene("map", MapScene.Build); }
-	// Without the file the call is left out.
-	static partial void RegisterMap();
-	static partial void RegisterGame();
 
 	/// <summary>
 	/// Runs one command; false on quit.
@@ -75,6 +70,10 @@ public static partial class Program
 				case "screen":
 					PrintScreen();
 					return true;
+				case "where":
+					GameObject found = Engine.FindActive(rest);
+					Console.WriteLine(found != null ? rest + " " + found.transform.position : "no active object " + rest);
+					return true;
 				case "quit":
 					return false;
 				case "click":
@@ -89,6 +88,9 @@ public static partial class Program
 					{
 						Console.WriteLine("no board is open");
 					}
+					break;
+				case "drag":
+					Drag(rest);
 					break;
 				case "key":
 					Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
@@ -117,6 +119,24 @@ public static partial class Program
 	}
 
 	/// <summary>
+	/// `drag X1 Y1 X2 Y2`: the mouse goes down at one screen point, moves to the other in two steps, a
+	/// frame each, and goes up.
+	/// </summary>
+	private static void Drag(string rest)
+	{
+		string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		Vector3 from = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0f);
+		Vector3 to = new Vector3(float.Parse(xy[2]), float.Parse(xy[3]), 0f);
+		Engine.Mouse(from, true);
+		Engine.Frame();
+		Engine.Mouse((from + to) / 2f, true);
+		Engine.Frame();
+		Engine.Mouse(to, true);
+		Engine.Frame();
+		Engine.Mouse(to, false);
+	}
+
+	/// <summary>
 	/// `type NAME TEXT`: the InputField on the newest active object so named gets the text (raising its
 	/// value-change event) and then its end-edit event, as when the player finishes typing.
 	/// </summary>
@@ -135,7 +155,8 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// The active objects, depth-first and indented, each with its text ("...") and sprite (<...>).
+	/// The active objects, depth-first and indented, each with its text ("..."), sprite (<...>) and the
+	/// clips its AudioSource sounds ({...}).
 	/// </summary>
 	private static void PrintScreen()
 	{
@@ -178,6 +199,14 @@ public static partial class Program
 		if (sprite != null)
 		{
 			line += " <" + sprite.CurrentSpriteName + ">";
+		}
+		AudioSource audio = t.GetComponent<AudioSource>();
+		if (audio != null)
+		{
+			foreach (AudioClip clip in Engine.Sounding(audio))
+			{
+				line += " {" + clip.name + "}";
+			}
 		}
 		screen.Append(line).Append('\n');
 		for (int i = 0; i < t.childCount; i++)

@@ -26,11 +26,11 @@ public class MapTests
 		Assert.Equal(level6.position + UnityEngine.Object.FindObjectOfType<MapGUIController>().MermaidOffset, GameObject.Find("Mermaid").transform.position);
 		Assert.Null(GameObject.Find("MailButton"));
 
-		Drag(new Vector3(512f, 500f, 0f), new Vector3(512f, 300f, 0f));
+		Drag("512 500 512 300");
 		Assert.True(level6.position.y < 384f - 250f);
 		Assert.Equal("1", Text("Level1/Number"));
 
-		Drag(new Vector3(800f, 400f, 0f), new Vector3(300f, 400f, 0f));
+		Drag("800 400 300 400");
 		Assert.Equal("13", Text("Level1/Number"));
 		Assert.Equal("checkPoint_disabled", Sprite("Level1"));
 		Assert.Equal("lock", Sprite("Bonus1/Lock"));
@@ -40,7 +40,7 @@ public class MapTests
 		// Season 1 is closed: the one after it cannot be looked at.
 		Play.Run("click NextSeasonButton");
 		Assert.Equal("13", Text("Level1/Number"));
-		Drag(new Vector3(300f, 400f, 0f), new Vector3(800f, 400f, 0f));
+		Drag("300 400 800 400");
 		Assert.Equal("1", Text("Level1/Number"));
 		Assert.Equal("checkPoint", Sprite("Level1"));
 	}
@@ -165,7 +165,7 @@ public class MapTests
 		Assert.Equal(LangManager.GetText(LangElement.TutorialMap1), Text("TutorialHint/Tip"));
 		Transform level1 = GameObject.Find("Level1").transform;
 		float y = level1.position.y;
-		Drag(new Vector3(512f, 300f, 0f), new Vector3(512f, 600f, 0f));
+		Drag("512 300 512 600");
 		Assert.Equal(y, level1.position.y);
 
 		Play.Run("click Level1");
@@ -239,17 +239,10 @@ public class MapTests
 	}
 
 	/// <summary>
-	/// Press, move in two steps, release.
+	/// The host's drag from one screen point to the other, then the map settles.
 	/// </summary>
-	private static void Drag(Vector3 from, Vector3 to)
+	private static void Drag(string points)
 	{
-		Engine.Mouse(from, true);
-		Engine.Frame();
-		Engine.Mouse((from + to) / 2f, true);
-		Engine.Frame();
-		Engine.Mouse(to, true);
-		Engine.Frame();
-		Engine.Mouse(to, false);
-		Engine.Frames(30);
+		Play.Run("drag " + points, "frames 30");
 	}
 }

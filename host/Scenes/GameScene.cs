@@ -2,15 +2,6 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-public static partial class Program
-{
-	static partial void RegisterGame()
-	{
-		Engine.RegisterScene("game", GameScene.Build);
-		TapItem = GameScene.Tap;
-	}
-}
-
 /// <summary>
 /// The level (formats.md §3.4): the board with its cells, outlines and item prefabs, the HUD with
 /// the task, the bonuses and their actors, the tutorials, particles and sounds. FieldController.Start
@@ -503,9 +494,10 @@ public static class GameScene
 
 /// <summary>
 /// What the player sees of the board, as text for `screen` (there is no renderer): one line a
-/// row, four characters a cell: the piece (r g b y p w a colour, * amulet, u rune, # stone,
-/// B boss, S spider, . empty, blank a hole), its special (- | line, + bomb; a stone's level),
-/// its cover (r rope, n net, l lava; a colour stone's colour) and the ice under it (i, I two layers).
+/// row, a cell a blank (~ while its item stands off the cell) and four characters: the piece
+/// (r g b y p w a colour, * amulet, u rune, # stone, B boss, S spider, . empty, blank a hole), its
+/// special (- | line, + bomb; a stone's level), its cover (r rope, n net, l lava; a colour stone's
+/// colour) and the ice under it (i, I two layers).
 /// Redrawn in the GUI pass of every frame.
 /// </summary>
 public class BoardView : MonoBehaviour
@@ -527,7 +519,7 @@ public class BoardView : MonoBehaviour
 			text.Append('\n');
 			for (int i = 0; i < 8; i++)
 			{
-				text.Append(' ').Append(Piece(main[i, j])).Append(Ice(back[i, j]));
+				text.Append(OffCell(main[i, j]) ? '~' : ' ').Append(Piece(main[i, j])).Append(Ice(back[i, j]));
 			}
 		}
 		Mesh.text = text.ToString();
@@ -536,6 +528,23 @@ public class BoardView : MonoBehaviour
 	public static BaseItem[,] Items(FieldController field, string name)
 	{
 		return (BaseItem[,])typeof(FieldController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(field);
+	}
+
+	/// <summary>
+	/// An item moving to its cell, or whose graphics stand off it (a hinted fish jumps).
+	/// </summary>
+	private static bool OffCell(BaseItem item)
+	{
+		if (item == null)
+		{
+			return false;
+		}
+		Vector3 shown = item.transform.localPosition;
+		if (item.MainGraphicsTransform != null)
+		{
+			shown += item.MainGraphicsTransform.localPosition;
+		}
+		return shown != item.GetLocalPosition(item.Coords);
 	}
 
 	private static string Piece(BaseItem item)

@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public static partial class Program
-{
-	static partial void RegisterMap()
-	{
-		Engine.RegisterScene("map", MapScene.Build);
-	}
-}
-
 /// <summary>
 /// The map (formats.md §3.3): MapGUIController over one season's checkpoints on the scrolling map
 /// (MapContent, 2360 units tall; y grows up the screen, 768 high), with the mermaid, the map

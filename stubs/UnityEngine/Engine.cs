@@ -203,6 +203,12 @@ namespace UnityEngine
 			return true;
 		}
 
+		// The clips the source sounds now: the one it plays and its one-shots.
+		public static List<AudioClip> Sounding(AudioSource source)
+		{
+			return source.Sounding();
+		}
+
 		public static void Key(KeyCode key)
 		{
 			Input.PressKey(key);
