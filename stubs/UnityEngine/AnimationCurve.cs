@@ -22,11 +22,6 @@ namespace UnityEngine
 			this.keys = keys ?? new Keyframe[0];
 		}
 
-		public int length
-		{
-			get { return keys == null ? 0 : keys.Length; }
-		}
-
 		public float Evaluate(float time)
 		{
 			if (keys == null || keys.Length == 0)

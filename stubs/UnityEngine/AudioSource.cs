@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
 
@@ -25,11 +24,6 @@ namespace UnityEngine
 		}
 
 		public void Stop()
-		{
-			played = null;
-		}
-
-		public void Pause()
 		{
 			played = null;
 		}

@@ -39,11 +39,6 @@ namespace UnityEngine
 			get { return ownTransform; }
 		}
 
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
 		public bool activeSelf
 		{
 			get { return active; }
@@ -69,11 +64,6 @@ namespace UnityEngine
 		public Renderer renderer
 		{
 			get { return GetComponent<Renderer>(); }
-		}
-
-		public Collider collider
-		{
-			get { return GetComponent<Collider>(); }
 		}
 
 		public void SetActive(bool value)

@@ -16,12 +16,6 @@ namespace UnityEngine
 			colors["_TintColor"] = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		}
 
-		public Color color
-		{
-			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
-		}
-
 		// An unknown property reads as zero, as in Unity.
 		public Color GetColor(string propertyName)
 		{

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Reflection;
 
 namespace UnityEngine
@@ -87,65 +86,10 @@ namespace UnityEngine
 			}
 		}
 
+		// "EXCEPTION: <type>: <message>".
 		internal static void Log(Exception e)
 		{
-			Console.Out.WriteLine(Describe(e));
-		}
-
-		// "EXCEPTION: <type>: <message> at <Class.Method>", the method being the innermost frame in code outside the framework.
-		internal static string Describe(Exception e)
-		{
-			return "EXCEPTION: " + e.GetType().FullName + ": " + e.Message + " at " + Where(e);
-		}
-
-		private static string Where(Exception e)
-		{
-			StackFrame[] frames = new StackTrace(e, false).GetFrames();
-			MethodBase site = null;
-			foreach (StackFrame f in frames)
-			{
-				MethodBase mb = f.GetMethod();
-				if (mb == null || mb.DeclaringType == null)
-				{
-					continue;
-				}
-				string asm = mb.DeclaringType.Assembly.GetName().Name;
-				if (asm.StartsWith("System", StringComparison.Ordinal) || asm == "mscorlib" || asm == "netstandard")
-				{
-					continue;
-				}
-				site = mb;
-				break;
-			}
-			if (site == null)
-			{
-				site = e.TargetSite;
-			}
-			if (site == null || site.DeclaringType == null)
-			{
-				return "?";
-			}
-			Type type = site.DeclaringType;
-			string method = site.Name;
-			// Iterator and lambda bodies: name the method they come from.
-			while (type.Name.StartsWith("<", StringComparison.Ordinal) && type.DeclaringType != null)
-			{
-				int end = type.Name.IndexOf('>');
-				if (end > 1)
-				{
-					method = type.Name.Substring(1, end - 1);
-				}
-				type = type.DeclaringType;
-			}
-			if (method.StartsWith("<", StringComparison.Ordinal))
-			{
-				int end = method.IndexOf('>');
-				if (end > 1)
-				{
-					method = method.Substring(1, end - 1);
-				}
-			}
-			return type.Name + "." + method;
+			Console.Out.WriteLine("EXCEPTION: " + e.GetType().FullName + ": " + e.Message);
 		}
 	}
 }

@@ -21,32 +21,11 @@ namespace UnityEngine
 		public float startRotation;
 		public bool loop = true;
 
-		private bool playing;
-
-		public bool isPlaying
-		{
-			get { return playing; }
-		}
-
 		public void Emit(int count)
 		{
 		}
 
 		public void Emit(Particle particle)
-		{
-		}
-
-		public void Play()
-		{
-			playing = true;
-		}
-
-		public void Stop()
-		{
-			playing = false;
-		}
-
-		public void Clear()
 		{
 		}
 	}

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Resources: loads from Engine.ResourcesPath: views (.prefab.json) as GameObject
-// assets, text files as TextAsset, images as blank Texture2D placeholders.
+// assets, text files as TextAsset.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,8 +13,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		private static readonly string[] ViewExtensions = { ".prefab.json" };
-		private static readonly string[] TextExtensions = { ".txt", ".json", ".bytes" };
-		private static readonly string[] ImageExtensions = { ".png", ".jpg" };
+		private static readonly string[] TextExtensions = { ".txt", ".json" };
 		private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
@@ -49,14 +48,6 @@ namespace UnityEngine
 					found = new TextAsset(File.ReadAllBytes(file));
 				}
 			}
-			if (found == null && systemTypeInstance.IsAssignableFrom(typeof(Texture2D)))
-			{
-				string file = FindFile(path, ImageExtensions);
-				if (file != null)
-				{
-					found = new Texture2D(2, 2, TextureFormat.RGBA32, false);
-				}
-			}
 			if (found != null)
 			{
 				if (!(found is GameObject))
@@ -80,7 +71,7 @@ namespace UnityEngine
 			cache.Clear();
 		}
 
-		// The file for the path with one of the extensions; folder and file names matched without case as a fallback.
+		// The file for the path with one of the extensions.
 		private static string FindFile(string path, string[] extensions)
 		{
 			foreach (string ext in extensions)
@@ -89,43 +80,6 @@ namespace UnityEngine
 				if (File.Exists(exact))
 				{
 					return exact;
-				}
-			}
-			string dir = Engine.ResourcesPath;
-			string[] parts = path.Split('/');
-			for (int i = 0; i < parts.Length - 1; i++)
-			{
-				if (!Directory.Exists(dir))
-				{
-					return null;
-				}
-				string next = null;
-				foreach (string d in Directory.GetDirectories(dir))
-				{
-					if (string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase))
-					{
-						next = d;
-						break;
-					}
-				}
-				if (next == null)
-				{
-					return null;
-				}
-				dir = next;
-			}
-			if (!Directory.Exists(dir))
-			{
-				return null;
-			}
-			foreach (string ext in extensions)
-			{
-				foreach (string f in Directory.GetFiles(dir))
-				{
-					if (string.Equals(Path.GetFileName(f), parts[parts.Length - 1] + ext, StringComparison.OrdinalIgnoreCase))
-					{
-						return f;
-					}
 				}
 			}
 			return null;

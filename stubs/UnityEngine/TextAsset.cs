@@ -20,10 +20,5 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(data, skip, data.Length - skip);
 			}
 		}
-
-		public byte[] bytes
-		{
-			get { return data; }
-		}
 	}
 }

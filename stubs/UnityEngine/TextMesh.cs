@@ -5,7 +5,5 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public TextAnchor anchor = TextAnchor.UpperLeft;
-		public int fontSize;
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Texture2D: a blank texture of a size; LoadImage reads a PNG/JPEG size, EncodeToPNG writes a blank PNG.
+// Stand-in for Unity's UnityEngine.Texture2D: a blank texture of a size; LoadImage reads a PNG size, EncodeToPNG writes a blank PNG.
 using System;
 
 namespace UnityEngine
@@ -19,7 +19,7 @@ namespace UnityEngine
 			this.format = format;
 		}
 
-		// Takes the size of the PNG or JPEG in data; false (texture unchanged) when it is neither.
+		// Takes the size of the PNG in data; false (texture unchanged) when it is neither.
 		public bool LoadImage(byte[] data)
 		{
 			int w, h;
@@ -45,32 +45,6 @@ namespace UnityEngine
 				w = ReadInt32BE(data, 16);
 				h = ReadInt32BE(data, 20);
 				return w > 0 && h > 0;
-			}
-			if (data.Length >= 4 && data[0] == 0xFF && data[1] == 0xD8)
-			{
-				int i = 2;
-				while (i + 9 < data.Length)
-				{
-					if (data[i] != 0xFF)
-					{
-						return false;
-					}
-					byte marker = data[i + 1];
-					if (marker == 0xFF)
-					{
-						i++;
-						continue;
-					}
-					int length = (data[i + 2] << 8) | data[i + 3];
-					bool sof = marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC;
-					if (sof)
-					{
-						h = (data[i + 5] << 8) | data[i + 6];
-						w = (data[i + 7] << 8) | data[i + 8];
-						return w > 0 && h > 0;
-					}
-					i += 2 + length;
-				}
 			}
 			return false;
 		}

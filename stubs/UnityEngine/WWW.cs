@@ -63,11 +63,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string url
-		{
-			get { return requestUrl; }
-		}
-
 		// Becomes true at the start of the frame after the request was made (the frame waits for the reply).
 		public bool isDone
 		{
@@ -77,11 +72,6 @@ namespace UnityEngine
 		public string error
 		{
 			get { return done ? resultError : null; }
-		}
-
-		public byte[] bytes
-		{
-			get { return done ? resultBytes : new byte[0]; }
 		}
 
 		public string text

@@ -17,11 +17,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		Playing = true;
 	}
 
-	public void Stop()
-	{
-		Playing = false;
-	}
-
 	public void StopAndResetFrame()
 	{
 		Playing = false;
