@@ -10,11 +10,10 @@ using UnityEngine;
 #pragma warning disable SYSLIB0014 // WebRequest: the transport RequestState is made for.
 
 /// <summary>
-/// Sends analytics events over HTTP as its Configuration says: each event on its own to
-/// SingleUrl, or, when MaxPackageSize is above one, gathered into packets (a JSON array) for
-/// PacketUrl, a packet going when it is full or SessionDuration seconds after its first event
-/// (game time), and when the application pauses or quits. Each event gets its event_time. A failed
-/// send is logged and the events are dropped.
+/// Sends analytics events over HTTP as its Configuration says: gathered into packets (a JSON array)
+/// of up to MaxPackageSize events for PacketUrl, a packet going when it is full or SessionDuration
+/// seconds after its first event (game time), and when the application pauses or quits. Each event
+/// gets its event_time. A failed send is logged and the events are dropped.
 /// </summary>
 public class EventTracker : IConfigurable
 {
@@ -48,15 +47,6 @@ public class EventTracker : IConfigurable
 			return;
 		}
 		string ev = Stamp(json);
-		if (Configuration.IsDebug)
-		{
-			Debug.Log("EventTracker: " + ev);
-		}
-		if (Configuration.MaxPackageSize <= 1)
-		{
-			Post(Configuration.SingleUrl, ev, Configuration.UseSyncWebRequests);
-			return;
-		}
 		// Found by name each time rather than kept, so an object lost with its world is made again;
 		// a package left from that world starts its wait anew.
 		if (GameObject.Find(PUMP_NAME) == null)

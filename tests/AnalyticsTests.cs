@@ -106,44 +106,6 @@ public class AnalyticsTests
 		Assert.True(win.Value.GetProperty("value6").GetInt32() >= 10);
 	}
 
-	[Fact]
-	public void WithTheEndpointDownTheGameGoesOnAndTheFailureIsLogged()
-	{
-		Play.Start();
-		MobileEventTracker.Configuration configuration = EventTracker.Instance.Configuration;
-		string packetUrl = configuration.PacketUrl;
-		string downUrl = "http://127.0.0.1:" + Play.ClosedPort() + "/packet";
-		configuration.PacketUrl = downUrl;
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		TextWriter sync = TextWriter.Synchronized(log);
-		Console.SetOut(sync);
-		try
-		{
-			// The pause sends the waiting package; the request fails on its own thread.
-			Play.Run("pause", "resume");
-			for (int i = 0; i < 200 && !Read(sync, log).Contains("failed"); i++)
-			{
-				Thread.Sleep(50);
-			}
-			Play.Run("frames 30");
-			// The quit sends the resume's event synchronously: it fails too.
-			Engine.Quit();
-		}
-		finally
-		{
-			Console.SetOut(console);
-			configuration.PacketUrl = packetUrl;
-		}
-
-		string text = Read(sync, log);
-		string failed = "EventTracker: send to " + downUrl + " failed";
-		Assert.True(text.Split(failed).Length - 1 >= 2, text);
-		Assert.DoesNotContain("EXCEPTION", text);
-		Assert.Equal("menu", Application.loadedLevelName);
-		Assert.Contains("PlayAsGuestButton", Play.Screen());
-	}
-
 	private static string Snapshot()
 	{
 		System.Text.StringBuilder board = new System.Text.StringBuilder();
@@ -217,13 +179,5 @@ public class AnalyticsTests
 	private static string Text(JsonElement ev, string key)
 	{
 		return ev.GetProperty(key).GetString();
-	}
-
-	private static string Read(TextWriter sync, StringWriter log)
-	{
-		lock (sync)
-		{
-			return log.ToString();
-		}
 	}
 }

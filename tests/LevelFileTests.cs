@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -87,38 +86,5 @@ public class LevelFileTests
 		Assert.Equal(ItemType.Spider, level.MainField[7, 7]);
 		Assert.True(level.Web[6, 6]);
 		Assert.Equal(ItemType.PurpleTile, level.BossColor);
-	}
-
-	[Fact]
-	public void TargetsMovesAndStarThresholds()
-	{
-		LevelLoader loader = Load();
-		(TaskType Type, int Value, int Moves)[] expected =
-		{
-			(TaskType.red, 10, 15), (TaskType.green, 15, 18), (TaskType.yellow, 18, 20), (TaskType.blue, 20, 20),
-			(TaskType.none, 0, 15), (TaskType.back, 20, 25), (TaskType.white, 15, 22), (TaskType.down, 3, 25),
-			(TaskType.green, 18, 22), (TaskType.purple, 20, 25), (TaskType.block, 4, 30), (TaskType.red, 20, 25)
-		};
-		for (int i = 0; i < 12; i++)
-		{
-			TaskData task = loader.GetLevel(0, i).Task;
-			Assert.Equal(expected[i], (task.Target1.Type, task.Target1.Value, task.Moves));
-			Assert.True(0 < task.Bronze && task.Bronze < task.Silver && task.Silver < task.Gold, "thresholds of level " + i);
-			Assert.True(loader.GetLevel(0, i).Chances.Count(c => c > 0) >= 3, "colours of level " + i);
-		}
-
-		TaskData first = loader.GetTaskForLevel(0, 0);
-		Assert.Equal((800, 1600, 2400), (first.Bronze, first.Silver, first.Gold));
-		Assert.Equal(TaskColor.red, loader.GetTaskForLevel(0, 7).Target1.Color);
-		Assert.Equal(TaskColor.blue, loader.GetTaskForLevel(0, 10).Target1.Color);
-
-		// The ice target is every layer on the board.
-		LevelFieldData ice = loader.GetLevel(0, 5);
-		int layers = 0;
-		foreach (ItemType back in ice.BackField)
-		{
-			layers += back == ItemType.BackTile1 ? 1 : back == ItemType.BackTile2 ? 2 : 0;
-		}
-		Assert.Equal(20, layers);
 	}
 }

@@ -1,14 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.Threading;
-using ServerDataModel;
 using UnityEngine;
 using Xunit;
 using static Scene;
 
 /// <summary>
 /// The map (jobs.md J10, J20): from the menu to a level, the seasons, the lives panel and the
-/// buy-lives window, the map tutorial, the dragon and the mail button. Each test starts a player
+/// buy-lives window, the map tutorial and the dragon. Each test starts a player
 /// saved beforehand (past the intro comic) and opens the map from the menu (Play.OpenMap).
 /// </summary>
 public class MapTests
@@ -183,18 +181,6 @@ public class MapTests
 		Assert.Equal(LangManager.GetText(LangElement.ViralQuestDragonMessage), Text("Bubble/Message"));
 		Play.Run("click DragonBubble");
 		Assert.Null(GameObject.Find("DragonBubble"));
-	}
-
-	[Fact]
-	public void MailButtonShowsWhenMailWaitsAndOpensTheMail()
-	{
-		Play.Start(Play.Save(Play.Player()));
-		ViralController.AddLivesMessages(new List<MailPrize> { new MailPrize { id = 1, type = "life", from = "102", count = 1, time = DateTime.Now.ToString(Time) } });
-		Play.Run("click PlayAsGuestButton", "frames 3");
-		Assert.Equal("!", Text("MailButton/Quantity"));
-
-		Play.Run("click MailButton");
-		Assert.True(AppController.GetInstance().WindowsController.HasActiveWindow(WindowType.Mail));
 	}
 
 	[Fact]

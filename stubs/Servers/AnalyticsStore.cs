@@ -1,4 +1,4 @@
-// Stand-in for the analytics endpoint (http://analytics.example/in and /packet): stores each event as a JSON line and prints a short line for it.
+// Stand-in for the analytics endpoint (http://analytics.example/packet): stores each event as a JSON line and prints a short line for it.
 using System;
 using System.IO;
 using System.Text.Json;
@@ -13,22 +13,14 @@ public class AnalyticsStore
 		_path = path;
 	}
 
-	// "/in" sends one event object, "/packet" a JSON array of them.
+	// "/packet" sends a JSON array of events.
 	public void Receive(string body)
 	{
 		using (JsonDocument doc = JsonDocument.Parse(body))
 		{
-			JsonElement root = doc.RootElement;
-			if (root.ValueKind == JsonValueKind.Array)
+			foreach (JsonElement ev in doc.RootElement.EnumerateArray())
 			{
-				foreach (JsonElement ev in root.EnumerateArray())
-				{
-					Store(ev);
-				}
-			}
-			else
-			{
-				Store(root);
+				Store(ev);
 			}
 		}
 	}
