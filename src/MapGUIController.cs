@@ -118,15 +118,16 @@ public class MapGUIController : MonoBehaviour
 			{
 				GoodiesClosedSeasonWindow window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.ClosedSeason) as GoodiesClosedSeasonWindow;
 				window.Init(_season);
-				window.OnWindowClosed += OnClosedSeasonWindowClosed;
+				window.OnWindowClosed += ShowProgress;
 			}
 		}
 	}
 
 	/// <summary>
-	/// An opened season shows its first level in play.
+	/// The checkpoints show the player's progress as it is now: a season just opened shows its
+	/// first level in play, a sync the progress merged with the server's.
 	/// </summary>
-	private void OnClosedSeasonWindowClosed()
+	private void ShowProgress()
 	{
 		_openedLevel = UserDataHolder.GetOpenedLevel();
 		ShowSeason();
@@ -263,15 +264,11 @@ public class MapGUIController : MonoBehaviour
 		appController.WindowsController.ShowWindow(WindowType.LevelStart);
 	}
 
-	/// <summary>
-	/// The checkpoints show the progress merged with the server's.
-	/// </summary>
 	private void OnServerSyncFinished(bool success)
 	{
 		if (success)
 		{
-			_openedLevel = UserDataHolder.GetOpenedLevel();
-			ShowSeason();
+			ShowProgress();
 		}
 	}
 

@@ -19,7 +19,7 @@ namespace UnityEngine
 			this.format = format;
 		}
 
-		// Takes the size of the PNG in data; false (texture unchanged) when it is neither.
+		// Takes the size of the PNG in data; false (texture unchanged) when it is not a PNG.
 		public bool LoadImage(byte[] data)
 		{
 			int w, h;
