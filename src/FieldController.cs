@@ -1287,6 +1287,7 @@ public class FieldController : MonoBehaviour
 		{
 			if (!finishedH.Contains(list))
 			{
+				finishedV.Clear();
 				var crossCenter = false;
 				BaseItem crossCenterItem = null;
 				foreach (var item in list)
@@ -1354,6 +1355,20 @@ public class FieldController : MonoBehaviour
 								if (!itemsChildren.Items.Contains(subItem))
 								{
 									itemsChildren.Items.Add(subItem);
+								}
+							}
+							// Another horizontal run through this vertical one joins the cross.
+							foreach (var hA in combosH)
+							{
+								if (hA.Contains(subItem))
+								{
+									foreach (var hItem in hA)
+									{
+										if (hItem != crossCenterItem && !itemsChildren.Items.Contains(hItem))
+										{
+											itemsChildren.Items.Add(hItem);
+										}
+									}
 								}
 							}
 						}

@@ -614,9 +614,13 @@ public class TilesDestroyer
 		}
 		else
 		{
-			addBackField = true;
+			// A tile an earlier blast took as plain damage is a center instead, counted once.
+			if (!listToDamage.Remove(item))
+			{
+				addBackField = true;
+				_tilesToDestoy++;
+			}
 			centers.Add(item);
-			_tilesToDestoy++;
 		}
 
 		if (item is Fish)

@@ -143,6 +143,49 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AColumnThatFallsIntoTwoRowsAtOnceMakesOneBombOfAllThreeLines()
+	{
+		StartLevel(0, 4, Levels(Filler(
+			"2 3 g", "2 4 g", "2 6 g", "3 3 g", "1 4 g", "0 5 g", "1 5 g",
+			"2 5 r", "3 5 r", "4 6 r")));
+
+		// Reds across row 5 go; columns 2 and 3 fall a cell, and the greens then line up down
+		// column 2 and across rows 4 and 5 at once: all go but the bomb.
+		Play.Run("tap 4 6", "tap 4 5");
+		Settle();
+		Fish bomb = Assert.Single(Cells().Select(c => Items()[c.Item1, c.Item2]).OfType<Fish>().Where(f => f.Type == ItemType.GreenTile));
+		Assert.Equal(FigureType.Cross, bomb.GetSuperType());
+	}
+
+	[Fact]
+	public void ABombInALineThatHitsTheNewLinePieceOfAnotherLineLeavesThePiece()
+	{
+		StartLevel(0, 4, Levels(Filler(
+			"2 1 g", "2 2 g", "2 3 r", "2 4 g", "2 5 r",
+			"3 1 r", "3 2 g", "3 3 r", "3 4 r", "3 6 r", "1 5 r")));
+		Play.Run("tap 3 6", "tap 3 5");
+		Settle();
+		Assert.Equal(FigureType.Cross, ((Fish)Items()[3, 5]).GetSuperType());
+		Fish green = (Fish)Items()[3, 4];
+		TilesDestroyer destroyer = (TilesDestroyer)typeof(FieldController).GetField("_tilesDestroyer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Field());
+
+		// Four greens down column 2 make a line piece where the moved green lands; three reds
+		// down column 3 set off the bomb, whose blast reaches that cell: when it is over, the
+		// piece is on the board.
+		Play.Run("tap 3 4", "tap 2 4");
+		for (int i = 0; i < 300 && !destroyer.IsAnimated(); i++)
+		{
+			Engine.Frame();
+		}
+		for (int i = 0; i < 300 && destroyer.IsAnimated(); i++)
+		{
+			Engine.Frame();
+		}
+		Assert.Equal(FigureType.LongVertical, green.GetSuperType());
+		Assert.Same(green, Items()[green.Coords.I, green.Coords.J]);
+	}
+
+	[Fact]
 	public void FiveMakeAnAmuletThatTakesEveryFishOfTheColourItIsSwappedWith()
 	{
 		StartLevel(0, 4, Levels(Filler("0 7 b", "1 7 b", "3 7 b", "4 7 b", "2 6 b")));
