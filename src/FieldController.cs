@@ -865,7 +865,7 @@ public class FieldController : MonoBehaviour
 		{
 			// Swapping the same pair again returns both items to their places. The hint restarts
 			// once that move ends.
-			Swap(_firstSwapItem, _secondSwapItem, OnReswapEnded, false);
+			Swap(_firstSwapItem, _secondSwapItem, OnReswapEnded, true);
 		}
 	}
 
@@ -1719,7 +1719,7 @@ public class FieldController : MonoBehaviour
 			info.Center = secondItem;
 		}
 
-		info.Items.Add(secondItem);
+		info.Items.Add(info.Center == firstItem ? secondItem : firstItem);
 		container.Simple.Add(info);
 		return container;
 	}
@@ -1969,7 +1969,7 @@ public class FieldController : MonoBehaviour
 					// A SuperLong fish counts as a move with any movable fish beside it. Line,
 					// cross or superlong pieces count only when paired with another line or cross
 					// piece.
-					if (CheckCanMove(sI, sJ) && IsFish(_mainField[sI, sJ].Type) && CheckCanMove(i, j))
+					if (CheckCanMove(sI, sJ) && _mainField[sI, sJ] != null && IsFish(_mainField[sI, sJ].Type) && CheckCanMove(i, j))
 					{
 						{
 							_hintingItems.Add(fish);
