@@ -61,7 +61,7 @@ public class DragonParticle : MonoBehaviour {
 
 				_transform.localPosition = Vector3.MoveTowards(_transform.localPosition, _target, Time.deltaTime * 750f * 1.5f);
 
-				float angle = Vector3.Angle(Vector3.right,delta);
+				float angle = Vector3.Angle(Vector3.right,delta) * Mathf.Sign(delta.y);
 
 				_transform.rotation = Quaternion.Euler(0f,0f, angle);
 

@@ -116,10 +116,18 @@ public class BonusTests
 		// The fish whose sprite goes out before the fire's destroy sequence ends (before anything falls).
 		TilesDestroyer destroyer = (TilesDestroyer)typeof(FieldController).GetField("_tilesDestroyer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Field());
 		HashSet<BaseItem> hit = new HashSet<BaseItem>();
+		Transform fire = dragon.Particle.transform;
 		for (int i = 0; i < 300 && destroyer.IsAnimated(); i++)
 		{
 			hit.UnionWith(Pieces().OfType<Fish>().Where(f => !f.MainSprite.renderer.enabled));
+			Vector3 from = fire.localPosition;
 			Engine.Frame();
+			// The fire faces the way it flies, down the board as well as up.
+			Vector3 step = fire.localPosition - from;
+			if (fire.gameObject.activeSelf && step.magnitude > 0f && step.magnitude <= Time.deltaTime * 1125f + 0.01f)
+			{
+				Assert.True(Vector3.Angle(fire.rotation * Vector3.right, step) < 1f);
+			}
 		}
 		Settle();
 
