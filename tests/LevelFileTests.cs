@@ -87,4 +87,15 @@ public class LevelFileTests
 		Assert.True(level.Web[6, 6]);
 		Assert.Equal(ItemType.PurpleTile, level.BossColor);
 	}
+
+	[Fact]
+	public void ALevelWithNoItemsGetsAnEightByEightBoardOfRandomFish()
+	{
+		LevelLoader loader = new LevelLoader();
+		loader.LoadLevels(Board.Levels(Board.Filler()).Replace("\"items\":", "\"cells\":"));
+
+		LevelFieldData level = loader.GetLevel(0, 0);
+		Assert.Equal(ItemType.RandomFish, level.MainField[0, 0]);
+		Assert.Equal(ItemType.RandomFish, level.MainField[7, 7]);
+	}
 }

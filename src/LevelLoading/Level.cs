@@ -75,7 +75,7 @@ namespace LevelLoading
             moves = jsonObject.ToInt(MOVES_KEY);
             // items must be a list of rows, each a list of cell objects or nulls; more rows or
             // columns than rows/cols throws an index error.
-            ReadItemsArray(jsonObject.fields["items"] as List<object>);
+            ReadItemsArray(jsonObject.fields.ContainsKey("items") ? jsonObject.fields["items"] as List<object> : null);
             bronze = jsonObject.ToInt(BRONZE_KEY);
             silver = jsonObject.ToInt(SILVER_KEY);
             gold = jsonObject.ToInt(GOLD_KEY);
