@@ -790,7 +790,7 @@ public class TaskController : MonoBehaviour
                     case TaskColor.green:
                         return "task_stone_green";
                     case TaskColor.purple:
-                        return "task_stone_purplet";
+                        return "task_stone_purple";
                     case TaskColor.red:
                         return "task_stone_red";
                     case TaskColor.white:

@@ -77,7 +77,7 @@ public class TaskParticle : MonoBehaviour
 			case TaskColor.yellow:
 				return "task_stone_yellow";
 			case TaskColor.purple:
-				return "task_stone_purplet";
+				return "task_stone_purple";
 			case TaskColor.white:
 				return "task_stone_white";
 			}

@@ -282,6 +282,20 @@ public class GameTests
 	}
 
 	[Fact]
+	public void APurpleStoneShowsThePurpleStoneInTheTargetAndOnItsWayThere()
+	{
+		StartLevel(0, 4, Levels(Filler("3 5 B", "2 5 p", "2 6 p", "1 7 p"), "{\"cstone\":1,\"color\":\"purple\"}").Replace("\"color\":\"orange\"", "\"color\":\"purple\""));
+		Assert.Equal(ItemType.StonePurple, Items()[3, 5].Type);
+		Assert.Contains("<task_stone_purple>", Play.Screen());
+
+		// Purples down column 2: the stone breaks and flies to the target as a purple stone.
+		Play.Run("tap 1 7", "tap 2 7");
+		Settle();
+		Assert.Equal(1, Field().TaskController.GetLevelTarget(0).Value);
+		Assert.Contains(Scene.Find("TaskParticles").GetComponentsInChildren<TaskParticle>(true), p => p.MainSprite.CurrentSpriteName == "task_stone_purple");
+	}
+
+	[Fact]
 	public void ARuneThatReachesTheBottomIsCollected()
 	{
 		StartLevel(0, 4, Levels(Filler("3 6 u", "1 7 r", "2 7 r", "4 7 r"), "{\"rune\":1,\"color\":\"red\"}"));
