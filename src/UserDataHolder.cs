@@ -718,7 +718,6 @@ public class UserDataHolder
                         if (data.Points > _userData.Seasons [data.Season].Levels [data.LevelNumber].Score)
                             _userData.Seasons [data.Season].Levels [data.LevelNumber].Score = data.Points;
                             _userData.Seasons [data.Season].Levels [data.LevelNumber].Win = data.IsWin;
-                            _userData.Seasons [data.Season].Levels [data.LevelNumber].Moves = data.Moves;
                         break;
                     case LevelType.Jar:
                         // The conch for Jar mode is granted only on the first Jar win, when stored
@@ -782,15 +781,14 @@ public class UserDataHolder
             }
 
         } else {
-            // A loss also keeps the best stars and score, and leaves Win as it is; this path does
-            // not write to storage itself.
+            // A loss also keeps the best stars and score, and leaves Win and the Jar mark (Moves)
+            // as they are; this path does not write to storage itself.
             endData.levelLoseData = data;
 
             if (data.Stars > _userData.Seasons [data.Season].Levels [data.LevelNumber].Stars)
                 _userData.Seasons [data.Season].Levels [data.LevelNumber].Stars = data.Stars;
             if (data.Points > _userData.Seasons [data.Season].Levels [data.LevelNumber].Score)
                 _userData.Seasons [data.Season].Levels [data.LevelNumber].Score = data.Points;
-                _userData.Seasons [data.Season].Levels [data.LevelNumber].Moves = data.Moves;
 
         }
 

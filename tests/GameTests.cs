@@ -384,10 +384,15 @@ public class GameTests
 	public void TheWinWindowReplaysTheLevelOrClosesToTheMap()
 	{
 		string levels = Levels(Filler("0 7 r", "1 7 r", "2 6 r"), "{\"red\":3}", moves: 5, bronze: 100);
-		StartLevel(0, 4, levels);
+		// Won before in its jar mode, with three stars: the time mode is open.
+		UserData player = Play.Player();
+		player.Seasons[0].Levels[4].Stars = 3;
+		player.Seasons[0].Levels[4].Moves = 1;
+		StartLevel(0, 4, levels, prefs: Play.Save(player));
 		Play.Run("tap 2 6", "tap 2 7");
 		Settle();
 		Play.Run("wait 4", "click SeashellOkButton");
+		Assert.Equal(LevelType.Time, UserDataHolder.GetOpenedLevelType(0, 4));
 		FieldController first = Field();
 
 		Play.Run("click Replay");
@@ -452,6 +457,9 @@ public class GameTests
 		{
 			player.Seasons[0].Levels[i].Win = true;
 		}
+		// Level 5 also won in its jar mode, with three stars: the time mode is open.
+		player.Seasons[0].Levels[4].Stars = 3;
+		player.Seasons[0].Levels[4].Moves = 1;
 		StartLevel(0, 4, Levels(Random("0 7 r", "1 7 r", "2 6 r"), "{\"red\":30}", moves: 1, others: 1), prefs: Play.Save(player));
 		Play.Run("tap 2 6", "tap 2 7");
 		Settle();
@@ -460,6 +468,7 @@ public class GameTests
 
 		Assert.Equal("map", Application.loadedLevelName);
 		Assert.True(UserDataHolder.IsLevelPassed(0, 4));
+		Assert.Equal(LevelType.Time, UserDataHolder.GetOpenedLevelType(0, 4));
 		Assert.Equal("checkPoint", Scene.Sprite("Level6"));
 	}
 
