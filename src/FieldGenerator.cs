@@ -41,7 +41,7 @@ public class FieldGenerator : MonoBehaviour
 	}
 
     /// <summary>
-    /// Indexing is [i, j] with i as the row; a cell starts a run when it sits on the edge or beside
+    /// Indexing is [i, j] with i as the column; a cell starts a run when it sits on the edge or beside
     /// an Empty cell.
     /// </summary>
     private bool IsFirstInLine(ItemType[,] mainField, int i, int j)
@@ -252,10 +252,9 @@ public class FieldGenerator : MonoBehaviour
                         break;
                 }
 				
-				// Outline codes are bit flags: 1 top, 2 right, 4 bottom, 8 left. IsFirstInLine
-				// tests the row above, so it sets the top edge, IsLastInLine the bottom edge,
-				// IsFirstInColumn the left edge and IsLastInColumn the right edge; the flags sent
-				// here follow the code as written.
+				// Outline codes are bit flags: 1 top, 2 right, 4 bottom, 8 left. i is the column, so
+				// IsFirstInLine tests the column to the left and sets the left edge, IsLastInLine the
+				// right edge, IsFirstInColumn the top edge and IsLastInColumn the bottom edge.
 				if (loadedField.MainField[i, j] != ItemType.Empty)
 				{
                     if (IsFirstInLine(loadedField.MainField, i, j))
@@ -457,7 +456,7 @@ public class FieldGenerator : MonoBehaviour
                 index = 4;
                 break;
             case ItemType.WhiteTile:
-                index = 6;
+                index = 5;
                 break;
         }
 
