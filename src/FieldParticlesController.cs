@@ -139,8 +139,8 @@ public class FieldParticlesController : MonoBehaviour
         particle.position = itemCoords;
         particle.size = AmuletExplode.startSize;
         particle.color = AmuletExplode.startColor;
-        particle.startLifetime = BombExplode.startLifetime;
-        particle.lifetime = BombExplode.startLifetime;
+        particle.startLifetime = AmuletExplode.startLifetime;
+        particle.lifetime = AmuletExplode.startLifetime;
         AmuletExplode.Emit(particle);
     }
 

@@ -317,11 +317,15 @@ public class LightingEffect : MonoBehaviour
 		{
 			_isPlayed = true;		
 			
-			// Fresh meshes are created so the previous cycle's geometry is not shown on the first
-			// frame.
+			// Fresh meshes replace the previous cycle's, which are destroyed, so its geometry is not
+			// shown on the first frame.
+			Destroy(LeftBeam.mesh);
 			LeftBeam.mesh = new Mesh();
+			Destroy(RightBeam.mesh);
 			RightBeam.mesh = new Mesh();
+			Destroy(MainBeam.mesh);
 			MainBeam.mesh = new Mesh();
+			Destroy(Back.mesh);
 			Back.mesh = new Mesh();
 			
 			EnableRenderers(true);

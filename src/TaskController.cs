@@ -603,7 +603,7 @@ public class TaskController : MonoBehaviour
             Task1Number = _currentTask.Target1.Value
         };
 
-        if (Task2Type != TaskType.none)
+        if (_currentTask.Target2 != null && _currentTask.Target2.Type != TaskType.none)
         {
             data.Task2Number = _currentTask.Target2.Value;
         }
@@ -853,6 +853,7 @@ public class TaskController : MonoBehaviour
         else
         {
             SoundManager.PlaySound(SoundType.ExplosionBomb);
+            _isLoose = true;
             FireOnLevelLooseEvent();
             PostLevelHelper.ShowPostLoseWindowPermanent();
         }
