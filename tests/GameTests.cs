@@ -325,6 +325,20 @@ public class GameTests
 	}
 
 	[Fact]
+	public void APurpleStoneShowsThePurpleStoneInTheTargetAndOnItsWayThere()
+	{
+		StartLevel(0, 4, Levels(Filler("3 5 B", "2 5 p", "2 6 p", "1 7 p"), "{\"cstone\":1,\"color\":\"purple\"}").Replace("\"color\":\"orange\"", "\"color\":\"purple\""));
+		Assert.Equal(ItemType.StonePurple, Items()[3, 5].Type);
+		Assert.Contains("<task_stone_purple>", Play.Screen());
+
+		// Purples down column 2: the stone breaks and flies to the target as a purple stone.
+		Play.Run("tap 1 7", "tap 2 7");
+		Settle();
+		Assert.Equal(1, Field().TaskController.GetLevelTarget(0).Value);
+		Assert.Contains(Scene.Find("TaskParticles").GetComponentsInChildren<TaskParticle>(true), p => p.MainSprite.CurrentSpriteName == "task_stone_purple");
+	}
+
+	[Fact]
 	public void ARuneThatReachesTheBottomIsCollected()
 	{
 		StartLevel(0, 4, Levels(Filler("3 6 u", "1 7 r", "2 7 r", "4 7 r"), "{\"rune\":1,\"color\":\"red\"}"));
@@ -413,10 +427,15 @@ public class GameTests
 	public void TheWinWindowReplaysTheLevelOrClosesToTheMap()
 	{
 		string levels = Levels(Filler("0 7 r", "1 7 r", "2 6 r"), "{\"red\":3}", moves: 5, bronze: 100);
-		StartLevel(0, 4, levels);
+		// Won before in its jar mode, with three stars: the time mode is open.
+		UserData player = Play.Player();
+		player.Seasons[0].Levels[4].Stars = 3;
+		player.Seasons[0].Levels[4].Moves = 1;
+		StartLevel(0, 4, levels, prefs: Play.Save(player));
 		Play.Run("tap 2 6", "tap 2 7");
 		Settle();
 		Play.Run("wait 4", "click SeashellOkButton");
+		Assert.Equal(LevelType.Time, UserDataHolder.GetOpenedLevelType(0, 4));
 		FieldController first = Field();
 
 		Play.Run("click Replay");
@@ -481,6 +500,9 @@ public class GameTests
 		{
 			player.Seasons[0].Levels[i].Win = true;
 		}
+		// Level 5 also won in its jar mode, with three stars: the time mode is open.
+		player.Seasons[0].Levels[4].Stars = 3;
+		player.Seasons[0].Levels[4].Moves = 1;
 		StartLevel(0, 4, Levels(Random("0 7 r", "1 7 r", "2 6 r"), "{\"red\":30}", moves: 1, others: 1), prefs: Play.Save(player));
 		Play.Run("tap 2 6", "tap 2 7");
 		Settle();
@@ -489,6 +511,7 @@ public class GameTests
 
 		Assert.Equal("map", Application.loadedLevelName);
 		Assert.True(UserDataHolder.IsLevelPassed(0, 4));
+		Assert.Equal(LevelType.Time, UserDataHolder.GetOpenedLevelType(0, 4));
 		Assert.Equal("checkPoint", Scene.Sprite("Level6"));
 	}
 
