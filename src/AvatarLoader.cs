@@ -47,30 +47,34 @@ public class AvatarLoader : MonoBehaviour
         }
         WWW www = new WWW(avatarUrl);
         float timer = 0;
-        // The download is polled once a second for up to 15 s. At 15 s it counts as a timeout,
-        // even if it finished on the last tick.
+        // The download is polled once a second for up to 15 s. Still not done then, it counts as
+        // a timeout.
         while (timer < 15f && !www.isDone)
         {
             yield return new WaitForSeconds(1f);
             timer += 1f;
         }
-        if (timer >= 15f)
+        if (!www.isDone)
         {
+            www.Dispose();
             FireOnAvatarLoadedEvent(null, id);
             yield break;
         }
-        if (string.IsNullOrEmpty(www.error) && www.texture != null)
+        // Each read of www.texture decodes a new texture, so it is read once.
+        Texture2D texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
+        www.Dispose();
+        if (texture != null)
         {
             // Only successful downloads are written to the cache, and only when write is true.
             if (write)
             {
-                byte[] bbb = www.texture.EncodeToPNG();
+                byte[] bbb = texture.EncodeToPNG();
                 using (FileStream file = new FileStream(path, FileMode.Create))
                 {
                     file.Write(bbb, 0, bbb.Length);
                 }
             }
-            FireOnAvatarLoadedEvent(www.texture, id);
+            FireOnAvatarLoadedEvent(texture, id);
         }
         else
         {

@@ -27,6 +27,7 @@ public class FriendNode : MonoBehaviour
         Data = null;
         StopAllCoroutines();
         ImageRenderer.enabled = false;
+        DefaultAvatar.SetActive(true);
         CoinIcon.SetActive(false);
     }
 
@@ -120,22 +121,26 @@ public class FriendNode : MonoBehaviour
             yield return new WaitForSeconds(1);
             timer++;
         }
-        if (timer >= 15)
+        if (!www.isDone)
         {
+            www.Dispose();
             yield break;
         }
 
-        if (string.IsNullOrEmpty(www.error) && www.texture != null)
+        // Each read of www.texture decodes a new texture, so it is read once.
+        var texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
+        www.Dispose();
+        if (texture != null)
         {
             // Saved as PNG so later loads take the cache branch above.
-            var bbb = www.texture.EncodeToPNG();
+            var bbb = texture.EncodeToPNG();
 
             using (FileStream dSFStream = File.Open(path, FileMode.Create))
             {
                 dSFStream.Write(bbb, 0, bbb.Length);
             }
 
-            ImageRenderer.material.mainTexture = www.texture;
+            ImageRenderer.material.mainTexture = texture;
             ImageRenderer.enabled = true;
             DefaultAvatar.SetActive(false);
         }
@@ -146,9 +151,11 @@ public class FriendNode : MonoBehaviour
         var www = new WWW(profile.PictureUrl);
         yield return www;
 
-        if (www.texture != null)
+        var texture = www.texture;
+        www.Dispose();
+        if (texture != null)
         {
-            renderer.material.mainTexture = www.texture;
+            renderer.material.mainTexture = texture;
         }
     }
 }

@@ -84,7 +84,8 @@ public class SocialWorker : MonoBehaviour
             if (sync)
             {
                 // Only one sync login can run at a time. The flag is cleared in StartSync's
-                // callback, so StartSync must remain the only path that passes sync = true.
+                // callback, except for this rejection, so StartSync must remain the only path that
+                // passes sync = true.
                 if (_isSyncStarted)
                 {
                     var response = new LoginResponse();
@@ -782,7 +783,10 @@ public class SocialWorker : MonoBehaviour
         Debug.Log("Start sync");
         Login(_socialData.Type, (result) =>
         {
-            _isSyncStarted = false;
+            if (result.Code != CODE_ALREADY_SYNC)
+            {
+                _isSyncStarted = false;
+            }
             if (OnServerSyncFinished != null)
             {
                 OnServerSyncFinished.Invoke(result.Code == 10);

@@ -188,6 +188,9 @@ public class SocialTests : IDisposable
 		Until(() => Application.loadedLevelName == "map");
 		Play.Run("frames 2");
 		Assert.True(AppController.GetInstance().SocialWorker.IsSyncStarted());
+		// A second sync asked for meanwhile is turned away and leaves the first one running.
+		AppController.GetInstance().SocialWorker.StartSync();
+		Assert.True(AppController.GetInstance().SocialWorker.IsSyncStarted());
 		Until(() => !AppController.GetInstance().SocialWorker.IsSyncStarted());
 
 		JsonNode level8 = ServerSeasons("100")[0]["checkpoints"].AsArray().First(c => c["checkpoint_number"].GetValue<int>() == 8);
@@ -218,6 +221,9 @@ public class SocialTests : IDisposable
 		Assert.Equal("John Smith", node.Data.Name);
 		Assert.True(node.ImageRenderer.enabled);
 		Assert.NotNull(node.ImageRenderer.material.mainTexture);
+		// The slot loaded again with no picture shows the add-friend sprite.
+		node.Load(new FriendNodeData());
+		Assert.Equal("avatarPlus", Sprite("Friend2/DefaultAvatar"));
 		Assert.Equal("avatarPlus", Sprite("Friend4/DefaultAvatar"));
 		Assert.True(Find("RandomAvatar").GetComponent<MeshRenderer>().enabled);
 	}
