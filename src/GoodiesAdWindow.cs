@@ -72,13 +72,13 @@ public class GoodiesAdWindow : BaseWindow
         if (UserDataHolder.videoResult == VideoResultAction.FreeMoves)
         {
             AdHelper.ShowAd();
-            this.Close();
+            this.CloseWindow();
         }
         else
         {
             UserDataHolder.videoResult = VideoResultAction.FreeCoins;
             AdHelper.ShowAd();
-            this.Close();
+            this.CloseWindow();
         }
     }
 
@@ -89,6 +89,6 @@ public class GoodiesAdWindow : BaseWindow
     private void buttonClose_OnClickUIItem(tk2dUIItem obj)
     {
         UserDataHolder.videoResult = VideoResultAction.FreeCoins;
-        this.Close();
+        this.CloseWindow();
     }
 }
