@@ -172,6 +172,7 @@ public class SwipeController : MonoBehaviour
                             mapGUIController.IncreaseSeason(null);
                         else
                             mapGUIController.DecreaseSeason(null);
+                        couldBeSwipe = false;
                     }
                 }
             }
