@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Base of every window view. WindowsController instantiates the view, keeps it on its stack and
 /// calls SetController; closing hands the window back to the controller, tells the listeners and
-/// destroys the view (the controller never destroys windows itself).
+/// destroys the view (the controller destroys windows itself only on a scene change).
 /// </summary>
 public class BaseWindow : MonoBehaviour
 {

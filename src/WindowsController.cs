@@ -194,7 +194,7 @@ public class WindowsController : MonoBehaviour
 		MainAudioSoure = FindObjectOfType(typeof(AudioSource)) as AudioSource;
 		foreach(BaseWindow window in _activeWindows)
 		{
-			Destroy(window);
+			Destroy(window.gameObject);
 		}
 
 		_activeWindows.Clear();
