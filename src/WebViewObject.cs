@@ -90,6 +90,8 @@ public class WebViewObject : MonoBehaviour
             return;
         }
 
+        webView.Call("SetVisibility", false);
+        webView.Dispose();
     }
 
     public void SetMargins(int left, int top, int right, int bottom)
