@@ -21,32 +21,26 @@ public class NotificationSender : MonoBehaviour
     }
 
     /// <summary>
-    /// Schedules one reminder per frame at days 1, 2, 5, 7, 10, 14, 17 and 21.
+    /// Schedules the reminders at days 1, 2, 5, 7, 10, 14, 17 and 21 before the first yield, so all
+    /// of them while pausing: no frame runs until the app resumes.
     /// </summary>
     IEnumerator SendNotifications()
     {
         // day 1
         SendtNotification(1);
-        yield return null;
         // day 2
         SendtNotification(2);
         // day 5
-        yield return null;
         SendtNotification(5);
         // day 7
-        yield return null;
         SendtNotification(7);
         // day 10
-        yield return null;
         SendtNotification(10);
         // day 14
-        yield return null;
         SendtNotification(14);
         // day 17
-        yield return null;
         SendtNotification(17);
         // day 21
-        yield return null;
         SendtNotification(21);
         yield return null;
     }
