@@ -44,6 +44,17 @@ public class MapTests
 	}
 
 	[Fact]
+	public void ASwipeThatMovesTheButtonsChangesTheSeasonOnce()
+	{
+		UserData data = Play.Player();
+		data.Seasons[1].IsOpened = true;
+		Play.OpenMap(data);
+		UnityEngine.Object.FindObjectOfType<SwipeController>().moveButons = true;
+		Drag("300 400 800 400");
+		Assert.Equal("13", Text("Level1/Number"));
+	}
+
+	[Fact]
 	public void AnOpenedCheckpointStartsItsLevelAndALockedOneDoesNothing()
 	{
 		Play.OpenMap(Won(5, Play.Player()));

@@ -64,6 +64,15 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ASceneChangeTakesAwayTheOpenWindows()
+	{
+		Launch();
+		AppController.GetInstance().WindowsController.OnSceneChanged();
+		Play.Run("frames 1");
+		Assert.DoesNotContain("InviteWindow(Clone)", Play.Screen());
+	}
+
+	[Fact]
 	public void LaterLaunchReadsTheSavedDataAndDoesNotOfferTheInviteAgain()
 	{
 		LaunchToMenu();

@@ -152,6 +152,26 @@ public class ShopTests : IDisposable
 
 		Play.Run("resume");
 		Assert.Empty(DeviceNotifications.Scheduled);
+
+		// Frames stop while the app is paused: every reminder is scheduled at once, none after resuming.
+		Play.Run("pause");
+		Assert.Equal(days.Length, DeviceNotifications.Scheduled.Count);
+		Play.Run("resume", "frames 10");
+		Assert.Empty(DeviceNotifications.Scheduled);
+	}
+
+	[Fact]
+	public void TheAdWindowCallsItsCallerBackOnWatchOrClose()
+	{
+		Play.OpenMap(Play.Player());
+		int called = 0;
+		foreach (string button in new[] { "AdCloseButton", "AdWatchButton" })
+		{
+			GoodiesAdWindow ad = (GoodiesAdWindow)AppController.GetInstance().WindowsController.ShowWindow(WindowType.Ad);
+			ad.Init(() => called++);
+			Play.Run("click " + button, "frames 10");
+		}
+		Assert.Equal(2, called);
 	}
 
 	private static void StartLevel1()
