@@ -226,16 +226,16 @@ public class LivesPanelController : MonoBehaviour
 
         RefreshLives();
 
-        // A rise in lives plays the restore sound once and updates _prevLives. A drop only shows
-        // up in the bubbles.
+        // A rise in lives plays the restore sound once. _prevLives follows drops too, so the next
+        // rise after a drop sounds.
         if(_prevLives < GetLivesData())
         {
-            _prevLives = GetLivesData();
             if(UserDataHolder.Options.Sound)
             {
                 tk2dUIAudioManager.Instance.Play(RestoreLifeClip);
             }
         }
+        _prevLives = GetLivesData();
     }
 
     private int GetLivesData()
