@@ -369,9 +369,8 @@ public class MenuGUIController : PreloaderController
                 PlayButton.gameObject.SetActive(true);
                 PlayAsGuestButton.gameObject.SetActive(false);
                 LogoutButton.gameObject.SetActive(true);
-                // Always sets the FB sprite, whatever network is signed in. OnLoginFinished and
-                // RefreshLogoutButton instead choose the sprite by type.
-                LogoutIcon.SetSprite("iconLogoutFB");
+                // The sprite follows the signed-in network, as in OnLoginFinished.
+                RefreshLogoutButton();
             }
             else
             {
@@ -904,8 +903,8 @@ public class MenuGUIController : PreloaderController
     /// </summary>
     private static bool firstLaunch = true;
     /// <summary>
-    /// Static guard read by ShowActionMessages. It is only ever set to false here and in that
-    /// method.
+    /// Static guard read by ShowActionMessages and set there, so the invite offer is weighed once
+    /// per process.
     /// </summary>
     private static bool startActionsShowed = false;
     private float lastCheckInterent = 0;
