@@ -52,14 +52,14 @@ public class GoodiesBaseLevelWindow : BaseWindow
     }
 
     /// <summary>
-    /// Both values are set before SendPlayButtonAnalytics reads them, so a start from here is
-    /// reported as a normal level, and any replay as a replay from map.
+    /// A start from here is reported as a normal level; a replay with the reason left by what came
+    /// before (leaving the level, say), which then goes back to from map.
     /// </summary>
     private void OnPlayButtonClick(tk2dUIItem obj)
     {
         AppController.GetInstance().currentLevelVersion = LevelType.Normal;
-        AppController.GetInstance().AnalyticsSender.FReplayReason = FieldReplayReason.FromMap;
         SendPlayButtonAnalytics();
+        AppController.GetInstance().AnalyticsSender.FReplayReason = FieldReplayReason.FromMap;
         AppController.GetInstance().StartBattle();
     }
 
