@@ -53,7 +53,8 @@ public class ParallaxController : MonoBehaviour
     {
         for (int i = 0; i < elements.Length; i++)
         {
-            elements[i].gameObject.transform.position = Calc(elements[i]) ;
+            if (elements[i].gameObject != null)
+                elements[i].gameObject.transform.position = Calc(elements[i]) ;
         }
     }
 
@@ -78,7 +79,7 @@ public class ParallaxController : MonoBehaviour
         if (obj.confine == ConfineAxis.Y)
             poss.y = 0;
 
-        if (catchTarget)
+        if (catchTarget && targetTransfom != null)
         {
             poss = obj.startOffset + targetTransfom.position + obj.catchOffset + poss;
         }
