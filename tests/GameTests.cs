@@ -55,6 +55,20 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AnAmuletBesideACellLeftEmptyUnderAStoneStillLetsTheHintShow()
+	{
+		// (0,1) empties under the stone at (0,0); the amulet at (0,2) has stones below and beside.
+		StartLevel(0, 4, Levels(Filler("0 0 B", "1 0 B", "0 3 B", "1 2 B", "0 1 r", "1 1 r", "2 2 r", "2 1 g")));
+		((Fish)Items()[0, 2]).ChangeSuperType(FigureType.SuperLong);
+
+		Play.Run("tap 2 1", "tap 2 2");
+		Settle();
+		Assert.Null(Items()[0, 1]);
+		Play.Run("wait 5.5");
+		Assert.Equal(2, Jumping().Count);
+	}
+
+	[Fact]
 	public void ABoardWithNoMoveIsShuffledWithoutSpendingAMove()
 	{
 		StartLevel(0, 4, Levels(NoMoves()), settle: false);
