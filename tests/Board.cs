@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -56,6 +57,14 @@ public static class Board
 	public static FieldController Field()
 	{
 		return UnityEngine.Object.FindObjectOfType<FieldController>();
+	}
+
+	/// <summary>
+	/// The field's destroyer, which plays the destroy sequence of each step.
+	/// </summary>
+	public static TilesDestroyer Destroyer()
+	{
+		return (TilesDestroyer)typeof(FieldController).GetField("_tilesDestroyer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Field());
 	}
 
 	/// <summary>

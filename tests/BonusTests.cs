@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static Board;
@@ -114,7 +113,7 @@ public class BonusTests
 		Assert.Equal(0, dragon.GetCounter());
 		Assert.Contains("DragonFire <fire>", Play.Screen());
 		// The fish whose sprite goes out before the fire's destroy sequence ends (before anything falls).
-		TilesDestroyer destroyer = (TilesDestroyer)typeof(FieldController).GetField("_tilesDestroyer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Field());
+		TilesDestroyer destroyer = Destroyer();
 		HashSet<BaseItem> hit = new HashSet<BaseItem>();
 		Transform fire = dragon.Particle.transform;
 		for (int i = 0; i < 300 && destroyer.IsAnimated(); i++)

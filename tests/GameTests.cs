@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static Board;
@@ -181,7 +180,7 @@ public class GameTests
 		Settle();
 		Assert.Equal(FigureType.Cross, ((Fish)Items()[3, 5]).GetSuperType());
 		Fish green = (Fish)Items()[3, 4];
-		TilesDestroyer destroyer = (TilesDestroyer)typeof(FieldController).GetField("_tilesDestroyer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Field());
+		TilesDestroyer destroyer = Destroyer();
 
 		// Four greens down column 2 make a line piece where the moved green lands; three reds
 		// down column 3 set off the bomb, whose blast reaches that cell: when it is over, the
@@ -665,7 +664,7 @@ public class GameTests
 	private static HashSet<ItemCoords> Hits(params string[] taps)
 	{
 		Play.Run(taps);
-		object destroyer = typeof(FieldController).GetField("_tilesDestroyer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Field());
+		TilesDestroyer destroyer = Destroyer();
 		HashSet<ItemCoords> hit = new HashSet<ItemCoords>();
 		bool animated = false;
 		for (int i = 0; i < 300; i++)
@@ -677,7 +676,7 @@ public class GameTests
 					hit.Add(fish.Coords);
 				}
 			}
-			bool now = ((TilesDestroyer)destroyer).IsAnimated();
+			bool now = destroyer.IsAnimated();
 			if (animated && !now)
 			{
 				break;
