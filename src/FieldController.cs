@@ -568,8 +568,7 @@ public class FieldController : MonoBehaviour
 	{
 		_mainField = new BaseItem[8, 8];
 		_backField = new BaseItem[8, 8];
-        LevelFieldData levelData = FieldGenerator.GenerateField(_mainField, _backField);
-        return levelData;
+        return FieldGenerator.GenerateField(_mainField, _backField);
 	}
 
 	/// <summary>
@@ -707,7 +706,7 @@ public class FieldController : MonoBehaviour
 
 			// The grid cells and the items' own Coords are swapped together. Later lookups rely on
 			// _mainField[c.I, c.J].Coords == c.
-			var temp = sItem1 as BaseItem;
+			var temp = sItem1;
 			_mainField[sItem1.Coords.I, sItem1.Coords.J] = _mainField[sItem2.Coords.I, sItem2.Coords.J];
 			_mainField[sItem2.Coords.I, sItem2.Coords.J] = temp;
 			var tempCoords = sItem1.Coords;
@@ -2108,7 +2107,7 @@ public class FieldController : MonoBehaviour
 			_hintingItems.Add(item);
 			if (_mainField[i, j] is Fish)
 			{
-				_hintingItems.Add(_mainField[i, j] as Fish);
+				_hintingItems.Add(_mainField[i, j]);
 			}
 			return true;
 		}
@@ -2466,15 +2465,14 @@ public class FieldController : MonoBehaviour
 		List<Fish> fishes = new List<Fish>();
 		_tilesDestroyer.GetLittleCrossFish(center, fishes);
 
-		foreach (var f in fishes)
+		foreach (var fish in fishes)
 		{
-			var fish = f;
 			bool isSuper = false;
 			bool isInAquarium = false;
 			bool isWeb = false;
 			if (fish != null)
 			{
-				isSuper = (fish as Fish).GetSuperType() != FigureType.Simple;
+				isSuper = fish.GetSuperType() != FigureType.Simple;
 				if (fish.IsInAquarium())
 				{
 					isInAquarium = true;
@@ -2484,15 +2482,15 @@ public class FieldController : MonoBehaviour
 					isWeb = true;
 				}
 			}
-			if (CheckCanMakeCombo(f.Coords.I, f.Coords.J) && !isInAquarium && !isWeb)
+			if (CheckCanMakeCombo(fish.Coords.I, fish.Coords.J) && !isInAquarium && !isWeb)
 			{
 				if (!isSuper)
 				{
-					listToAdd.Add(f);
+					listToAdd.Add(fish);
 				}
 				else
 				{
-					secondList.Add(f);
+					secondList.Add(fish);
 				}
 			}
 		}
