@@ -136,7 +136,7 @@ public class TaskController : MonoBehaviour
         
         RefreshStarPositions();
 
-        int size = Mathf.RoundToInt(64);
+        int size = 64;
 
         ParticlesController.Init(size,scale);
         FieldController.BonusesController.Dragon.Init(scale);
@@ -657,8 +657,7 @@ public class TaskController : MonoBehaviour
     {
         // Task1Number shows the Bronze threshold as the score goal. Task2Number shows Target1
         // progress, capped at its required value.
-        int value = _currentTask.Bronze;
-        Task1Number.Text = value.ToString();
+        Task1Number.Text = _currentTask.Bronze.ToString();
         Task1Number.Commit();
 
         PointsText.Text = _points.ToString();
@@ -711,7 +710,7 @@ public class TaskController : MonoBehaviour
         }
         if (value < gold)
         {
-            Progressbar.dimensions = new Vector2((float) value, Progressbar.dimensions.y);
+            Progressbar.dimensions = new Vector2(value, Progressbar.dimensions.y);
         }
         else
         {
@@ -846,7 +845,6 @@ public class TaskController : MonoBehaviour
     {
         if (!explode)
         {
-            AppController controller = AppController.GetInstance();
             PostLevelHelper.ShowPostLooseWindows(OnPurchaseSteps);
             firstLoose = false;
         }
