@@ -75,7 +75,7 @@ public class BonusesController : MonoBehaviour
 
 		AppController controller = AppController.GetInstance();
 		int season = controller.currentSeason;
-		int level = (int) controller.currentLevel;
+		int level = controller.currentLevel;
 
 		_isCanUseTail = TutorialController.IsCanUseBonus(BonusTypes.Tail, season, level);
 		_isCanUseMagicWand = TutorialController.IsCanUseBonus(BonusTypes.MagicWand, season, level);
@@ -226,7 +226,7 @@ public class BonusesController : MonoBehaviour
 		// one exists.
 		analyticsEvent.event_count = UserDataHolder.GetAmountBonusesUsed();
 		analyticsEvent.value2 = FieldController.TaskController.GetAmountMoves();
-		TaskData data = AppController.GetInstance().GetTaskForLevel(controller.currentSeason, (int)controller.currentLevel);
+		TaskData data = AppController.GetInstance().GetTaskForLevel(controller.currentSeason, controller.currentLevel);
 		if (data != null)
 		{
 			analyticsEvent.value4 = data.Moves;

@@ -84,8 +84,6 @@ public class FieldTutorialsContoller : MonoBehaviour {
 	/// </summary>
 	public bool IsCanUseBonus(BonusTypes type, int season, int level)
 	{
-		FieldTutorialType tutorial = GetTurorialType(season, level);
-
         TutorialLevelData levelData =  new TutorialLevelData(season,level);
 
 		switch (type)

@@ -594,8 +594,7 @@ public class Fish : MovingItem
 
 	public bool IsSimpleTile()
 	{
-		bool result = IsSimpleExplosive();
-		return result;
+		return IsSimpleExplosive();
 	}
 
 	/// <summary>

@@ -299,7 +299,7 @@ public class LightingEffect : MonoBehaviour
 	private float GetAmp(float i, int segments, float startAngle)
 	{
 		// With 62 segments and _realAngle 124, each step adds 2 degrees of sine phase.
-		float angle = _realAngle / (float)segments;
+		float angle = _realAngle / segments;
 		// The amplitude shrinks linearly along the beam and is clamped at zero, so the tail
 		// flattens out.
 		float addAmp = (segments - i * Attenuation)/ segments;
