@@ -570,9 +570,7 @@ public class FieldGenerator : MonoBehaviour
     public Hole GenerateHole()
     {
         GameObject holePrefab = Instantiate(HolePrefab) as GameObject;
-        Hole hole = holePrefab.GetComponent<Hole>();
-
-        return hole;
+        return holePrefab.GetComponent<Hole>();
     }
 
     public Boot GenerateBoot()
@@ -587,31 +585,23 @@ public class FieldGenerator : MonoBehaviour
     public Stone GenerateStone()
     {
         GameObject stonePrefab = Instantiate(StonePrefab) as GameObject;
-        Stone stone = stonePrefab.GetComponent<Stone>();
-
-        return stone;
+        return stonePrefab.GetComponent<Stone>();
     }
 
     public Boss GenerateBoss()
     {
         GameObject bossPrefab = Instantiate(BossPrefab) as GameObject;
-        Boss boss = bossPrefab.GetComponent<Boss>();
-
-        return boss;
+        return bossPrefab.GetComponent<Boss>();
     }
     public Spider GenerateSpider()
     {
         GameObject spiderPrefab = Instantiate(SpiderPrefab) as GameObject;
-        Spider spider = spiderPrefab.GetComponent<Spider>();
-
-        return spider;
+        return spiderPrefab.GetComponent<Spider>();
     }
     public Jar GenerateJar()
     {
         GameObject jarPrefab = Instantiate(JarPrefab) as GameObject;
-        Jar jar = jarPrefab.GetComponent<Jar>();
-
-        return jar;
+        return jarPrefab.GetComponent<Jar>();
     }
     #region Generation validation events
     /// <summary>
