@@ -46,10 +46,10 @@ public class TaskParticlesPoolController : MonoBehaviour
 	{
 		// Takes the last item so removal needs no shifting; an empty pool returns null rather than
 		// growing.
-		int count = _pool.Count - 1;
-		if (count >= 0)
+		int lastIndex = _pool.Count - 1;
+		if (lastIndex >= 0)
 		{
-			var par = _pool[count];
+			var par = _pool[lastIndex];
 			par.Activate();
 			_pool.Remove(par);
 
@@ -65,10 +65,10 @@ public class TaskParticlesPoolController : MonoBehaviour
 	/// </summary>
 	public TaskParticlePoints GetFreePointItem()
 	{
-		int count = _poolPoints.Count - 1;
-		if (count >= 0)
+		int lastIndex = _poolPoints.Count - 1;
+		if (lastIndex >= 0)
 		{
-			var par = _poolPoints[count];
+			var par = _poolPoints[lastIndex];
 			_poolPoints.Remove(par);
 
 			return par;

@@ -32,8 +32,8 @@ public class TilePoolController : MonoBehaviour
 	/// </summary>
 	public MovingItem GetFreeItem()
 	{
-		int count = _pool.Count - 1;
-		var item = _pool[count];
+		int lastIndex = _pool.Count - 1;
+		var item = _pool[lastIndex];
 		item.Activate();
 		_pool.Remove(item);
 
