@@ -87,8 +87,6 @@ namespace LevelLoading
             target2.ReadFromJson(target2JSON);
         }
 
-        private static Dictionary<string, int> hx;
-
         /// <summary>
         /// Null cells in the JSON stay null in the grid; callers must handle empty positions.
         /// </summary>
