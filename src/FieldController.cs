@@ -1707,14 +1707,14 @@ public class FieldController : MonoBehaviour
 		{
 			firstItem.ChangeSuperType(FigureType.LongCross);
 			secondItem.ChangeSuperType(FigureType.Simple);
-			secondItem.AddSuperPoints(100);
+			secondItem.AddSuperPoints(Constants.LONG_POINTS);
 			info.Center = firstItem;
 		}
 		else
 		{
 			firstItem.ChangeSuperType(FigureType.Simple);
 			secondItem.ChangeSuperType(FigureType.LongCross);
-			firstItem.AddSuperPoints(100);
+			firstItem.AddSuperPoints(Constants.LONG_POINTS);
 			info.Center = secondItem;
 		}
 
@@ -1729,7 +1729,7 @@ public class FieldController : MonoBehaviour
 		CombinationInfo info1 = new CombinationInfo();
 		firstItem.ChangeSuperType(FigureType.DoubleCross);
 		secondItem.ChangeSuperType(FigureType.Simple);
-		secondItem.AddSuperPoints(200);
+		secondItem.AddSuperPoints(Constants.CROSS_POINTS);
 		info1.Center = firstItem;
 		info1.Items.Add(secondItem);
 

@@ -372,7 +372,7 @@ public class Fish : MovingItem
 		{
 			MyFieldController.SoundController.PlaySound(SoundType.Sand);
 			MyFieldController.OnOilDamaged();
-			MyFieldController.TaskController.AddAditionalPoints(this, 500);
+			MyFieldController.TaskController.AddAditionalPoints(this, Constants.INFECTED_POINTS);
 			// Breaking oil counts as a destroy. The overlay is cleared only after the delay.
 			destroy = true;
 			clearOil = true;
@@ -383,14 +383,14 @@ public class Fish : MovingItem
 			DamageAquarium();
 			MyFieldController.ParticlesController.EmmitAquarium1(Coords);
 			MyFieldController.ParticlesController.PlayDamageEffect(Coords);
-			MyFieldController.TaskController.AddAditionalPoints(this, 300);
+			MyFieldController.TaskController.AddAditionalPoints(this, Constants.LOCKED_POINTS);
 		}
 		else if (IsInWeb())
 		{
 			MyFieldController.SoundController.PlaySound(SoundType.Sand);
 			SetWebState(false);
 			MyFieldController.NetDamaged();
-			MyFieldController.TaskController.AddAditionalPoints(this, 600);
+			MyFieldController.TaskController.AddAditionalPoints(this, Constants.WEB_POINTS);
 		}
 		else
 		{
@@ -511,7 +511,7 @@ public class Fish : MovingItem
 		{
 			MyFieldController.OnOilDamaged();
 			MyFieldController.SoundController.PlaySound(SoundType.Sand);
-			MyFieldController.TaskController.AddAditionalPoints(this, 500);
+			MyFieldController.TaskController.AddAditionalPoints(this, Constants.INFECTED_POINTS);
 			ClearPointsModifiers();
 			destroy = true;
 			clearOil = true;

@@ -193,7 +193,7 @@ public class TaskController : MonoBehaviour
 
         // Every tile gives 50 points unless superPoints is positive, in which case superPoints
         // replaces the 50 rather than adding to it.
-        points += 50;
+        points += Constants.TILE_POINTS;
 
         if (superPoints > 0)
         {
@@ -265,7 +265,7 @@ public class TaskController : MonoBehaviour
         if (simplePoints)
         {
             type = TaskPointsType.Base;
-            return 50;
+            return Constants.TILE_POINTS;
         }
 
         return add;
@@ -306,7 +306,7 @@ public class TaskController : MonoBehaviour
 
     public void ReportBackItemDamaged(Jar item)
     {
-        int points = 1000;
+        int points = Constants.JAR_POINTS;
 
         AddPoints(points);
 
