@@ -866,20 +866,20 @@ public class TaskController : MonoBehaviour
             // purchase analytics.
             if (UserDataHolder.videoResult == VideoResultAction.FreeMoves)
             {
-                _steps += 3;
+                _steps += Constants.AD_MOVES_RESTORED;
                 RefreshStepsText();
 
                 GoodiesRewardWindow w = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Reward) as GoodiesRewardWindow;
-                w.Init(RewardTypes.Moves, 3);
+                w.Init(RewardTypes.Moves, Constants.AD_MOVES_RESTORED);
             }
             else
             {
                 SendBuyMovesAnalyctis();
-                _steps += 5;
+                _steps += Constants.MOVES_RESTORED;
                 RefreshStepsText();
 
                 GoodiesRewardWindow w = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Reward) as GoodiesRewardWindow;
-                w.Init(RewardTypes.Moves, 5);
+                w.Init(RewardTypes.Moves, Constants.MOVES_RESTORED);
             }
         }
         else
@@ -900,10 +900,10 @@ public class TaskController : MonoBehaviour
         e.event_label = "moves end ";
         e.screen = "move store";
         e.event_id = "3.2";
-        e.event_value = 5;
+        e.event_value = Constants.MOVES_RESTORED;
         ViralController.IncreaseViralActionId();
         e.event_count = ViralController.GetViralActionId();
-        e.coin_operations = 100;
+        e.coin_operations = Constants.MOVES_PRICE;
         e.value2 = _amountMoves;
 
         TaskData task = controller.GetTaskForLevel(controller.currentSeason, controller.currentLevel);
