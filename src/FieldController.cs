@@ -1082,7 +1082,7 @@ public class FieldController : MonoBehaviour
                     BonusesController.OnAutoCombination(comboInfo.NoBootsLength());
                     // The combo sound pitch rises with each chained cascade, capped at 8. It is
                     // reset to 0 in OnStepFinished.
-                    if (_soundTone < 8)
+                    if (_soundTone < Constants.MAX_SOUND_TONE)
                     {
                         _soundTone++;
                     }
@@ -1376,11 +1376,11 @@ public class FieldController : MonoBehaviour
 				}
 				else
 				{
-					if (list.Count < 4)
+					if (list.Count < Constants.LONG_COUNT)
 					{
 						AddToHolder(list, container, FigureType.Simple);
 					}
-					else if (list.Count < 5)
+					else if (list.Count < Constants.SUPER_LONG_COUNT)
 					{
 						AddToHolder(list, container, FigureType.LongHorizontal);
 					}
@@ -1394,11 +1394,11 @@ public class FieldController : MonoBehaviour
 
 		foreach (var list in combosV)
 		{
-			if (list.Count < 4)
+			if (list.Count < Constants.LONG_COUNT)
 			{
 				AddToHolder(list, container, FigureType.Simple);
 			}
-			else if (list.Count < 5)
+			else if (list.Count < Constants.SUPER_LONG_COUNT)
 			{
 				AddToHolder(list, container, FigureType.LongVertical);
 			}
@@ -2498,7 +2498,7 @@ public class FieldController : MonoBehaviour
 
 	public void OnOilDamaged()
 	{
-		_oilStepsCounter = 2;
+		_oilStepsCounter = Constants.INFECTED_STEPS;
 	}
 
 	/// <summary>
