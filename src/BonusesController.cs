@@ -179,7 +179,7 @@ public class BonusesController : MonoBehaviour
 			return;
 
 		// The dragon can only fire once its counter reaches 10.
-		if (Dragon.GetCounter() >= 10)
+		if (Dragon.GetCounter() >= Constants.DRAGON_COMBOS)
 			Dragon.Use(OnDragonUseStart, OnDragonTilesDestroyed);
 	}
 

@@ -15,7 +15,7 @@ namespace LevelLoading
 
         public Season ()
         {
-            levels = new Level[12];
+            levels = new Level[Constants.MAX_LEVEL_IN_SEASON];
         }
 
         public void ReadFromJson(JSON jsonObject)
