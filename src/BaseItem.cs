@@ -64,7 +64,7 @@ public class BaseItem : MonoBehaviour
 	/// </summary>
 	public Vector3 GetLocalPosition(ItemCoords coords)
 	{
-		return new Vector3(coords.I * 64, coords.J * -64);
+		return new Vector3(coords.I * Constants.CELL_SIZE, coords.J * -Constants.CELL_SIZE);
 	}
 
 	public void RefreshPosition()

@@ -81,7 +81,7 @@ public class Boss : BaseItem
 				// While at least one cell (64 units) away and during the first second, the heading
 				// turns from straight up toward the target at 5 per second, and speed grows from
 				// 750 toward 1500 units per second.
-				if (dist >= 64f && _timer < 1f)
+				if (dist >= Constants.CELL_SIZE && _timer < 1f)
 				{
 					_dir = Vector3.MoveTowards(_dir, movingVector.normalized, Time.deltaTime * 5f);
 					_transform.localPosition += _dir * Time.deltaTime * 750f * (1f + _timer);

@@ -80,8 +80,8 @@ public class DragonParticle : MonoBehaviour {
 	/// </summary>
 	private Vector3 GetPostitionByItemCoords(ItemCoords coords)
 	{
-		float x = coords.I * (64f*_scale)-(_transform.localPosition.x*(1f-_scale));
-		float y = -coords.J * (64f*_scale) -(_transform.localPosition.y*(1f-_scale));
+		float x = coords.I * (Constants.CELL_SIZE * _scale)-(_transform.localPosition.x*(1f-_scale));
+		float y = -coords.J * (Constants.CELL_SIZE * _scale) -(_transform.localPosition.y*(1f-_scale));
 
 		return new Vector3(x, y, 0);
 	}

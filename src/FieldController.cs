@@ -992,7 +992,7 @@ public class FieldController : MonoBehaviour
 					// at y = 3*64 = 192, row 1 at 128, row 2 at 64. Every new item in a column
 					// therefore falls the same distance.
 					Vector3 newLocalPosition = new Vector3(position.x, 
-					                                       (lastIndices[i] + 1 - j) * 64,
+					                                       (lastIndices[i] + 1 - j) * Constants.CELL_SIZE,
 					                                       0f);
                     item.InitAtPosition(coords, newLocalPosition, FieldParent, type, this);
 

@@ -122,8 +122,8 @@ public class FieldGenerator : MonoBehaviour
     private LevelFieldData GenerateNormalField(BaseItem[,] mainField, BaseItem[,] backField)
     {
         LevelFieldData loadedField = AppController.GetInstance().LoadCurrentLevel();
-        int xOffset = (8 - loadedField.Columns) * 64 / 2;
-        int yOffset = (8 - loadedField.Rows) * 64;
+        int xOffset = (8 - loadedField.Columns) * Constants.CELL_SIZE / 2;
+        int yOffset = (8 - loadedField.Rows) * Constants.CELL_SIZE;
         FieldParent.transform.localPosition += new Vector3(xOffset, -yOffset / 2, 0);
         FieldTaskParticlesParent.transform.localPosition += new Vector3(xOffset, -yOffset / 2, 0);
         // Builds back-to-back ranges from the colour chances, with -1 for colours at zero; chances

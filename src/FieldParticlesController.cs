@@ -161,8 +161,8 @@ public class FieldParticlesController : MonoBehaviour
 
 	private Vector3 GetPostitionByItemCoords(ItemCoords coords)
 	{
-		float x = coords.I * 64;
-		float y = -coords.J * 64;
+		float x = coords.I * Constants.CELL_SIZE;
+		float y = -coords.J * Constants.CELL_SIZE;
 
         return new Vector3(x,y,0);
 	}

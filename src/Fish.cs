@@ -230,7 +230,7 @@ public class Fish : MovingItem
 		Vector3 movingVector = _transform.localPosition - _localPosTarget;
 		// A straight drop of more than one cell, for example from row 1 to row 3, which gives
 		// (0,128), gets the stretch and squash.
-		if (movingVector.magnitude > 64f && movingVector.y > 0 && Mathf.Abs(movingVector.x) < 0.1f)
+		if (movingVector.magnitude > Constants.CELL_SIZE && movingVector.y > 0 && Mathf.Abs(movingVector.x) < 0.1f)
 		{
 			_requaresScaleAnimation = true;
 			_isPreMoveAnimationPlayed = true;
