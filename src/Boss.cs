@@ -84,12 +84,12 @@ public class Boss : BaseItem
 				if (dist >= Constants.CELL_SIZE && _timer < 1f)
 				{
 					_dir = Vector3.MoveTowards(_dir, movingVector.normalized, Time.deltaTime * 5f);
-					_transform.localPosition += _dir * Time.deltaTime * 750f * (1f + _timer);
+					_transform.localPosition += _dir * Time.deltaTime * Constants.ITEM_SPEED * (1f + _timer);
 					_timer += Time.deltaTime;
 				}
 				else
 				{
-					_transform.localPosition = Vector3.MoveTowards(_transform.localPosition, _target, Time.deltaTime * 750f * (1f + _timer));
+					_transform.localPosition = Vector3.MoveTowards(_transform.localPosition, _target, Time.deltaTime * Constants.ITEM_SPEED * (1f + _timer));
 				}
 			}
 			else

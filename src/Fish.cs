@@ -118,7 +118,7 @@ public class Fish : MovingItem
 			{
 				if ((MainGraphicsTransform.localPosition - _defaultJumpPosition).magnitude > 1f)
 				{
-					MainGraphicsTransform.localPosition = Vector3.MoveTowards(MainGraphicsTransform.localPosition, _defaultJumpPosition, Time.deltaTime * 750f /20);
+					MainGraphicsTransform.localPosition = Vector3.MoveTowards(MainGraphicsTransform.localPosition, _defaultJumpPosition, Time.deltaTime * Constants.ITEM_SPEED /20);
 				}
 				else
 				{
@@ -129,7 +129,7 @@ public class Fish : MovingItem
 			{
 				if ((MainGraphicsTransform.localPosition - _maxJumpPos).magnitude > 1f)
 				{
-					MainGraphicsTransform.localPosition = Vector3.MoveTowards(MainGraphicsTransform.localPosition, _maxJumpPos, Time.deltaTime * 750f / MAX_JUMP);
+					MainGraphicsTransform.localPosition = Vector3.MoveTowards(MainGraphicsTransform.localPosition, _maxJumpPos, Time.deltaTime * Constants.ITEM_SPEED / MAX_JUMP);
 				}
 				else
 				{

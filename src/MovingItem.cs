@@ -44,7 +44,7 @@ public class MovingItem : SelectableItem
 			{
 				// Speed starts at 375 units per second and rises by 3 per second toward 1125 after
 				// about a third of a second.
-				_transform.localPosition = Vector3.MoveTowards(_transform.localPosition, _localPosTarget, Time.deltaTime * 750f * (0.5f + _additionalSpeed));
+				_transform.localPosition = Vector3.MoveTowards(_transform.localPosition, _localPosTarget, Time.deltaTime * Constants.ITEM_SPEED * (0.5f + _additionalSpeed));
 				if (_additionalSpeed < 1f)
 				{
 					_additionalSpeed += Time.deltaTime * 3f;
