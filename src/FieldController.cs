@@ -295,9 +295,9 @@ public class FieldController : MonoBehaviour
 
         _itemsMoveController.Prepare();
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (_mainField[i, j] != null && CheckCanMove(i, j))
                 {
@@ -485,9 +485,9 @@ public class FieldController : MonoBehaviour
 		}
 
 		List<BaseItem> items = new List<BaseItem>();
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField[i, j] != null)
 				{
@@ -566,8 +566,8 @@ public class FieldController : MonoBehaviour
 
 	private LevelFieldData GenerateField()
 	{
-		_mainField = new BaseItem[8, 8];
-		_backField = new BaseItem[8, 8];
+		_mainField = new BaseItem[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+		_backField = new BaseItem[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
         return FieldGenerator.GenerateField(_mainField, _backField);
 	}
 
@@ -899,7 +899,7 @@ public class FieldController : MonoBehaviour
 		// below it before the items above it are handled, so a column compacts in one pass.
 		for (int j = 7; j >= 0; j--)
 		{
-			for (int i = 0; i < 8; i++)
+			for (int i = 0; i < Constants.FIELD_SIZE; i++)
 			{
 				if (_mainField[i, j] != null && CheckCanMove(i, j))
 				{
@@ -907,7 +907,7 @@ public class FieldController : MonoBehaviour
 					// Scans downward for the last empty cell. It stops at a locked fish or an
 					// immovable object, so items never pass through stones, the boss, spiders or
 					// fish held in aquarium, conch, oil or web.
-					for (int k = j; k < 8; k++)
+					for (int k = j; k < Constants.FIELD_SIZE; k++)
 					{
 						if (_mainField[i, k] != null)
 						{
@@ -941,11 +941,11 @@ public class FieldController : MonoBehaviour
 			}
 		}
 
-		int[] lastIndices = new int[8];
-		bool[,] emptySpaces = new bool[8, 8];
-		for (int i = 0; i < 8; i++)
+		int[] lastIndices = new int[Constants.FIELD_SIZE];
+		bool[,] emptySpaces = new bool[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField[i, j] == null)
 				{
@@ -966,9 +966,9 @@ public class FieldController : MonoBehaviour
 			}
 		}
 
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (emptySpaces[i, j])
 				{
@@ -1015,7 +1015,7 @@ public class FieldController : MonoBehaviour
 		bool smthMoved = false;
 		_itemsMoveController.Prepare();
 
-		for (int j = 0; j < 8; j++)
+		for (int j = 0; j < Constants.FIELD_SIZE; j++)
 		{
 			for (int i = 7; i >= 0; i--)
 			{
@@ -1023,14 +1023,14 @@ public class FieldController : MonoBehaviour
 					&& _mainField[j, i].Type != ItemType.Boot)
 				{
 					var testJ = i + 1;
-					if (testJ < 8)
+					if (testJ < Constants.FIELD_SIZE)
 					{
 						var itemToDiagonalRightX = j + 1;
 						var itemToDiagonalLeftX = j - 1;
 
 						// The right diagonal is tried before the left, so when both cells below
 						// are free the item goes right.
-						if (itemToDiagonalRightX < 8 && _mainField[itemToDiagonalRightX, testJ] == null)
+						if (itemToDiagonalRightX < Constants.FIELD_SIZE && _mainField[itemToDiagonalRightX, testJ] == null)
 						{
 							var coords = new ItemCoords(itemToDiagonalRightX, testJ);
 							var info = new MoveInfo(_mainField[j, i] as MovingItem, coords);
@@ -1175,16 +1175,16 @@ public class FieldController : MonoBehaviour
 		List<List<BaseItem>> combosV = new List<List<BaseItem>>();
 		// The first index is the column (i) and the second the row (j). Horizontal runs extend
 		// along i, vertical runs along j.
-		for (int j = 0; j < 8; j++)
+		for (int j = 0; j < Constants.FIELD_SIZE; j++)
 		{
-			for (int i = 0; i < 8; i++)
+			for (int i = 0; i < Constants.FIELD_SIZE; i++)
 			{
 				List<BaseItem> curComboH = new List<BaseItem>();
 				if (_mainField[i, j] != null && CheckCanMakeCombo(i, j))
 				{
 					List<BaseItem> itemListH = new List<BaseItem>();
 					List<BaseItem> itemListV = new List<BaseItem>();
-					for (var k = i; k < 8; k++)
+					for (var k = i; k < Constants.FIELD_SIZE; k++)
 					{
 						if (_mainField[k, j] != null && CheckCanMakeCombo(k, j) && _mainField[i, j].Type == _mainField[k, j].Type)
 						{
@@ -1227,7 +1227,7 @@ public class FieldController : MonoBehaviour
 
 					curComboH = new List<BaseItem>();
 
-					for (var t = j; t < 8; t++)
+					for (var t = j; t < Constants.FIELD_SIZE; t++)
 					{
 						if (_mainField[i, t] != null && CheckCanMakeCombo(i, t) && _mainField[i, j].Type == _mainField[i, t].Type)
 						{
@@ -1516,9 +1516,9 @@ public class FieldController : MonoBehaviour
 		info.Center = superItem;
 		info.Items.Add(item);
 
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField[i, j] != null && _mainField[i, j] != item 
 					&& _mainField[i, j] != superItem
@@ -1547,9 +1547,9 @@ public class FieldController : MonoBehaviour
 		info.Center = superItem;
 		info.Items.Add(item);
 
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField[i, j] != null && _mainField[i, j] != item 
 					&& _mainField[i, j] != superItem
@@ -1576,9 +1576,9 @@ public class FieldController : MonoBehaviour
 		info.Center = superItem;
 		var type = GetAvaliableRandomItem(ItemType.Hole);
 
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (CheckCanMakeCombo(i, j) && (_mainField[i, j].Type == type))
 				{
@@ -1595,9 +1595,9 @@ public class FieldController : MonoBehaviour
 		int collectedFishes = 0;
 		var type = GetAvaliableRandomItem(ItemType.Hole);
 
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField[i, j] != null && IsFish(_mainField[i, j].Type))
 				{
@@ -1656,9 +1656,9 @@ public class FieldController : MonoBehaviour
 		info.Center = firstItem;
 		info.Items.Add(secondItem);
 
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField[i, j] != firstItem && _mainField[i, j] != secondItem 
 					&& CheckCanMakeCombo(i, j))
@@ -1741,9 +1741,9 @@ public class FieldController : MonoBehaviour
 	{
 		ComboInfoContainer container = new ComboInfoContainer();
 
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField[i, j] != null)
 				{
@@ -1846,14 +1846,14 @@ public class FieldController : MonoBehaviour
 	/// </summary>
 	private void AddBottomBoots(ComboInfoContainer containerToAdd)
 	{
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField[i, j] != null && _mainField[i, j].Type == ItemType.Boot)
 				{
 					bool foundMobileItem = false;
-					for (int k = j + 1; k < 8; k++)
+					for (int k = j + 1; k < Constants.FIELD_SIZE; k++)
 					{
 						if (_mainField[i, k] != null)
 						{
@@ -1886,9 +1886,9 @@ public class FieldController : MonoBehaviour
 		int i = 0;
 		int j = 0;
 
-		for (i = 0; i < 8; i++)
+		for (i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (j = 0; j < 8; j++)
+			for (j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (i < 7)
 				{
@@ -1959,7 +1959,7 @@ public class FieldController : MonoBehaviour
 	{
 		// Cleared here too. Once CheckPossibleMoves returns false, _hintingItems is left empty.
 		_hintingItems = new List<BaseItem>();
-		if (sI >= 0 && sJ >= 0 && sI < 8 && sJ < 8 && _mainField[i, j] is Fish)
+		if (sI >= 0 && sJ >= 0 && sI < Constants.FIELD_SIZE && sJ < Constants.FIELD_SIZE && _mainField[i, j] is Fish)
 		{
 			var fish = _mainField[i, j] as Fish;
 			switch (fish.GetSuperType())
@@ -2038,12 +2038,12 @@ public class FieldController : MonoBehaviour
 				{
 					continue;
 				}
-				if ((j + p >= 0 && j + p < 8 && _mainField[i, j + p] == null))
+				if ((j + p >= 0 && j + p < Constants.FIELD_SIZE && _mainField[i, j + p] == null))
 				{
 					items = new List<SelectableItem>();
 					continue;
 				}
-				if ((j + p >= 0 && j + p < 8))
+				if ((j + p >= 0 && j + p < Constants.FIELD_SIZE))
 				{
 					if (!IsFish(_mainField[i, j + p].Type))
 					{
@@ -2073,13 +2073,13 @@ public class FieldController : MonoBehaviour
 				{
 					continue;
 				}
-				if ((i + p >= 0 && i + p < 8 && _mainField[i + p, j] == null))
+				if ((i + p >= 0 && i + p < Constants.FIELD_SIZE && _mainField[i + p, j] == null))
 				{
 					items = new List<SelectableItem>();
 					continue;
 				}
 
-				if ((i + p >= 0 && i + p < 8))
+				if ((i + p >= 0 && i + p < Constants.FIELD_SIZE))
 				{
 					if (!IsFish(_mainField[i + p, j].Type))
 					{
@@ -2195,9 +2195,9 @@ public class FieldController : MonoBehaviour
 	{
 		List<Fish> candidates = new List<Fish>();
 		List<Fish> candidatesSecond = new List<Fish>();
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField != null)
 				{
@@ -2247,9 +2247,9 @@ public class FieldController : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
 
 		List<Spider> spiders = new List<Spider>();
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField[i, j] is Spider)
 				{
@@ -2298,8 +2298,8 @@ public class FieldController : MonoBehaviour
 	/// </summary>
 	private void NetCandidatesAdd(ItemCoords coords, List<Fish> candidatesToAdd, List<BaseItem> WalkedNets, ItemCoords spiderCoords)
 	{
-		if (coords.I < 0 || coords.I >= 8
-			|| coords.J < 0 || coords.J >= 8)
+		if (coords.I < 0 || coords.I >= Constants.FIELD_SIZE
+			|| coords.J < 0 || coords.J >= Constants.FIELD_SIZE)
 		{
 			return;
 		}
@@ -2372,9 +2372,9 @@ public class FieldController : MonoBehaviour
 	{
 		List<Fish> candidates = new List<Fish>();
 		Boss boss = null;
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (_mainField != null)
 				{

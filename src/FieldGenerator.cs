@@ -72,7 +72,7 @@ public class FieldGenerator : MonoBehaviour
         }
         else
         {
-            if (i + 1 < 8 && mainField[i + 1, j] == ItemType.Empty)
+            if (i + 1 < Constants.FIELD_SIZE && mainField[i + 1, j] == ItemType.Empty)
             {
                 return true;
             }
@@ -106,7 +106,7 @@ public class FieldGenerator : MonoBehaviour
         }
         else
         {
-            if (j + 1 < 8 && mainField[i, j + 1] == ItemType.Empty)
+            if (j + 1 < Constants.FIELD_SIZE && mainField[i, j + 1] == ItemType.Empty)
             {
                 return true;
             }
@@ -122,8 +122,8 @@ public class FieldGenerator : MonoBehaviour
     private LevelFieldData GenerateNormalField(BaseItem[,] mainField, BaseItem[,] backField)
     {
         LevelFieldData loadedField = AppController.GetInstance().LoadCurrentLevel();
-        int xOffset = (8 - loadedField.Columns) * Constants.CELL_SIZE / 2;
-        int yOffset = (8 - loadedField.Rows) * Constants.CELL_SIZE;
+        int xOffset = (Constants.FIELD_SIZE - loadedField.Columns) * Constants.CELL_SIZE / 2;
+        int yOffset = (Constants.FIELD_SIZE - loadedField.Rows) * Constants.CELL_SIZE;
         FieldParent.transform.localPosition += new Vector3(xOffset, -yOffset / 2, 0);
         FieldTaskParticlesParent.transform.localPosition += new Vector3(xOffset, -yOffset / 2, 0);
         // Builds back-to-back ranges from the colour chances, with -1 for colours at zero; chances
@@ -157,9 +157,9 @@ public class FieldGenerator : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 //Filling the main field
                 switch (loadedField.MainField[i, j])
@@ -314,9 +314,9 @@ public class FieldGenerator : MonoBehaviour
 
         //Generation
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < Constants.FIELD_SIZE; i++)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
                 if (i == 5 && j == 5)
                 {
@@ -470,9 +470,9 @@ public class FieldGenerator : MonoBehaviour
     // рандомит поле?
     private void RandomizeField(LevelFieldData loadedField)
     {
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
-			for (int j = 0; j < 8; j++)
+			for (int j = 0; j < Constants.FIELD_SIZE; j++)
 			{
 				if (loadedField.MainField[i, j] == ItemType.RandomFish )
 				{
@@ -515,9 +515,9 @@ public class FieldGenerator : MonoBehaviour
         int fixedTilesCount = fixedTiles.Count;
         if (fixedTilesCount == 0)
         {
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < Constants.FIELD_SIZE; i++)
                 {
                     if (loadedField.Oil[i, j] == false)
                     {
@@ -536,9 +536,9 @@ public class FieldGenerator : MonoBehaviour
             int fixedX = fixedTiles[fixedTilesEnumerator][0];
             int fixedY = fixedTiles[fixedTilesEnumerator][1];
 
-            for (int j = 0; j < 8; j++)
+            for (int j = 0; j < Constants.FIELD_SIZE; j++)
             {
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < Constants.FIELD_SIZE; i++)
                 {
                     if (i == fixedX && j == fixedY)
                     {
@@ -635,7 +635,7 @@ public class FieldGenerator : MonoBehaviour
                 }
             }
 
-            if (i + circleCounter < 8)
+            if (i + circleCounter < Constants.FIELD_SIZE)
             {
                 if (arr[i + circleCounter, j] == type)
                 {
@@ -643,7 +643,7 @@ public class FieldGenerator : MonoBehaviour
                 }
             }
 
-            if (i + 1 - circleCounter >= 0 && i + 1 - circleCounter < 8)
+            if (i + 1 - circleCounter >= 0 && i + 1 - circleCounter < Constants.FIELD_SIZE)
             {
                 if (arr[i + 1 - circleCounter, j] == type)
                 {
@@ -659,7 +659,7 @@ public class FieldGenerator : MonoBehaviour
                 }
             }
 
-            if (j + circleCounter < 8)
+            if (j + circleCounter < Constants.FIELD_SIZE)
             {
                 if (arr[i, j + circleCounter] == type)
                 {
@@ -667,7 +667,7 @@ public class FieldGenerator : MonoBehaviour
                 }
             }
 
-            if (j + 1 - circleCounter >= 0 && j + 1 - circleCounter < 8)
+            if (j + 1 - circleCounter >= 0 && j + 1 - circleCounter < Constants.FIELD_SIZE)
             {
                 if (arr[i, j + 1 - circleCounter] == type)
                 {

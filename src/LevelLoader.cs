@@ -439,17 +439,17 @@ public class LevelFieldData
 	/// </summary>
 	public LevelFieldData()
 	{
-		MainField = new ItemType[8,8];
-		BackField = new ItemType[8,8];
-		Package = new bool[8,8];
-		UpperStaticField = new int[8,8];
-		Web = new bool[8,8];
-		BlockLevels = new int[8,8];
-		Oil = new bool[8,8];
-		Echinus = new int[8,8];
+		MainField = new ItemType[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
+		BackField = new ItemType[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
+		Package = new bool[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
+		UpperStaticField = new int[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
+		Web = new bool[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
+		BlockLevels = new int[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
+		Oil = new bool[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
+		Echinus = new int[Constants.FIELD_SIZE,Constants.FIELD_SIZE];
 
-		Columns = 8;
-		Rows = 8;
+		Columns = Constants.FIELD_SIZE;
+		Rows = Constants.FIELD_SIZE;
 
 		Task = new TaskData();
 		Chances = new float[6];

@@ -261,7 +261,7 @@ public class TilesDestroyer
 	public int GetVerticalAndRun(ItemCoords centerCoords, List<BaseItem> listToAdd)
 	{
 		int result = 0;
-		for (int j = 0; j < 8; j++)
+		for (int j = 0; j < Constants.FIELD_SIZE; j++)
 		{
 			 ItemCoords itemCoords = new ItemCoords(centerCoords.I, j);
 			 result += CheckAndAddLine(itemCoords, listToAdd);
@@ -274,7 +274,7 @@ public class TilesDestroyer
 	public int GetHorizontalAndRun(ItemCoords centerCoords, List<BaseItem> listToAdd)
 	{
 		int result = 0;
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < Constants.FIELD_SIZE; i++)
 		{
 			 ItemCoords itemCoords = new ItemCoords(i, centerCoords.J);
 			 result += CheckAndAddLine(itemCoords, listToAdd);
@@ -343,7 +343,7 @@ public class TilesDestroyer
 
 		//Еще столбцы от центра
 		ItemCoords secondCoords =  new ItemCoords(centerCoords.I + 1, centerCoords.J);
-		if (secondCoords.I < 8)
+		if (secondCoords.I < Constants.FIELD_SIZE)
 			result += GetVerticalAndRun(secondCoords, listToAdd);
 
 		ItemCoords thirdCoords =  new ItemCoords(centerCoords.I - 1, centerCoords.J);
@@ -355,7 +355,7 @@ public class TilesDestroyer
 			result += GetHorizontalAndRun(fourCoords, listToAdd);
 
 		ItemCoords fiveCoords =  new ItemCoords(centerCoords.I, centerCoords.J + 1);
-		if (fiveCoords.J < 8)
+		if (fiveCoords.J < Constants.FIELD_SIZE)
 			result += GetHorizontalAndRun(fiveCoords, listToAdd);
 
 		return result;
@@ -453,7 +453,7 @@ public class TilesDestroyer
 		int j = center.J + jDelta;
 		int result = 0;
 
-		if ( i >= 0 && i < 8 && j >= 0 && j < 8)
+		if ( i >= 0 && i < Constants.FIELD_SIZE && j >= 0 && j < Constants.FIELD_SIZE)
 		{
 			if(_mainField[i,j] != null)
 			{
@@ -490,7 +490,7 @@ public class TilesDestroyer
 		int i = center.I + iDelta;
 		int j = center.J + jDelta;
 
-		if ( i >= 0 && i < 8 && j >= 0 && j < 8)
+		if ( i >= 0 && i < Constants.FIELD_SIZE && j >= 0 && j < Constants.FIELD_SIZE)
 		{
 			if(_mainField[i,j] != null)
 			{

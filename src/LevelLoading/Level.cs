@@ -165,7 +165,7 @@ namespace LevelLoading
             {
                 // With no items list the grid falls back to 8x8 of empty tiles, ignoring rows and
                 // cols.
-                items = new LevelItem[8, 8];
+                items = new LevelItem[Constants.FIELD_SIZE, Constants.FIELD_SIZE];
                 for (int i = 0; i < items.GetLength(0); i++)
                 {
                     for (int j = 0; j < items.GetLength(1); j++)
