@@ -93,18 +93,14 @@ public class GoodiesActionWindow : BaseWindow
 
     private void OnEnable()
     {
-        tk2dUIItem buyButton = this.BuyButton;
-        buyButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnBuyButtonClick);
-        tk2dUIItem closeButton = this.CloseButton;
-        closeButton.OnClickUIItem += new Action<tk2dUIItem>(this.CloseButton_OnClickUIItem);
+        this.BuyButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnBuyButtonClick);
+        this.CloseButton.OnClickUIItem += new Action<tk2dUIItem>(this.CloseButton_OnClickUIItem);
     }
 
     private void OnDisable()
     {
-        tk2dUIItem buyButton = this.BuyButton;
-        buyButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnBuyButtonClick);
-        tk2dUIItem closeButton = this.CloseButton;
-        closeButton.OnClickUIItem -= new Action<tk2dUIItem>(this.CloseButton_OnClickUIItem);
+        this.BuyButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnBuyButtonClick);
+        this.CloseButton.OnClickUIItem -= new Action<tk2dUIItem>(this.CloseButton_OnClickUIItem);
     }
 
     private void CloseButton_OnClickUIItem(tk2dUIItem obj)
@@ -198,9 +194,8 @@ public class GoodiesActionWindow : BaseWindow
         // Committed before the panels refresh; on the two-panel path RefreshPanels commits it
         // again after setting the text.
         PrizeTextMesh.Commit();
-        LangType currentLanguage = LangManager.CurrentLanguage;
         // Every language other than RU gets the English header.
-        if (currentLanguage != LangType.RU)
+        if (LangManager.CurrentLanguage != LangType.RU)
         {
             this.HeaderImage.SetSprite("action_en");
         }

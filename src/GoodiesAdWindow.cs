@@ -51,18 +51,14 @@ public class GoodiesAdWindow : BaseWindow
                 this.dragon.SetSprite("Dragon_with_moves");
                 break;
         }
-        tk2dUIItem closeButton = this.buttonClose;
-        closeButton.OnClickUIItem += new Action<tk2dUIItem>(this.buttonClose_OnClickUIItem);
-        tk2dUIItem watchButton = this.buttonWatch;
-        watchButton.OnClickUIItem += new Action<tk2dUIItem>(this.buttonWatch_OnClickUIItem);
+        this.buttonClose.OnClickUIItem += new Action<tk2dUIItem>(this.buttonClose_OnClickUIItem);
+        this.buttonWatch.OnClickUIItem += new Action<tk2dUIItem>(this.buttonWatch_OnClickUIItem);
     }
 
     private void OnDisable()
     {
-        tk2dUIItem closeButton = this.buttonClose;
-        closeButton.OnClickUIItem -= new Action<tk2dUIItem>(this.buttonClose_OnClickUIItem);
-        tk2dUIItem watchButton = this.buttonWatch;
-        watchButton.OnClickUIItem -= new Action<tk2dUIItem>(this.buttonWatch_OnClickUIItem);
+        this.buttonClose.OnClickUIItem -= new Action<tk2dUIItem>(this.buttonClose_OnClickUIItem);
+        this.buttonWatch.OnClickUIItem -= new Action<tk2dUIItem>(this.buttonWatch_OnClickUIItem);
     }
 
     private void buttonWatch_OnClickUIItem(tk2dUIItem obj)

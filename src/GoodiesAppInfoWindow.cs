@@ -62,15 +62,13 @@ public class GoodiesAppInfoWindow : GoodiesBaseWindow
     private void OnEnable()
     {
         base.OnEnable();
-        tk2dUIItem okButton = this.OkButton;
-        okButton.OnClickUIItem += new Action<tk2dUIItem>(this.OkButton_OnClickUIItem);
+        this.OkButton.OnClickUIItem += new Action<tk2dUIItem>(this.OkButton_OnClickUIItem);
     }
 
     private void OnDisable()
     {
         base.OnDisable();
-        tk2dUIItem okButton = this.OkButton;
-        okButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OkButton_OnClickUIItem);
+        this.OkButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OkButton_OnClickUIItem);
     }
 
     private void OkButton_OnClickUIItem(tk2dUIItem obj)

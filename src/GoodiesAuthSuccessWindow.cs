@@ -13,15 +13,13 @@ public class GoodiesAuthSuccessWindow : GoodiesBaseWindow
     protected void OnEnable()
     {
         base.OnEnable();
-        tk2dUIItem okButton = this.OkButton;
-        okButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnOkButtonClick);
+        this.OkButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnOkButtonClick);
     }
 
     protected void OnDisable()
     {
         base.OnDisable();
-        tk2dUIItem okButton = this.OkButton;
-        okButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnOkButtonClick);
+        this.OkButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnOkButtonClick);
     }
 
     private void OnOkButtonClick(tk2dUIItem obj)

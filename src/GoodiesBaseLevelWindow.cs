@@ -24,26 +24,21 @@ public class GoodiesBaseLevelWindow : BaseWindow
             // The level enumeration is zero-based and shown plus one, so enumeration 0 appears as
             // level 1.
             string text = (AppController.GetInstance().GetCurrentLevelEnumeration() + 1).ToString();
-            string title = string.Format(LangManager.GetText(LangElement.LevelStartWindowHeader), text);
-            this.windowTitle.Text = title;
+            this.windowTitle.Text = string.Format(LangManager.GetText(LangElement.LevelStartWindowHeader), text);
             this.windowTitle.Commit();
         }
     }
 
     protected virtual void OnEnable()
     {
-        tk2dUIItem exitButton = this.exitButton;
-        exitButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnExitButtonClick);
-        tk2dUIItem playButton = this.playButton;
-        playButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnPlayButtonClick);
+        this.exitButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnExitButtonClick);
+        this.playButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnPlayButtonClick);
     }
 
     protected virtual void OnDisable()
     {
-        tk2dUIItem exitButton = this.exitButton;
-        exitButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnExitButtonClick);
-        tk2dUIItem playButton = this.playButton;
-        playButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnPlayButtonClick);
+        this.exitButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnExitButtonClick);
+        this.playButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnPlayButtonClick);
     }
 
     private void OnExitButtonClick(tk2dUIItem obj)

@@ -10,14 +10,12 @@ public class GoodiesBaseWindow : BaseWindow
 
     protected virtual void OnEnable()
     {
-        tk2dUIItem exitButton = this.exitButton;
-        exitButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnExitButtonClick);
+        this.exitButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnExitButtonClick);
     }
 
     protected virtual void OnDisable()
     {
-        tk2dUIItem exitButton = this.exitButton;
-        exitButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnExitButtonClick);
+        this.exitButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnExitButtonClick);
     }
 
     protected void OnExitButtonClick(tk2dUIItem obj)
