@@ -39,7 +39,7 @@ public class GoodiesAdWindow : BaseWindow
         component.Element = LangElement.AdWindowHeader;
         // Default caption. Only FreeMoves replaces it, and only FreeCoins and FreeMoves change the
         // sprite.
-        this.CaptionText.text = string.Format(LangManager.GetText(component.Element), new object[0]);
+        this.CaptionText.text = string.Format(LangManager.GetText(component.Element));
         switch (UserDataHolder.videoResult)
         {
             case VideoResultAction.FreeCoins:

@@ -87,7 +87,7 @@ public class WindowsController : MonoBehaviour
 		}
 		_activeWindows.Add(controller);
 		PlaySound(true);
-		return controller as BaseWindow;
+		return controller;
 	}
 
 	public void OnWindowClose(BaseWindow window)
