@@ -64,7 +64,6 @@ public class CoinsPanelController : MonoBehaviour
             ac.Reset();
             ac.PrepareAction(ZenviFen.ActionType.Coins);
             ZenviFen.ActionType type = ac.ReleaseAction();
-            SocialWorker sw = AppController.GetInstance().SocialWorker;
             if (type == ZenviFen.ActionType.Coins)
             {
                 AppController.GetInstance().WindowsController.ShowWindow(WindowType.CoinsFromFriends);

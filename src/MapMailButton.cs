@@ -11,7 +11,6 @@ public class MapMailButton : MonoBehaviour
 
     public void RefreshState()
     {
-        var sw = AppController.GetInstance().SocialWorker;
         int count = ViralController.GetTotalMessagesCount();
         if (count > 0 && Application.internetReachability != NetworkReachability.NotReachable)
         {

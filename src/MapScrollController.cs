@@ -239,8 +239,7 @@ public class MapScrollController : MonoBehaviour
     /// <returns></returns>
     private Vector3 RecalculateMousePosition()
     {
-        Vector3 pos = new Vector3(Input.mousePosition.x / Screen.width,  Input.mousePosition.y / Screen.height, 0f);
-        return pos;
+        return new Vector3(Input.mousePosition.x / Screen.width,  Input.mousePosition.y / Screen.height, 0f);
     }
 
 
@@ -262,9 +261,7 @@ public class MapScrollController : MonoBehaviour
     {
         // Negative bound for scroll; a taller visible area (larger extents height) lets the map
         // scroll less far.
-        float result = -2360 + tk2dMainCamera.ScreenExtents.height;
-
-        return result;
+        return -2360 + tk2dMainCamera.ScreenExtents.height;
     }
 
     public void ChangePrevPostition(Vector3 lastActiveButtonPostition)
