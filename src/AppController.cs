@@ -244,7 +244,7 @@ public class AppController : MonoBehaviour
 
         // LoadLevel replaces the scene at the end of this frame, so the calls below it still run
         // in the current one.
-        Application.LoadLevel("menu");
+        Application.LoadLevel(MENU_SCENE_NAME);
         SendStartEvent("appstart", "1.5");
 
 		AdHelper.Init ();
@@ -260,7 +260,7 @@ public class AppController : MonoBehaviour
     /// </summary>
     public int GetCurrentLevelEnumeration()
     {
-        return currentSeason * 12 + currentLevel;
+        return currentSeason * Constants.MAX_LEVEL_IN_SEASON + currentLevel;
     }
 
     /// <summary>

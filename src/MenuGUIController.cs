@@ -237,7 +237,7 @@ public class MenuGUIController : PreloaderController
     private void OnLoginRefreshFinished(LoginResponse response)
     {
         // 10 is the success code, the same one checked in OnLoginFinished.
-        if (response.Code == 10)
+        if (response.Code == Integration.CODE_SUCCESS)
         {
             Debug.Log("success refresh login");
             if (AuthButton != null)
@@ -415,7 +415,7 @@ public class MenuGUIController : PreloaderController
         }
         else
         {
-            AppController.GetInstance().LoadSceneAsync("map");
+            AppController.GetInstance().LoadSceneAsync(AppController.MAP_SCENE_NAME);
         }
     }
 
@@ -427,7 +427,7 @@ public class MenuGUIController : PreloaderController
         }
         else
         {
-            AppController.GetInstance().LoadSceneAsync("map");
+            AppController.GetInstance().LoadSceneAsync(AppController.MAP_SCENE_NAME);
         }
     }
 
@@ -589,7 +589,7 @@ public class MenuGUIController : PreloaderController
             Indicator.SetActive(false);
         }
 
-        if (response.Code == 10)
+        if (response.Code == Integration.CODE_SUCCESS)
         {
             _windowsController.ShowWindow(WindowType.AuthSuccess);
 
@@ -645,7 +645,7 @@ public class MenuGUIController : PreloaderController
 
             // Code 10 is success and is already excluded by the outer branch. -13 is also treated
             // as a quiet failure with no window. Every other code shows the no-internet message.
-            if (response.Code != 10 && response.Code != -13)
+            if (response.Code != Integration.CODE_SUCCESS && response.Code != Integration.CODE_CANCEL)
             {
                 GoodiesInfoWindow win = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Info) as GoodiesInfoWindow;
                 win.Init(LangElement.NoInternetHeader, LangElement.NoInternetMessage, null);
@@ -797,7 +797,7 @@ public class MenuGUIController : PreloaderController
     {
         if (SettingsAnimator != null)
         {
-            SettingsAnimator.SetBool("active", false);
+            SettingsAnimator.SetBool(ACTIVE, false);
         }
 
         _windowsController.EnableShadow(true);
