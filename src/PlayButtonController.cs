@@ -103,7 +103,7 @@ public class PlayButtonController : MonoBehaviour
     {
         // Displayed numbers are 1-based and continue across seasons of 12 levels: season 1, level
         // 0 shows "13".
-        string numberForText = (LevelNumber + 1 + SeasonNumber * 12).ToString();
+        string numberForText = (LevelNumber + 1 + SeasonNumber * Constants.MAX_LEVEL_IN_SEASON).ToString();
 
         LevelNumberTextMesh.Text = numberForText;
         LevelNumberTextMesh.Commit();
@@ -194,7 +194,7 @@ public class PlayButtonController : MonoBehaviour
     public int GetLevelNumeration()
     {
         // Zero-based global index; RefreshText shows this value plus one.
-        return SeasonNumber * 12 + LevelNumber;
+        return SeasonNumber * Constants.MAX_LEVEL_IN_SEASON + LevelNumber;
     }
 
     /// <summary>
@@ -205,7 +205,7 @@ public class PlayButtonController : MonoBehaviour
     public bool GetBonusLevelOpenedState(int conches)
     {
         // Each bonus level needs 20 more conches: level 0 needs 20, level 2 needs 60.
-        if ((LevelNumber + 1) * 20 <= conches)
+        if ((LevelNumber + 1) * Constants.CONCHES_TO_BOUNS <= conches)
         {
             return true;
         }
