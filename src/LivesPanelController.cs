@@ -79,7 +79,7 @@ public class LivesPanelController : MonoBehaviour
     private void RefreshTimer()
     {
         // 1800 s is one life's restore period; once the timer passes it, lives are recalculated.
-        if(UserDataHolder.GetTimer() > 1800)
+        if(UserDataHolder.GetTimer() > Constants.LIVE_RESTORE_TIME)
         {
             UserDataHolder.CalcualteLives();
         }
@@ -95,14 +95,14 @@ public class LivesPanelController : MonoBehaviour
         }
 
         // Timer 1745 s leaves 55 s and shows "00:55". The text stays blank at 5 lives.
-        float timeLeft = 1800 - UserDataHolder.GetTimer();
+        float timeLeft = Constants.LIVE_RESTORE_TIME - UserDataHolder.GetTimer();
 
         int minutes = (int)(timeLeft) / 60;
         int seconds = (int)(timeLeft) % 60;
 
         string timeText = string.Empty;
 
-        if(GetLivesData() < 5)
+        if(GetLivesData() < Constants.MAX_LIVES)
         {
             timeText = string.Format("{0}:{1}", minutes.ToString("D2"), seconds.ToString("D2"));
         }
@@ -114,7 +114,7 @@ public class LivesPanelController : MonoBehaviour
     private void RefreshTimerUnlimited()
     {
         // 259200 s is 3 days of unlimited lives.
-        if(UserDataHolder.GetUnlimitedTime() > 259200)
+        if(UserDataHolder.GetUnlimitedTime() > Constants.UNLIMITED_TIME)
         {
             UserDataHolder.CalcualteLives();
         }
@@ -131,7 +131,7 @@ public class LivesPanelController : MonoBehaviour
             UnlimitedText.Commit();
         }
 
-        int timeLeft = 259200 - UserDataHolder.GetUnlimitedTime();
+        int timeLeft = Constants.UNLIMITED_TIME - UserDataHolder.GetUnlimitedTime();
 
         // Days are shown as whole days plus one. With 90000 s left, 1 day and 1 hour, it shows "2
         // <days label>"; under 24 h it shows hh:mm:ss.
@@ -178,7 +178,7 @@ public class LivesPanelController : MonoBehaviour
         int lives = GetLivesData();
 
         // The buy button appears only while lives are below 5.
-        LivesButton.gameObject.SetActive(lives < 5);
+        LivesButton.gameObject.SetActive(lives < Constants.MAX_LIVES);
 
         if(LivesText != null)
         {
@@ -216,7 +216,7 @@ public class LivesPanelController : MonoBehaviour
         }
         else
         {
-            if (GetLivesData() < 5)
+            if (GetLivesData() < Constants.MAX_LIVES)
             {
                 UserDataHolder.IncreaseTimer();
             }

@@ -69,7 +69,7 @@ public class NotificationSender : MonoBehaviour
         // random text.
         if (targetDay == 1)
         {
-            if (UserDataHolder.GetLives() < 5)
+            if (UserDataHolder.GetLives() < Constants.MAX_LIVES)
             {
                 text = LangManager.GetText(LangElement.LocalNotificationLives);
             }
