@@ -158,15 +158,15 @@ public class GoodiesBankWindow : GoodiesBaseWindow
                 break;
             case TransactionReason.Lives:
                 analyticsEvent.event_label = "need coins for attempts";
-                analyticsEvent.value6 = 100;
+                analyticsEvent.value6 = Constants.LIVES_PRICE;
                 break;
             case TransactionReason.Season:
                 analyticsEvent.event_label = "need coins for season unlock";
-                analyticsEvent.value6 = 400;
+                analyticsEvent.value6 = Constants.SEASON_PRICE;
                 break;
             case TransactionReason.Moves:
                 analyticsEvent.event_label = "need coins for moves";
-                analyticsEvent.value6 = 100;
+                analyticsEvent.value6 = Constants.MOVES_PRICE;
                 break;
             case TransactionReason.Item:
                 analyticsEvent.event_label = "need coins for items";
