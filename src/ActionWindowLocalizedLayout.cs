@@ -40,11 +40,11 @@ public class ActionWindowLocalizedLayout : MonoBehaviour
                 {
                     case ZenviFen.ActionType.FirstAction:
                         purchaseType = PurchaseType.Action1;
-                        coins = 200;
+                        coins = Constants.ACTION_1_PURCHASE;
                         break;
                     case ZenviFen.ActionType.SecondAction:
                         purchaseType = PurchaseType.Action2;
-                        coins = 500;
+                        coins = Constants.ACTION_2_PURCHASE;
                         break;
                 }
             }

@@ -227,11 +227,11 @@ public class GoodiesActionWindow : BaseWindow
             int amount = 0;
             if (this._currentAction == ZenviFen.ActionType.FirstAction)
             {
-                amount = 500;
+                amount = Constants.ACTION_1_ADD;
             }
             else if (this._currentAction == ZenviFen.ActionType.SecondAction)
             {
-                amount = 1000;
+                amount = Constants.ACTION_2_ADD;
             }
             this.PrizeTextMesh.Text = amount.ToString();
             this.FreeTextMesh.Text = LangManager.GetText(LangElement.ActionWindowLable1);
