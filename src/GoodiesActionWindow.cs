@@ -58,7 +58,7 @@ public class GoodiesActionWindow : BaseWindow
     /// </summary>
     private void Start()
     {
-        bool flag = true;
+        bool isMapped = true;
         PurchaseType type = PurchaseType.CoinsPackage1;
         if (!this._isChestAction)
         {
@@ -77,7 +77,7 @@ public class GoodiesActionWindow : BaseWindow
                 break;
 
             default:
-                flag = false;
+                isMapped = false;
                 break;
             }
         }
@@ -85,7 +85,7 @@ public class GoodiesActionWindow : BaseWindow
         {
             type = PurchaseType.Chest;
         }
-        if (flag)
+        if (isMapped)
         {
             this.SendStartTransactionAnalytics(type);
         }
@@ -114,7 +114,7 @@ public class GoodiesActionWindow : BaseWindow
     /// </summary>
     private void OnBuyButtonClick(tk2dUIItem obj)
     {
-        bool flag = true;
+        bool isMapped = true;
 
         PurchaseType type = PurchaseType.CoinsPackage1;
         if (!this._isChestAction)
@@ -134,7 +134,7 @@ public class GoodiesActionWindow : BaseWindow
                 break;
 
             default:
-                flag = false;
+                isMapped = false;
                 break;
             }
         }
@@ -142,7 +142,7 @@ public class GoodiesActionWindow : BaseWindow
         {
             type = PurchaseType.Chest;
         }
-        if (flag)
+        if (isMapped)
         {
             AppController.GetInstance().PaymentController.PurchaseItem(type);
         }
@@ -244,8 +244,8 @@ public class GoodiesActionWindow : BaseWindow
             this.OnePanelLayout.SetActive(true);
             for (int j = 0; j < this.OnePanelLocalizedLayout.Length; j++)
             {
-                bool isActive2 = j == (int)LangManager.CurrentLanguage - 1;
-                this.OnePanelLocalizedLayout[j].Refresh(isActive2, this._currentAction, this._isChestAction);
+                bool isActive = j == (int)LangManager.CurrentLanguage - 1;
+                this.OnePanelLocalizedLayout[j].Refresh(isActive, this._currentAction, this._isChestAction);
             }
         }
     }

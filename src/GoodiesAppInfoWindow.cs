@@ -15,7 +15,7 @@ public class GoodiesAppInfoWindow : GoodiesBaseWindow
 
     public TextMeshController AppVersionText;
 
-    private Vector3 _text2StartPosition;
+    private Vector3 _versionGroupStartPosition;
 
     /// <summary>
     /// Saves the version group's authored position before Refresh moves it, so the non-iPhone path
@@ -23,7 +23,7 @@ public class GoodiesAppInfoWindow : GoodiesBaseWindow
     /// </summary>
     private void Start()
     {
-        _text2StartPosition = AppVersionGroup.transform.localPosition;
+        _versionGroupStartPosition = AppVersionGroup.transform.localPosition;
         Refresh();
     }
 
@@ -53,7 +53,7 @@ public class GoodiesAppInfoWindow : GoodiesBaseWindow
             YourIDText.Commit();
             YourIDText.gameObject.SetActive(true);
             DescText.gameObject.SetActive(true);
-            AppVersionGroup.transform.localPosition = _text2StartPosition;
+            AppVersionGroup.transform.localPosition = _versionGroupStartPosition;
         }
         AppVersionText.Text = AppController.GetInstance().AnalyticsSender.bundle_version;
         AppVersionText.Commit();
