@@ -143,7 +143,7 @@ public class AppController : MonoBehaviour
                 // see current values.
                 UserDataHolder.RefreshDataAfterUnpause();
 				ViralController.RefreshDataAfterUnpause();
-                FireOnApplicaitonPauseEvent();
+                FireOnApplicationUnpauseEvent();
             }
 
             SendPauseData(isPaused);
@@ -271,7 +271,7 @@ public class AppController : MonoBehaviour
         return GetCurrentLevelEnumeration() + 1;
     }
 
-    private void FireOnApplicaitonPauseEvent()
+    private void FireOnApplicationUnpauseEvent()
     {
         if (OnApplicationUnpause != null)
         {
