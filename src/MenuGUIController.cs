@@ -510,10 +510,6 @@ public class MenuGUIController : PreloaderController
         {
             SendStartLoginEvent(type);
 
-            // This options object is built but is not passed to Login.
-            LoginOptions opt = new LoginOptions();
-            opt.SocialNetwork = type;
-
             // Shadow and indicator block input until OnLoginFinished turns them off.
             _windowsController.EnableShadow(true);
             Indicator.SetActive(true);
