@@ -114,7 +114,7 @@ public class LivesPanelController : MonoBehaviour
     private void RefreshTimerUnlimited()
     {
         // 259200 s is 3 days of unlimited lives.
-        if(UserDataHolder.GetUnlimitedTime() > Constants.UNLIMITED_TIME)
+        if(UserDataHolder.GetUnlimitedTime() > 259200)
         {
             UserDataHolder.CalcualteLives();
         }
@@ -131,7 +131,7 @@ public class LivesPanelController : MonoBehaviour
             UnlimitedText.Commit();
         }
 
-        int timeLeft = Constants.UNLIMITED_TIME - UserDataHolder.GetUnlimitedTime();
+        int timeLeft = 259200 - UserDataHolder.GetUnlimitedTime();
 
         // Days are shown as whole days plus one. With 90000 s left, 1 day and 1 hour, it shows "2
         // <days label>"; under 24 h it shows hh:mm:ss.
