@@ -58,7 +58,7 @@ public class GoodiesActionWindow : BaseWindow
     /// </summary>
     private void Start()
     {
-        bool flag = true;
+        bool isMapped = true;
         PurchaseType type = PurchaseType.CoinsPackage1;
         if (!this._isChestAction)
         {
@@ -77,7 +77,7 @@ public class GoodiesActionWindow : BaseWindow
                 break;
 
             default:
-                flag = false;
+                isMapped = false;
                 break;
             }
         }
@@ -85,7 +85,7 @@ public class GoodiesActionWindow : BaseWindow
         {
             type = PurchaseType.Chest;
         }
-        if (flag)
+        if (isMapped)
         {
             this.SendStartTransactionAnalytics(type);
         }
@@ -93,18 +93,14 @@ public class GoodiesActionWindow : BaseWindow
 
     private void OnEnable()
     {
-        tk2dUIItem buyButton = this.BuyButton;
-        buyButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnBuyButtonClick);
-        tk2dUIItem closeButton = this.CloseButton;
-        closeButton.OnClickUIItem += new Action<tk2dUIItem>(this.CloseButton_OnClickUIItem);
+        this.BuyButton.OnClickUIItem += new Action<tk2dUIItem>(this.OnBuyButtonClick);
+        this.CloseButton.OnClickUIItem += new Action<tk2dUIItem>(this.CloseButton_OnClickUIItem);
     }
 
     private void OnDisable()
     {
-        tk2dUIItem buyButton = this.BuyButton;
-        buyButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnBuyButtonClick);
-        tk2dUIItem closeButton = this.CloseButton;
-        closeButton.OnClickUIItem -= new Action<tk2dUIItem>(this.CloseButton_OnClickUIItem);
+        this.BuyButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OnBuyButtonClick);
+        this.CloseButton.OnClickUIItem -= new Action<tk2dUIItem>(this.CloseButton_OnClickUIItem);
     }
 
     private void CloseButton_OnClickUIItem(tk2dUIItem obj)
@@ -118,7 +114,7 @@ public class GoodiesActionWindow : BaseWindow
     /// </summary>
     private void OnBuyButtonClick(tk2dUIItem obj)
     {
-        bool flag = true;
+        bool isMapped = true;
 
         PurchaseType type = PurchaseType.CoinsPackage1;
         if (!this._isChestAction)
@@ -138,7 +134,7 @@ public class GoodiesActionWindow : BaseWindow
                 break;
 
             default:
-                flag = false;
+                isMapped = false;
                 break;
             }
         }
@@ -146,7 +142,7 @@ public class GoodiesActionWindow : BaseWindow
         {
             type = PurchaseType.Chest;
         }
-        if (flag)
+        if (isMapped)
         {
             AppController.GetInstance().PaymentController.PurchaseItem(type);
         }
@@ -198,9 +194,8 @@ public class GoodiesActionWindow : BaseWindow
         // Committed before the panels refresh; on the two-panel path RefreshPanels commits it
         // again after setting the text.
         PrizeTextMesh.Commit();
-        LangType currentLanguage = LangManager.CurrentLanguage;
         // Every language other than RU gets the English header.
-        if (currentLanguage != LangType.RU)
+        if (LangManager.CurrentLanguage != LangType.RU)
         {
             this.HeaderImage.SetSprite("action_en");
         }
@@ -232,11 +227,11 @@ public class GoodiesActionWindow : BaseWindow
             int amount = 0;
             if (this._currentAction == ZenviFen.ActionType.FirstAction)
             {
-                amount = 500;
+                amount = Constants.ACTION_1_ADD;
             }
             else if (this._currentAction == ZenviFen.ActionType.SecondAction)
             {
-                amount = 1000;
+                amount = Constants.ACTION_2_ADD;
             }
             this.PrizeTextMesh.Text = amount.ToString();
             this.FreeTextMesh.Text = LangManager.GetText(LangElement.ActionWindowLable1);
@@ -249,8 +244,8 @@ public class GoodiesActionWindow : BaseWindow
             this.OnePanelLayout.SetActive(true);
             for (int j = 0; j < this.OnePanelLocalizedLayout.Length; j++)
             {
-                bool isActive2 = j == (int)LangManager.CurrentLanguage - 1;
-                this.OnePanelLocalizedLayout[j].Refresh(isActive2, this._currentAction, this._isChestAction);
+                bool isActive = j == (int)LangManager.CurrentLanguage - 1;
+                this.OnePanelLocalizedLayout[j].Refresh(isActive, this._currentAction, this._isChestAction);
             }
         }
     }

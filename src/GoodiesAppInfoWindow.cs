@@ -15,7 +15,7 @@ public class GoodiesAppInfoWindow : GoodiesBaseWindow
 
     public TextMeshController AppVersionText;
 
-    private Vector3 _text2StartPosition;
+    private Vector3 _versionGroupStartPosition;
 
     /// <summary>
     /// Saves the version group's authored position before Refresh moves it, so the non-iPhone path
@@ -23,7 +23,7 @@ public class GoodiesAppInfoWindow : GoodiesBaseWindow
     /// </summary>
     private void Start()
     {
-        _text2StartPosition = AppVersionGroup.transform.localPosition;
+        _versionGroupStartPosition = AppVersionGroup.transform.localPosition;
         Refresh();
     }
 
@@ -53,7 +53,7 @@ public class GoodiesAppInfoWindow : GoodiesBaseWindow
             YourIDText.Commit();
             YourIDText.gameObject.SetActive(true);
             DescText.gameObject.SetActive(true);
-            AppVersionGroup.transform.localPosition = _text2StartPosition;
+            AppVersionGroup.transform.localPosition = _versionGroupStartPosition;
         }
         AppVersionText.Text = AppController.GetInstance().AnalyticsSender.bundle_version;
         AppVersionText.Commit();
@@ -62,15 +62,13 @@ public class GoodiesAppInfoWindow : GoodiesBaseWindow
     private void OnEnable()
     {
         base.OnEnable();
-        tk2dUIItem okButton = this.OkButton;
-        okButton.OnClickUIItem += new Action<tk2dUIItem>(this.OkButton_OnClickUIItem);
+        this.OkButton.OnClickUIItem += new Action<tk2dUIItem>(this.OkButton_OnClickUIItem);
     }
 
     private void OnDisable()
     {
         base.OnDisable();
-        tk2dUIItem okButton = this.OkButton;
-        okButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OkButton_OnClickUIItem);
+        this.OkButton.OnClickUIItem -= new Action<tk2dUIItem>(this.OkButton_OnClickUIItem);
     }
 
     private void OkButton_OnClickUIItem(tk2dUIItem obj)

@@ -79,7 +79,7 @@ public class LivesPanelController : MonoBehaviour
     private void RefreshTimer()
     {
         // 1800 s is one life's restore period; once the timer passes it, lives are recalculated.
-        if(UserDataHolder.GetTimer() > 1800)
+        if(UserDataHolder.GetTimer() > Constants.LIVE_RESTORE_TIME)
         {
             UserDataHolder.CalcualteLives();
         }
@@ -95,14 +95,14 @@ public class LivesPanelController : MonoBehaviour
         }
 
         // Timer 1745 s leaves 55 s and shows "00:55". The text stays blank at 5 lives.
-        float timeLeft = 1800 - UserDataHolder.GetTimer();
+        float timeLeft = Constants.LIVE_RESTORE_TIME - UserDataHolder.GetTimer();
 
         int minutes = (int)(timeLeft) / 60;
         int seconds = (int)(timeLeft) % 60;
 
         string timeText = string.Empty;
 
-        if(GetLivesData() < 5)
+        if(GetLivesData() < Constants.MAX_LIVES)
         {
             timeText = string.Format("{0}:{1}", minutes.ToString("D2"), seconds.ToString("D2"));
         }
@@ -178,7 +178,7 @@ public class LivesPanelController : MonoBehaviour
         int lives = GetLivesData();
 
         // The buy button appears only while lives are below 5.
-        LivesButton.gameObject.SetActive(lives < 5);
+        LivesButton.gameObject.SetActive(lives < Constants.MAX_LIVES);
 
         if(LivesText != null)
         {
@@ -216,7 +216,7 @@ public class LivesPanelController : MonoBehaviour
         }
         else
         {
-            if (GetLivesData() < 5)
+            if (GetLivesData() < Constants.MAX_LIVES)
             {
                 UserDataHolder.IncreaseTimer();
             }

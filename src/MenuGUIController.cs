@@ -237,7 +237,7 @@ public class MenuGUIController : PreloaderController
     private void OnLoginRefreshFinished(LoginResponse response)
     {
         // 10 is the success code, the same one checked in OnLoginFinished.
-        if (response.Code == 10)
+        if (response.Code == Integration.CODE_SUCCESS)
         {
             Debug.Log("success refresh login");
             if (AuthButton != null)
@@ -415,7 +415,7 @@ public class MenuGUIController : PreloaderController
         }
         else
         {
-            AppController.GetInstance().LoadSceneAsync("map");
+            AppController.GetInstance().LoadSceneAsync(AppController.MAP_SCENE_NAME);
         }
     }
 
@@ -427,7 +427,7 @@ public class MenuGUIController : PreloaderController
         }
         else
         {
-            AppController.GetInstance().LoadSceneAsync("map");
+            AppController.GetInstance().LoadSceneAsync(AppController.MAP_SCENE_NAME);
         }
     }
 
@@ -510,10 +510,6 @@ public class MenuGUIController : PreloaderController
         {
             SendStartLoginEvent(type);
 
-            // This options object is built but is not passed to Login.
-            LoginOptions opt = new LoginOptions();
-            opt.SocialNetwork = type;
-
             // Shadow and indicator block input until OnLoginFinished turns them off.
             _windowsController.EnableShadow(true);
             Indicator.SetActive(true);
@@ -589,7 +585,7 @@ public class MenuGUIController : PreloaderController
             Indicator.SetActive(false);
         }
 
-        if (response.Code == 10)
+        if (response.Code == Integration.CODE_SUCCESS)
         {
             _windowsController.ShowWindow(WindowType.AuthSuccess);
 
@@ -645,7 +641,7 @@ public class MenuGUIController : PreloaderController
 
             // Code 10 is success and is already excluded by the outer branch. -13 is also treated
             // as a quiet failure with no window. Every other code shows the no-internet message.
-            if (response.Code != 10 && response.Code != -13)
+            if (response.Code != Integration.CODE_SUCCESS && response.Code != Integration.CODE_CANCEL)
             {
                 GoodiesInfoWindow win = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Info) as GoodiesInfoWindow;
                 win.Init(LangElement.NoInternetHeader, LangElement.NoInternetMessage, null);
@@ -797,7 +793,7 @@ public class MenuGUIController : PreloaderController
     {
         if (SettingsAnimator != null)
         {
-            SettingsAnimator.SetBool("active", false);
+            SettingsAnimator.SetBool(ACTIVE, false);
         }
 
         _windowsController.EnableShadow(true);
