@@ -43,7 +43,7 @@ public class BaseSocialRequestHelper : MonoBehaviour
         else
         {
 			BaseResponse br = new BaseResponse();
-			br.Code = -99;
+			br.Code = SocialWorker.CODE_NO_INTERNET;
 			br.Text = "No internet";
 
 			callback(br);
@@ -59,7 +59,7 @@ public class BaseSocialRequestHelper : MonoBehaviour
 		{
 			BaseResponse br = new BaseResponse();
 			br.Text = "Cancel";
-			br.Code = -101;
+			br.Code = SocialWorker.CODE_USER_CANCEL;
 
 			_callback(br);
 

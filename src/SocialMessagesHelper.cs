@@ -74,7 +74,7 @@ public class SocialMessagesHelper
         else
         {
             BaseResponse br = new BaseResponse();
-            br.Code = -99;
+            br.Code = SocialWorker.CODE_NO_INTERNET;
             br.Text = "No Internet";
 
             callback(br);
@@ -142,7 +142,7 @@ public class SocialMessagesHelper
         else
         {
             BaseResponse br = new BaseResponse();
-            br.Code = -99;
+            br.Code = SocialWorker.CODE_NO_INTERNET;
             br.Text = "No Internet";
 
             callback(br);
