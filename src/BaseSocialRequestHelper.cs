@@ -74,7 +74,7 @@ public class BaseSocialRequestHelper : MonoBehaviour
 	/// </summary>
 	private void OnLoginFinished(BaseResponse loginResponce)
 	{
-		if (loginResponce.Code == 10)
+		if (loginResponce.Code == Integration.CODE_SUCCESS)
 		{
 			SendRequest(OnRequestFinished);
 		}

@@ -24,7 +24,7 @@ public class LiveRequestsHelper : BaseSocialRequestHelper
 
             bool result = json.ToBoolean("result");
 
-            br.Code = result ? 10 : -11;
+            br.Code = result ? Integration.CODE_SUCCESS : -11;
             br.Text = responce;
 
             _callback(br);

@@ -104,7 +104,7 @@ public class SocialMessagesHelper
 		bool result = json.ToBoolean("result");
 
 		BaseResponse br = new BaseResponse();
-		br.Code = result ? 10 : -11;
+		br.Code = result ? Integration.CODE_SUCCESS : -11;
 		br.Text = data;
   
 		// Consume callback
@@ -167,7 +167,7 @@ public class SocialMessagesHelper
             if (_callback != null)
             {
                 BaseResponse br = new BaseResponse();
-                br.Code = 10;
+                br.Code = Integration.CODE_SUCCESS;
 
                 _callback(br);
             }

@@ -234,7 +234,7 @@ public class SocialWorker : MonoBehaviour
         {
             // Each step of the chain checks connectivity again and treats 10 as success. Any
             // failure goes to OnLoginQueryFailed, so the caller's callback always runs once.
-            if (loginResponse.Code == 10)
+            if (loginResponse.Code == Integration.CODE_SUCCESS)
             {
                 var options = new GetFriendsOptions();
                 options.InApp = true;
@@ -261,7 +261,7 @@ public class SocialWorker : MonoBehaviour
     {
         if (IsInternet()) //second
         {
-            if (friendsListResponse.Code == 10)
+            if (friendsListResponse.Code == Integration.CODE_SUCCESS)
             {
                 SendAppFriendReadyEvent();
                 Debug.Log("OnGetAppFriendsFinished");
@@ -288,7 +288,7 @@ public class SocialWorker : MonoBehaviour
     {
         if (IsInternet())//third
         {
-            if (invFriends.Code == 10)
+            if (invFriends.Code == Integration.CODE_SUCCESS)
             {
                 SendAllFriendReadyEvent();
 
@@ -789,7 +789,7 @@ public class SocialWorker : MonoBehaviour
             }
             if (OnServerSyncFinished != null)
             {
-                OnServerSyncFinished.Invoke(result.Code == 10);
+                OnServerSyncFinished.Invoke(result.Code == Integration.CODE_SUCCESS);
             }
         },true);
     }
@@ -839,11 +839,11 @@ public class SocialWorker : MonoBehaviour
         var response = new BaseResponse();
         switch (loginResponse.Code)
         {
-            case 10:
+            case Integration.CODE_SUCCESS:
                 Integration.WallPost(post, callback);
                 break;
             // -13 is taken to be a cancel on the social side and is mapped to CODE_USER_CANCEL.
-            case -13:
+            case Integration.CODE_CANCEL:
                 response.Text = "Cancel";
                 response.Code = CODE_USER_CANCEL;
                 callback.Invoke(response);
@@ -887,10 +887,10 @@ public class SocialWorker : MonoBehaviour
                             var response = new BaseResponse();
                             switch (loginResponse.Code)
                             {
-                                case 10:
+                                case Integration.CODE_SUCCESS:
                                     Integration.InviteFriends(invite, callback);
                                     break;
-                                case -13:
+                                case Integration.CODE_CANCEL:
                                     response.Text = "Cancel";
                                     response.Code = CODE_USER_CANCEL;
                                     callback.Invoke(response);
@@ -922,7 +922,7 @@ public class SocialWorker : MonoBehaviour
 		{
             if (OnInviteFinished != null)
             {
-                OnInviteFinished.Invoke(result.Code == 10, invite);
+                OnInviteFinished.Invoke(result.Code == Integration.CODE_SUCCESS, invite);
             }
 		});
 	}
@@ -954,10 +954,10 @@ public class SocialWorker : MonoBehaviour
                                 var response = new BaseResponse();
                                 switch (loginResponse.Code)
                                 {
-                                    case 10:
+                                    case Integration.CODE_SUCCESS:
                                         Integration.SendAppRequest(data, callback);
                                         break;
-                                    case -13:
+                                    case Integration.CODE_CANCEL:
                                         response.Text = "Cancel";
                                         response.Code = CODE_USER_CANCEL;
                                         callback.Invoke(response);
@@ -993,7 +993,7 @@ public class SocialWorker : MonoBehaviour
 
 			if (OnAppRequestFinished != null)
             {
-                OnAppRequestFinished.Invoke(result.Code == 10, data);
+                OnAppRequestFinished.Invoke(result.Code == Integration.CODE_SUCCESS, data);
             }
         });
     }
@@ -1047,7 +1047,7 @@ public class SocialWorker : MonoBehaviour
                     // runs without a new login.
                     var result = new LoginResponse();
                     result.Type = type;
-                    result.Code = 10;
+                    result.Code = Integration.CODE_SUCCESS;
                     OnInviteLoginFinished(result, inviteData);
                 }
             }
@@ -1139,7 +1139,7 @@ public class SocialWorker : MonoBehaviour
                 {
                     var result = new LoginResponse();
                     result.Type = type;
-                    result.Code = 10;
+                    result.Code = Integration.CODE_SUCCESS;
                     OnAppRequestLoginFinished(result, inviteData);
                 }
             }
@@ -1209,10 +1209,10 @@ public class SocialWorker : MonoBehaviour
                             var response = new ProfileResponse();
                             switch (loginResponse.Code)
                             {
-                                case 10:
+                                case Integration.CODE_SUCCESS:
                                     Integration.GetUserProfile(options, callback);
                                     break;
-                                case -13:
+                                case Integration.CODE_CANCEL:
                                     response.Text = "Cancel";
                                     response.Code = CODE_USER_CANCEL;
                                     callback.Invoke(response);
@@ -1265,10 +1265,10 @@ public class SocialWorker : MonoBehaviour
                             var response = new FriendsListResponse();
                             switch (loginResponse.Code)
                             {
-                                case 10:
+                                case Integration.CODE_SUCCESS:
                                     Integration.GetFriends(options, callback);
                                     break;
-                                case -13:
+                                case Integration.CODE_CANCEL:
                                     response.Text = "Cancel";
                                     response.Code = CODE_USER_CANCEL;
                                     callback.Invoke(response);
@@ -1479,7 +1479,7 @@ public class SocialWorker : MonoBehaviour
 	{
 		if (OnPostFinished != null)
 		{
-			if (response.Code == 10)
+			if (response.Code == Integration.CODE_SUCCESS)
 			{
 				OnPostFinished.Invoke(true, data);
 			}
@@ -1540,19 +1540,19 @@ public class SocialWorker : MonoBehaviour
        // succeeded. The event reports how many users were asked, or 0 on failure.
        SendAppRequest(data, (BaseResponse inviteResponce) =>
         {
-            if (inviteResponce.Code == 10)
+            if (inviteResponce.Code == Integration.CODE_SUCCESS)
             {
                 _requestHelper.SendRequest(data.UserIds, (BaseResponse responce) =>
                 {
                     if (OnLiveRequestSendFinished != null)
                     {
-                        OnLiveRequestSendFinished.Invoke(responce.Code == 10 ? data.UserIds.Length : 0);
+                        OnLiveRequestSendFinished.Invoke(responce.Code == Integration.CODE_SUCCESS ? data.UserIds.Length : 0);
                     }
                     if (responce.Code == CODE_NO_INTERNET)
                     {
                         ShowNoInternetMessage();
                     }
-                    if (responce.Code == 10)
+                    if (responce.Code == Integration.CODE_SUCCESS)
                     {
                         ViralController.ReportAskLives();
                     }
@@ -1573,7 +1573,7 @@ public class SocialWorker : MonoBehaviour
             ViralController.ReportSendLives();
             if(OnConsumeMessagePackFinished != null)
             {
-                OnConsumeMessagePackFinished.Invoke(responce.Code == 10);
+                OnConsumeMessagePackFinished.Invoke(responce.Code == Integration.CODE_SUCCESS);
             }
         });
     }
@@ -1587,11 +1587,11 @@ public class SocialWorker : MonoBehaviour
         // sent count is recorded for the local user.
         SendAppRequest(data, (BaseResponse appRequsetResult) =>
         {
-            if (appRequsetResult.Code == 10)
+            if (appRequsetResult.Code == Integration.CODE_SUCCESS)
             {
                 _coinHelper.SendRequest(data.UserIds, (BaseResponse responce) =>
                 {
-                    if (responce.Code == 10)
+                    if (responce.Code == Integration.CODE_SUCCESS)
                     {
                         UserDataHolder.OnRequestSended(data.UserIds.Length);
                         ViralController.ReportSendCoinsRequest(data.UserIds);
