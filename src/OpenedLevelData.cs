@@ -7,7 +7,7 @@ public class OpenedLevelData
 	public OpenedLevelData ()
 	{
 		// Fixed size of 56 slots; indexes past 55 throw, and every slot starts at zero.
-		Conches = new int[56];
+		Conches = new int[Constants.MAX_SEASON_COUNT];
 	}
 
 	public override string ToString ()

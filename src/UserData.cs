@@ -100,7 +100,7 @@ public class UserData
     /// </summary>
     public UserData()
     {        
-        Lives = 5;
+        Lives = Constants.MAX_LIVES;
         Hoops = 1;
         Dolphins = 1;
         Tornados = 1;
@@ -115,9 +115,9 @@ public class UserData
         ExtraMovesGift = 0;
         // Fixed at 56 seasons; ReadFormJson writes into these instances and does not resize the
         // array.
-        Seasons = new PlayerData.Season[56];        
+        Seasons = new PlayerData.Season[Constants.MAX_SEASON_COUNT];        
         LiveTime = DateTime.Now.ToString(TIME_PATTERN);
-        Coins = 250;
+        Coins = Constants.DEFAULT_COINS;
         DayGift = 0;
 
         CrossPromoToken = false;

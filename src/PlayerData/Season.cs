@@ -18,8 +18,8 @@ namespace PlayerData
 
         public Season()
         {
-            Levels = new Level[12];
-            BonusLevels = new Level[6];
+            Levels = new Level[Constants.MAX_LEVEL_IN_SEASON];
+            BonusLevels = new Level[Constants.MAX_BONUS_LEVEL_COUNT];
 
             for (int i = 0; i < Levels.Length; i++)
             {
