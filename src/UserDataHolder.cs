@@ -551,7 +551,7 @@ public class UserDataHolder
     public static PackagePurchased RestoreLives () {
         PackagePurchased package = new PackagePurchased ();
         package.Price = 0;
-        package.Count = 5;
+        package.Count = Constants.MAX_LIVES;
         package.Lives = true;
 
         _userData.Lives = package.Count;
@@ -570,8 +570,8 @@ public class UserDataHolder
     /// </summary>
     public static void RestoreLivesWithFriends (int count) {
         int lives = _userData.Lives + count;
-        if (lives > 5)
-            lives = 5;
+        if (lives > Constants.MAX_LIVES)
+            lives = Constants.MAX_LIVES;
 
         _userData.Lives = lives;
         CalcualteLives ();
@@ -597,7 +597,7 @@ public class UserDataHolder
         e.event_value = count;
         // Seconds remaining until the next life, derived from the refill period of 1800 s minus
         // time already elapsed.
-        float timeLeft = (1800f - GetTimer ());
+        float timeLeft = (Constants.LIVE_RESTORE_TIME - GetTimer ());
         e.value2 = (int)timeLeft;
         e.event_count = ViralController.GetViralActionId ();
 
@@ -760,7 +760,7 @@ public class UserDataHolder
                 }
             
             // A win gives back one life, never above 5.
-            if (_userData.Lives < 5)
+            if (_userData.Lives < Constants.MAX_LIVES)
                 _userData.Lives++;
 
             WriteUserData ();
@@ -814,7 +814,7 @@ public class UserDataHolder
             // stored time here must round-trip through the same format.
             DateTime includeUnlimitedTime = DateTime.Parse (_userData.Unlimited);
             TimeSpan unlimitedSpan = DateTime.Now - includeUnlimitedTime;
-            if (unlimitedSpan.TotalSeconds > 0 && unlimitedSpan.TotalSeconds < 259200) {
+            if (unlimitedSpan.TotalSeconds > 0 && unlimitedSpan.TotalSeconds < Constants.UNLIMITED_TIME) {
                 isUnlimited = true;
                 _unlimitedTime = (int)unlimitedSpan.TotalSeconds;
             }
@@ -824,9 +824,9 @@ public class UserDataHolder
 
         if (isUnlimited) {
             // While unlimited, lives are pinned at 5 and _timer is left untouched.
-            _userData.Lives = 5;
+            _userData.Lives = Constants.MAX_LIVES;
         } else {
-            if (_userData.Lives < 5)
+            if (_userData.Lives < Constants.MAX_LIVES)
             {
                 // LiveTime is only read when Lives is below 5, so it must hold a parsable value
                 // whenever lives can drop; StartBattle refreshes it when leaving a full stock.
@@ -834,11 +834,11 @@ public class UserDataHolder
                 TimeSpan span = DateTime.Now - startLivesTime;
 
                 // Truncating division: 1799 s gives 0, 3599 s gives 1.
-                int increaseLiveFactor = (int)(span.TotalSeconds / 1800d);
+                int increaseLiveFactor = (int)(span.TotalSeconds / Constants.LIVE_RESTORE_TIME);
 
                 // Strictly greater than 1800, so exactly 1800 s awards nothing until the next
                 // call.
-                if (span.TotalSeconds > 1800) {
+                if (span.TotalSeconds > Constants.LIVE_RESTORE_TIME) {
 
                     int turnFactor = increaseLiveFactor;
                     // turnFactor is clamped to 0..5 so LiveTime advances at most 5 refill periods,
@@ -850,7 +850,7 @@ public class UserDataHolder
 
                     // LiveTime moves by whole periods only, so the partial period already elapsed
                     // is carried into the next call.
-                    DateTime newDateTime = startLivesTime.Add (new TimeSpan (0, 0, turnFactor * 1800));
+                    DateTime newDateTime = startLivesTime.Add (new TimeSpan (0, 0, turnFactor * Constants.LIVE_RESTORE_TIME));
 
                     _userData.LiveTime = newDateTime.ToString ("yyyy.MM.dd HH:mm:ss");
 
@@ -859,14 +859,14 @@ public class UserDataHolder
                         // _fakeLives is refilled by the same amount and capped at 5 independently
                         // of Lives.
                         int fake = _fakeLives + increaseLiveFactor;
-                        if (newLive > 5) {
-                            _userData.Lives = 5;
+                        if (newLive > Constants.MAX_LIVES) {
+                            _userData.Lives = Constants.MAX_LIVES;
                         } else {
                             _userData.Lives = newLive;
                         }
 
-                        if (fake > 5) {
-                            _fakeLives = 5;
+                        if (fake > Constants.MAX_LIVES) {
+                            _fakeLives = Constants.MAX_LIVES;
                         } else {
                             _fakeLives = fake;
                         }
@@ -874,11 +874,11 @@ public class UserDataHolder
 
                 }
 
-                if (_userData.Lives < 5) {
+                if (_userData.Lives < Constants.MAX_LIVES) {
                     if (increaseLiveFactor > 0) {
                         // Seconds elapsed within the current refill period. Example: span 4000 s,
                         // factor 2 gives 4000 % 3600 = 400.
-                        _timer = (float)span.TotalSeconds % (increaseLiveFactor * 1800);
+                        _timer = (float)span.TotalSeconds % (increaseLiveFactor * Constants.LIVE_RESTORE_TIME);
                     } else {
                         // A LiveTime in the future (device clock moved back) is reset to now so
                         // refill starts over instead of waiting out the negative span.
@@ -892,11 +892,11 @@ public class UserDataHolder
                 } else {
                     // 1800 marks a full refill period, which is also the value when lives are
                     // already at 5.
-                    _timer = 1800f;
+                    _timer = Constants.LIVE_RESTORE_TIME;
                 }
 
             } else {
-                _timer = 1800f;
+                _timer = Constants.LIVE_RESTORE_TIME;
             }
         }
 
@@ -1013,7 +1013,7 @@ public class UserDataHolder
     public static void StartBattle () {
         if (_userData.Lives > 0) {
             _fakeLives = _userData.Lives;
-            if (_userData.Lives == 5) {
+            if (_userData.Lives == Constants.MAX_LIVES) {
                 _userData.LiveTime = DateTime.Now.ToString ("yyyy.MM.dd HH:mm:ss");
             }
 
@@ -1064,7 +1064,7 @@ public class UserDataHolder
 
     public static void Cheat (int season, int level) {
 
-        _userData.Lives = 5;
+        _userData.Lives = Constants.MAX_LIVES;
         _userData.Dolphins = 10;
         _userData.Hoops = 10;
         _userData.Tornados = 10;
