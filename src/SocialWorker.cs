@@ -190,7 +190,7 @@ public class SocialWorker : MonoBehaviour
         }
 
         ev.screen = "authorization";
-        ev.coin_operations = 500;
+        ev.coin_operations = Constants.AUTH_REWARD;
 
         controller.AnalyticsSender.SendEvent(ev);
     }

@@ -357,11 +357,11 @@ public class UserDataHolder
     public static int GetBonusPrice (BonusTypes type) {
         switch (type) {
             case BonusTypes.Tail:
-                return 300;
+                return Constants.BONUS_PRICE_HOOP;
             case BonusTypes.MagicWand:
-                return 400;
+                return Constants.BONUS_PRICE_DOLPHIN;
             case BonusTypes.Tornado:
-                return 500;
+                return Constants.BONUS_PRICE_TORNADO;
             default:
                 return 0;
         }
@@ -395,9 +395,8 @@ public class UserDataHolder
 
 
     /// <summary>
-    /// Small packages give 3 boosters for 400 coins, large ones 18 for 2000. The prices must stay
-    /// equal to those in GetBonusPackagePrice and GetBonusTransactionPrice, which repeat the same
-    /// table.
+    /// Small packages give 3 boosters for 400 coins, large ones 18 for 2000: the PACKAGE_
+    /// constants, which GetBonusPackagePrice and GetBonusTransactionPrice read too.
     /// </summary>
     public static PackagePurchased BuyBonusPackage (BonusPackageType type) {
         PackagePurchased package = new PackagePurchased ();
@@ -405,43 +404,43 @@ public class UserDataHolder
         BonusTypes bonus = BonusTypes.MagicWand;
         switch (type) {
             case BonusPackageType.Package1:
-                package.Price = 400;
-                package.Count = 3;
+                package.Price = Constants.PACKAGE_1;
+                package.Count = Constants.PACKAGE_1_SIZE;
                 bonus = BonusTypes.Tail;
                 break;
             case BonusPackageType.Package2:
-                package.Price = 2000;
-                package.Count = 18;
+                package.Price = Constants.PACKAGE_2;
+                package.Count = Constants.PACKAGE_2_SIZE;
                 bonus = BonusTypes.Tail;
                 break;
             case BonusPackageType.Package3:
-                package.Price = 400;
-                package.Count = 3;
+                package.Price = Constants.PACKAGE_3;
+                package.Count = Constants.PACKAGE_3_SIZE;
                 bonus = BonusTypes.MagicWand;
                 break;
             case BonusPackageType.Package4:
-                package.Price = 2000;
-                package.Count = 18;
+                package.Price = Constants.PACKAGE_4;
+                package.Count = Constants.PACKAGE_4_SIZE;
                 bonus = BonusTypes.MagicWand;
                 break;
             case BonusPackageType.Package5:
-                package.Price = 400;
-                package.Count = 3;
+                package.Price = Constants.PACKAGE_5;
+                package.Count = Constants.PACKAGE_5_SIZE;
                 bonus = BonusTypes.Tornado;
                 break;
             case BonusPackageType.Package6:
-                package.Price = 2000;
-                package.Count = 18;
+                package.Price = Constants.PACKAGE_6;
+                package.Count = Constants.PACKAGE_6_SIZE;
                 bonus = BonusTypes.Tornado;
                 break;
             case BonusPackageType.Package7:
-                package.Price = 400;
-                package.Count = 3;
+                package.Price = Constants.PACKAGE_7;
+                package.Count = Constants.PACKAGE_7_SIZE;
                 bonus = BonusTypes.Hand;
                 break;
             default:
-                package.Price = 2000;
-                package.Count = 18;
+                package.Price = Constants.PACKAGE_8;
+                package.Count = Constants.PACKAGE_8_SIZE;
                 bonus = BonusTypes.Hand;
                 break;
         }
@@ -477,28 +476,28 @@ public class UserDataHolder
         int price = 0;
         switch (type) {
             case BonusPackageType.Package1:
-                price = 400;
+                price = Constants.PACKAGE_1;
                 break;
             case BonusPackageType.Package2:
-                price = 2000;
+                price = Constants.PACKAGE_2;
                 break;
             case BonusPackageType.Package3:
-                price = 400;
+                price = Constants.PACKAGE_3;
                 break;
             case BonusPackageType.Package4:
-                price = 2000;
+                price = Constants.PACKAGE_4;
                 break;
             case BonusPackageType.Package5:
-                price = 400;
+                price = Constants.PACKAGE_5;
                 break;
             case BonusPackageType.Package6:
-                price = 2000;
+                price = Constants.PACKAGE_6;
                 break;
             case BonusPackageType.Package7:
-                price = 400;
+                price = Constants.PACKAGE_7;
                 break;
             default:
-                price = 2000;
+                price = Constants.PACKAGE_8;
                 break;
         }
 
@@ -509,28 +508,28 @@ public class UserDataHolder
         int price = 0;
         switch (item) {
             case TransactionItem.Package1:
-                price = 400;
+                price = Constants.PACKAGE_1;
                 break;
             case TransactionItem.Package2:
-                price = 2000;
+                price = Constants.PACKAGE_2;
                 break;
             case TransactionItem.Package3:
-                price = 400;
+                price = Constants.PACKAGE_3;
                 break;
             case TransactionItem.Package4:
-                price = 2000;
+                price = Constants.PACKAGE_4;
                 break;
             case TransactionItem.Package5:
-                price = 400;
+                price = Constants.PACKAGE_5;
                 break;
             case TransactionItem.Package6:
-                price = 2000;
+                price = Constants.PACKAGE_6;
                 break;
             case TransactionItem.Package7:
-                price = 400;
+                price = Constants.PACKAGE_7;
                 break;
             default:
-                price = 2000;
+                price = Constants.PACKAGE_8;
                 break;
         }
 
@@ -538,7 +537,7 @@ public class UserDataHolder
     }
 
     public static void BuyMoves () {
-        _userData.Coins -= 100;
+        _userData.Coins -= Constants.MOVES_PRICE;
         WriteUserData ();
         FireOnCoinsChangedEvent ();
     }
@@ -558,7 +557,7 @@ public class UserDataHolder
 
         CalcualteLives ();
 
-        _userData.Coins -= 100;
+        _userData.Coins -= Constants.LIVES_PRICE;
 
         FireOnCoinsChangedEvent ();
 
@@ -1120,7 +1119,7 @@ public class UserDataHolder
     }
 
     public static void OnSucessLoginedFirstTime () {
-        _userData.Coins += 500;
+        _userData.Coins += Constants.AUTH_REWARD;
         WriteUserData ();
 
         FireOnCoinsChangedEvent ();
@@ -1247,27 +1246,27 @@ public class UserDataHolder
 
         switch (giftDay) {
             case 0:
-                _userData.Coins += 10;
-                package.Count = 10;
+                _userData.Coins += Constants.EVERYDAY_GIFT_1;
+                package.Count = Constants.EVERYDAY_GIFT_1;
                 break;
             case 1:
-                _userData.Coins += 30;
-                package.Count = 30;
+                _userData.Coins += Constants.EVERYDAY_GIFT_2;
+                package.Count = Constants.EVERYDAY_GIFT_2;
                 break;
             case 2:
-                _userData.Coins += 50;
-                package.Count = 50;
+                _userData.Coins += Constants.EVERYDAY_GIFT_3;
+                package.Count = Constants.EVERYDAY_GIFT_3;
                 break;
             case 3:
-                _userData.Coins += 100;
-                package.Count = 100;
+                _userData.Coins += Constants.EVERYDAY_GIFT_4;
+                package.Count = Constants.EVERYDAY_GIFT_4;
                 break;
             case 4:
                 _userData.Hands++;
                 _userData.Tornados++;
                 _userData.Dolphins++;
                 _userData.Hoops++;
-                package.Count = 4;
+                package.Count = Constants.EVERYDAY_GIFT_5;
 
                 break;
         }
@@ -1332,7 +1331,7 @@ public class UserDataHolder
         _userData.Seasons [season].IsOpened = true;
 
         if (!stars)
-            _userData.Coins -= 400;
+            _userData.Coins -= Constants.SEASON_PRICE;
         FireOnCoinsChangedEvent ();
         WriteUserData ();
 
@@ -1365,13 +1364,13 @@ public class UserDataHolder
     #region MULTIPLAEYR
 
     public static void OnQuestRewardCompleted () {
-        _userData.Coins += 500;
+        _userData.Coins += Constants.QUEST_COINS;
         FireOnCoinsChangedEvent ();
         WriteUserData ();
     }
 
     public static void OnRequestSended (int count) {
-        _userData.Coins += 10 * count;
+        _userData.Coins += Constants.REQUEST_COINS * count;
         FireOnCoinsChangedEvent ();
         WriteUserData ();
     }
@@ -1540,7 +1539,7 @@ public class UserDataHolder
                 WriteUserData();
                 break;
             case VideoResultAction.FreeCoins:
-                _userData.Coins += 25;
+                _userData.Coins += Constants.AD_REWARD;
                 FireOnCoinsChangedEvent();
                 WriteUserData();
                 break;
