@@ -679,7 +679,7 @@ public class SocialWorker : MonoBehaviour
             }
 
             SocialProfile friendProfile;
-            var friendsData = new LevelsTop.FriendData[3];
+            var friendsData = new LevelsTop.FriendData[Constants.LEVEL_TOP_COUNT];
             var j = 0;
             // Fills the three slots in order, putting the player at playerIndex and taking friends
             // from the response in order for the other slots. j only moves forward, so each

@@ -38,7 +38,7 @@ public class UserDataHolder
     }
 
     public static bool MovesForVideoAvailable() {
-        return tryoutNumber >= 5;
+        return tryoutNumber >= Constants.MAX_TRYOUT_VIDEO;
     }
 
     public static void ConsumeMovesForVideo() {
@@ -184,7 +184,7 @@ public class UserDataHolder
     /// Assumes 12 levels per season: level 25 maps to season 2.
     /// </summary>
     public static int GetSeasonNumberFromLevel (int levelNumber) {
-        return levelNumber / 12;
+        return levelNumber / Constants.MAX_LEVEL_IN_SEASON;
     }
 
     /// <summary>
@@ -315,7 +315,7 @@ public class UserDataHolder
     /// Conches required for a bonus level grow by 20 per index: level 0 needs 20, level 2 needs 60.
     /// </summary>
     public static int GetConchesForBonusLevel (int level) {
-        return (level + 1) * 20;
+        return (level + 1) * Constants.CONCHES_TO_BOUNS;
     }
 
     public static int GetCoins () {
@@ -911,11 +911,11 @@ public class UserDataHolder
         if (!string.IsNullOrEmpty (_userData.VisitTime)) {
             DateTime lastTimeVisit = DateTime.Parse (_userData.VisitTime);
             TimeSpan visitSpan = DateTime.Now - lastTimeVisit;
-            if (visitSpan.TotalMinutes > (24 * 60)) {
+            if (visitSpan.TotalMinutes > Constants.GIFT_MIN_MINUTES) {
                 _userData.GiftToken = false;
                 _userData.ExtraMovesGift = 0;
 
-                if (visitSpan.TotalMinutes < (24 * 60 * 2)) {
+                if (visitSpan.TotalMinutes < Constants.GIFT_MAX_MINUTES) {
                     if (_userData.DayGift + 1 < 5)
                         _userData.DayGift++;
                     else
@@ -982,7 +982,7 @@ public class UserDataHolder
             TimeSpan visitSpan = DateTime.Now - lastTimeVisit;
             // The cross-promo token clears once at least a full day has passed, and the clock
             // restarts then.
-            if (visitSpan.TotalMinutes >= (24 * 60)) {
+            if (visitSpan.TotalMinutes >= Constants.CROSSPROMO_MIN_MINUTES) {
                 _userData.CrossPromoToken = false;
                 _userData.CrossPromoTime = DateTime.Now.ToString ("yyyy.MM.dd HH:mm:ss");
             }
@@ -1090,7 +1090,7 @@ public class UserDataHolder
     }
 
     public static void CheatClear () {
-        _userData.Seasons = new PlayerData.Season[56];
+        _userData.Seasons = new PlayerData.Season[Constants.MAX_SEASON_COUNT];
 
         for (int i = 0; i < _userData.Seasons.Length; i++) {
             _userData.Seasons [i] = new PlayerData.Season ();
@@ -1299,7 +1299,7 @@ public class UserDataHolder
 
         // Cross-promo is hidden when already used or before the player reaches level 5 of the
         // first season.
-        if (_userData.CrossPromoToken || (data.OpenedSeason <= 0 && data.OpenedLevel < 5))
+        if (_userData.CrossPromoToken || (data.OpenedSeason <= 0 && data.OpenedLevel < Constants.CROSSPROMO_MIN_LEVEL))
             return -1;
         return 1;
 
@@ -1445,7 +1445,7 @@ public class UserDataHolder
 
             for (int ilevel = 0; ilevel < _userData.Seasons [i].Levels.Length; ilevel++) {
                 data.user.seasons [i].checkpoints [ilevel] = new ServerDataModel.CheckpointData ();
-                data.user.seasons [i].checkpoints [ilevel].checkpoint_id = (ilevel + 1) + i * 12;
+                data.user.seasons [i].checkpoints [ilevel].checkpoint_id = (ilevel + 1) + i * Constants.MAX_LEVEL_IN_SEASON;
                 data.user.seasons [i].checkpoints [ilevel].checkpoint_number = ilevel + 1;
                 data.user.seasons [i].checkpoints [ilevel].play_count = _userData.Seasons [i].Levels [ilevel].PlayCount;
                 data.user.seasons [i].checkpoints [ilevel].point = _userData.Seasons [i].Levels [ilevel].Score;
