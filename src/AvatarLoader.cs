@@ -68,10 +68,10 @@ public class AvatarLoader : MonoBehaviour
             // Only successful downloads are written to the cache, and only when write is true.
             if (write)
             {
-                byte[] bbb = texture.EncodeToPNG();
+                byte[] png = texture.EncodeToPNG();
                 using (FileStream file = new FileStream(path, FileMode.Create))
                 {
-                    file.Write(bbb, 0, bbb.Length);
+                    file.Write(png, 0, png.Length);
                 }
             }
             FireOnAvatarLoadedEvent(texture, id);

@@ -133,11 +133,11 @@ public class FriendNode : MonoBehaviour
         if (texture != null)
         {
             // Saved as PNG so later loads take the cache branch above.
-            var bbb = texture.EncodeToPNG();
+            var png = texture.EncodeToPNG();
 
-            using (FileStream dSFStream = File.Open(path, FileMode.Create))
+            using (FileStream file = File.Open(path, FileMode.Create))
             {
-                dSFStream.Write(bbb, 0, bbb.Length);
+                file.Write(png, 0, png.Length);
             }
 
             ImageRenderer.material.mainTexture = texture;

@@ -205,14 +205,14 @@ public class FriendPanel : MonoBehaviour
         }
         else
         {
-            var vectorWork = AppController.GetInstance().SocialWorker;
-            if (!vectorWork.IsLogined())
+            var socialWorker = AppController.GetInstance().SocialWorker;
+            if (!socialWorker.IsLogined())
             {
-                vectorWork.LoginAnyPlace();
+                socialWorker.LoginAnyPlace();
                 return;
             }
 
-            if (vectorWork.GetCurrentType() == SocialNetworkType.Facebook)
+            if (socialWorker.GetCurrentType() == SocialNetworkType.Facebook)
             {
                 AppController.GetInstance().WindowsController.ShowWindow(WindowType.InviteFriends);
             }
