@@ -124,8 +124,8 @@ public class SocialMessagesHelper
             {
                 // Counts down once per reply; reaching 0 ends the pack.
                 _callbackCounter = messages.Count;				
-                int lastMessageId = messages.Count - 1;				
-                Consume(messages[lastMessageId], OnConsumeMessageRequestFinishedInPack);
+                int lastMessageIndex = messages.Count - 1;				
+                Consume(messages[lastMessageIndex], OnConsumeMessageRequestFinishedInPack);
                 // A copy is kept so the caller's list is not changed as items are removed.
                 _messagesInPack = new System.Collections.Generic.List<int>(messages);
                 _callback = callback;

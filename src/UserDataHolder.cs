@@ -121,7 +121,7 @@ public class UserDataHolder
         if (_userData == null || _userData.Seasons == null)
             return null;
 
-        int ratio = 0;
+        int conches = 0;
         int level = 0;
         int season = 0;
 
@@ -135,7 +135,7 @@ public class UserDataHolder
 
             for (int i = 0; i < _userData.Seasons.Length; i++) {
                 if (_userData.Seasons [i].IsOpened) {
-                    ratio = 0;
+                    conches = 0;
                     for (int ilevel = 0; ilevel < _userData.Seasons [i].Levels.Length; ilevel++) {
                         if (_userData.Seasons [i].Levels [ilevel].Win) {
                             // After the last level of a season the pointer moves to the next
@@ -144,10 +144,10 @@ public class UserDataHolder
                                 level = ilevel + 1;
                                 season = i;
                             } else {
-                                int nextLevel = (i + 1);
-                                if (nextLevel < _userData.Seasons.Length && _userData.Seasons [nextLevel].IsOpened) {
+                                int nextSeason = (i + 1);
+                                if (nextSeason < _userData.Seasons.Length && _userData.Seasons [nextSeason].IsOpened) {
                                     level = 0;
-                                    season = nextLevel;
+                                    season = nextSeason;
                                 } else {
                                     level = ilevel;
                                     season = i;
@@ -155,20 +155,20 @@ public class UserDataHolder
                             }
                             // Each level can add up to 3: one for a win, one for a Jar result and
                             // one for a Time result.
-                            ratio++;
+                            conches++;
                         }
                         if (_userData.Seasons [i].Levels [ilevel].Moves > 0) {
-                            ratio++;
+                            conches++;
                         }
                         if (_userData.Seasons [i].Levels [ilevel].Time > 0) {
-                            ratio++;
+                            conches++;
                         }
 
                     }
 
                     // Conches must be sized to at least the number of seasons, or this indexing
                     // throws.
-                    data.Conches [i] = ratio;
+                    data.Conches [i] = conches;
                 }
             }
         }
@@ -1280,10 +1280,10 @@ public class UserDataHolder
     {
         if(_userData.ExtraMovesGift>0)
         {
-            int num = _userData.ExtraMovesGift;
+            int moves = _userData.ExtraMovesGift;
             _userData.ExtraMovesGift = 0;
             WriteUserData();
-            return num;
+            return moves;
         }
         return 0;
     }
