@@ -91,8 +91,7 @@ public class AvatarLoader : MonoBehaviour
     {
         if (OnAvatarLoaded != null)
         {
-            LoadedAvatarData lad = new LoadedAvatarData { Texture = texture, Id = id };
-            OnAvatarLoaded(lad);
+            OnAvatarLoaded(new LoadedAvatarData { Texture = texture, Id = id });
         }
     }
 

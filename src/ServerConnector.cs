@@ -155,8 +155,7 @@ public class ServerConnector : MonoBehaviour
 
     public void Send(SocialNetworkType socialType, BaseRequest request, Action<string> callback = null)
     {
-        var s = request.ToJsonString();
-        Send(socialType, s, callback);
+        Send(socialType, request.ToJsonString(), callback);
     }
 
     public RequestObject Send(SocialNetworkType socialType, string ServiceName, string MethodName, string parameters, Action<string> callback = null)

@@ -59,8 +59,7 @@ public class SocialDataHolder
                 }
             }
         }
-        FriendsProgress progress = new FriendsProgress { Id = info.user_id, level = lastLevel, season = lastSeason, coin = info.isCoinsDayM };
-        return progress;
+        return new FriendsProgress { Id = info.user_id, level = lastLevel, season = lastSeason, coin = info.isCoinsDayM };
     }
 
 	/// <summary>

@@ -1350,12 +1350,9 @@ public class SocialWorker : MonoBehaviour
 		}
 		else
 		{
-			var friends = new List<SocialProfile>();
 			int randomFriendsCount = _invitableFriends.Count - 50;
 			var startingIndex = UnityEngine.Random.Range(0, randomFriendsCount);
-			friends = _invitableFriends.GetRange (startingIndex, 50);
-
-			return friends;
+			return _invitableFriends.GetRange (startingIndex, 50);
 		}
 	}
 
