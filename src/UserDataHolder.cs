@@ -357,11 +357,11 @@ public class UserDataHolder
     public static int GetBonusPrice (BonusTypes type) {
         switch (type) {
             case BonusTypes.Tail:
-                return Constants.BONUS_PRICE_HOOP;
+                return 300;
             case BonusTypes.MagicWand:
-                return Constants.BONUS_PRICE_DOLPHIN;
+                return 400;
             case BonusTypes.Tornado:
-                return Constants.BONUS_PRICE_TORNADO;
+                return 500;
             default:
                 return 0;
         }
@@ -395,8 +395,9 @@ public class UserDataHolder
 
 
     /// <summary>
-    /// Small packages give 3 boosters for 400 coins, large ones 18 for 2000: the PACKAGE_
-    /// constants, which GetBonusPackagePrice and GetBonusTransactionPrice read too.
+    /// Small packages give 3 boosters for 400 coins, large ones 18 for 2000. The prices must stay
+    /// equal to those in GetBonusPackagePrice and GetBonusTransactionPrice, which repeat the same
+    /// table.
     /// </summary>
     public static PackagePurchased BuyBonusPackage (BonusPackageType type) {
         PackagePurchased package = new PackagePurchased ();
@@ -404,43 +405,43 @@ public class UserDataHolder
         BonusTypes bonus = BonusTypes.MagicWand;
         switch (type) {
             case BonusPackageType.Package1:
-                package.Price = Constants.PACKAGE_1;
-                package.Count = Constants.PACKAGE_1_SIZE;
+                package.Price = 400;
+                package.Count = 3;
                 bonus = BonusTypes.Tail;
                 break;
             case BonusPackageType.Package2:
-                package.Price = Constants.PACKAGE_2;
-                package.Count = Constants.PACKAGE_2_SIZE;
+                package.Price = 2000;
+                package.Count = 18;
                 bonus = BonusTypes.Tail;
                 break;
             case BonusPackageType.Package3:
-                package.Price = Constants.PACKAGE_3;
-                package.Count = Constants.PACKAGE_3_SIZE;
+                package.Price = 400;
+                package.Count = 3;
                 bonus = BonusTypes.MagicWand;
                 break;
             case BonusPackageType.Package4:
-                package.Price = Constants.PACKAGE_4;
-                package.Count = Constants.PACKAGE_4_SIZE;
+                package.Price = 2000;
+                package.Count = 18;
                 bonus = BonusTypes.MagicWand;
                 break;
             case BonusPackageType.Package5:
-                package.Price = Constants.PACKAGE_5;
-                package.Count = Constants.PACKAGE_5_SIZE;
+                package.Price = 400;
+                package.Count = 3;
                 bonus = BonusTypes.Tornado;
                 break;
             case BonusPackageType.Package6:
-                package.Price = Constants.PACKAGE_6;
-                package.Count = Constants.PACKAGE_6_SIZE;
+                package.Price = 2000;
+                package.Count = 18;
                 bonus = BonusTypes.Tornado;
                 break;
             case BonusPackageType.Package7:
-                package.Price = Constants.PACKAGE_7;
-                package.Count = Constants.PACKAGE_7_SIZE;
+                package.Price = 400;
+                package.Count = 3;
                 bonus = BonusTypes.Hand;
                 break;
             default:
-                package.Price = Constants.PACKAGE_8;
-                package.Count = Constants.PACKAGE_8_SIZE;
+                package.Price = 2000;
+                package.Count = 18;
                 bonus = BonusTypes.Hand;
                 break;
         }
@@ -476,28 +477,28 @@ public class UserDataHolder
         int price = 0;
         switch (type) {
             case BonusPackageType.Package1:
-                price = Constants.PACKAGE_1;
+                price = 400;
                 break;
             case BonusPackageType.Package2:
-                price = Constants.PACKAGE_2;
+                price = 2000;
                 break;
             case BonusPackageType.Package3:
-                price = Constants.PACKAGE_3;
+                price = 400;
                 break;
             case BonusPackageType.Package4:
-                price = Constants.PACKAGE_4;
+                price = 2000;
                 break;
             case BonusPackageType.Package5:
-                price = Constants.PACKAGE_5;
+                price = 400;
                 break;
             case BonusPackageType.Package6:
-                price = Constants.PACKAGE_6;
+                price = 2000;
                 break;
             case BonusPackageType.Package7:
-                price = Constants.PACKAGE_7;
+                price = 400;
                 break;
             default:
-                price = Constants.PACKAGE_8;
+                price = 2000;
                 break;
         }
 
@@ -508,28 +509,28 @@ public class UserDataHolder
         int price = 0;
         switch (item) {
             case TransactionItem.Package1:
-                price = Constants.PACKAGE_1;
+                price = 400;
                 break;
             case TransactionItem.Package2:
-                price = Constants.PACKAGE_2;
+                price = 2000;
                 break;
             case TransactionItem.Package3:
-                price = Constants.PACKAGE_3;
+                price = 400;
                 break;
             case TransactionItem.Package4:
-                price = Constants.PACKAGE_4;
+                price = 2000;
                 break;
             case TransactionItem.Package5:
-                price = Constants.PACKAGE_5;
+                price = 400;
                 break;
             case TransactionItem.Package6:
-                price = Constants.PACKAGE_6;
+                price = 2000;
                 break;
             case TransactionItem.Package7:
-                price = Constants.PACKAGE_7;
+                price = 400;
                 break;
             default:
-                price = Constants.PACKAGE_8;
+                price = 2000;
                 break;
         }
 
@@ -537,7 +538,7 @@ public class UserDataHolder
     }
 
     public static void BuyMoves () {
-        _userData.Coins -= Constants.MOVES_PRICE;
+        _userData.Coins -= 100;
         WriteUserData ();
         FireOnCoinsChangedEvent ();
     }
@@ -557,7 +558,7 @@ public class UserDataHolder
 
         CalcualteLives ();
 
-        _userData.Coins -= Constants.LIVES_PRICE;
+        _userData.Coins -= 100;
 
         FireOnCoinsChangedEvent ();
 
@@ -813,7 +814,7 @@ public class UserDataHolder
             // stored time here must round-trip through the same format.
             DateTime includeUnlimitedTime = DateTime.Parse (_userData.Unlimited);
             TimeSpan unlimitedSpan = DateTime.Now - includeUnlimitedTime;
-            if (unlimitedSpan.TotalSeconds > 0 && unlimitedSpan.TotalSeconds < Constants.UNLIMITED_TIME) {
+            if (unlimitedSpan.TotalSeconds > 0 && unlimitedSpan.TotalSeconds < 259200) {
                 isUnlimited = true;
                 _unlimitedTime = (int)unlimitedSpan.TotalSeconds;
             }
@@ -1331,7 +1332,7 @@ public class UserDataHolder
         _userData.Seasons [season].IsOpened = true;
 
         if (!stars)
-            _userData.Coins -= Constants.SEASON_PRICE;
+            _userData.Coins -= 400;
         FireOnCoinsChangedEvent ();
         WriteUserData ();
 
