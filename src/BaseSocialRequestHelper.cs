@@ -43,7 +43,7 @@ public class BaseSocialRequestHelper : MonoBehaviour
         else
         {
 			BaseResponse br = new BaseResponse();
-			br.Code = -99;
+			br.Code = SocialWorker.CODE_NO_INTERNET;
 			br.Text = "No internet";
 
 			callback(br);
@@ -59,7 +59,7 @@ public class BaseSocialRequestHelper : MonoBehaviour
 		{
 			BaseResponse br = new BaseResponse();
 			br.Text = "Cancel";
-			br.Code = -101;
+			br.Code = SocialWorker.CODE_USER_CANCEL;
 
 			_callback(br);
 
@@ -74,7 +74,7 @@ public class BaseSocialRequestHelper : MonoBehaviour
 	/// </summary>
 	private void OnLoginFinished(BaseResponse loginResponce)
 	{
-		if (loginResponce.Code == 10)
+		if (loginResponce.Code == Integration.CODE_SUCCESS)
 		{
 			SendRequest(OnRequestFinished);
 		}

@@ -74,7 +74,7 @@ public class SocialMessagesHelper
         else
         {
             BaseResponse br = new BaseResponse();
-            br.Code = -99;
+            br.Code = SocialWorker.CODE_NO_INTERNET;
             br.Text = "No Internet";
 
             callback(br);
@@ -104,7 +104,7 @@ public class SocialMessagesHelper
 		bool result = json.ToBoolean("result");
 
 		BaseResponse br = new BaseResponse();
-		br.Code = result ? 10 : -11;
+		br.Code = result ? Integration.CODE_SUCCESS : -11;
 		br.Text = data;
   
 		// Consume callback
@@ -124,8 +124,8 @@ public class SocialMessagesHelper
             {
                 // Counts down once per reply; reaching 0 ends the pack.
                 _callbackCounter = messages.Count;				
-                int lastMessageId = messages.Count - 1;				
-                Consume(messages[lastMessageId], OnConsumeMessageRequestFinishedInPack);
+                int lastMessageIndex = messages.Count - 1;				
+                Consume(messages[lastMessageIndex], OnConsumeMessageRequestFinishedInPack);
                 // A copy is kept so the caller's list is not changed as items are removed.
                 _messagesInPack = new System.Collections.Generic.List<int>(messages);
                 _callback = callback;
@@ -142,7 +142,7 @@ public class SocialMessagesHelper
         else
         {
             BaseResponse br = new BaseResponse();
-            br.Code = -99;
+            br.Code = SocialWorker.CODE_NO_INTERNET;
             br.Text = "No Internet";
 
             callback(br);
@@ -167,7 +167,7 @@ public class SocialMessagesHelper
             if (_callback != null)
             {
                 BaseResponse br = new BaseResponse();
-                br.Code = 10;
+                br.Code = Integration.CODE_SUCCESS;
 
                 _callback(br);
             }

@@ -38,7 +38,7 @@ public class UserDataHolder
     }
 
     public static bool MovesForVideoAvailable() {
-        return tryoutNumber >= 5;
+        return tryoutNumber >= Constants.MAX_TRYOUT_VIDEO;
     }
 
     public static void ConsumeMovesForVideo() {
@@ -121,7 +121,7 @@ public class UserDataHolder
         if (_userData == null || _userData.Seasons == null)
             return null;
 
-        int ratio = 0;
+        int conches = 0;
         int level = 0;
         int season = 0;
 
@@ -135,7 +135,7 @@ public class UserDataHolder
 
             for (int i = 0; i < _userData.Seasons.Length; i++) {
                 if (_userData.Seasons [i].IsOpened) {
-                    ratio = 0;
+                    conches = 0;
                     for (int ilevel = 0; ilevel < _userData.Seasons [i].Levels.Length; ilevel++) {
                         if (_userData.Seasons [i].Levels [ilevel].Win) {
                             // After the last level of a season the pointer moves to the next
@@ -144,10 +144,10 @@ public class UserDataHolder
                                 level = ilevel + 1;
                                 season = i;
                             } else {
-                                int nextLevel = (i + 1);
-                                if (nextLevel < _userData.Seasons.Length && _userData.Seasons [nextLevel].IsOpened) {
+                                int nextSeason = (i + 1);
+                                if (nextSeason < _userData.Seasons.Length && _userData.Seasons [nextSeason].IsOpened) {
                                     level = 0;
-                                    season = nextLevel;
+                                    season = nextSeason;
                                 } else {
                                     level = ilevel;
                                     season = i;
@@ -155,20 +155,20 @@ public class UserDataHolder
                             }
                             // Each level can add up to 3: one for a win, one for a Jar result and
                             // one for a Time result.
-                            ratio++;
+                            conches++;
                         }
                         if (_userData.Seasons [i].Levels [ilevel].Moves > 0) {
-                            ratio++;
+                            conches++;
                         }
                         if (_userData.Seasons [i].Levels [ilevel].Time > 0) {
-                            ratio++;
+                            conches++;
                         }
 
                     }
 
                     // Conches must be sized to at least the number of seasons, or this indexing
                     // throws.
-                    data.Conches [i] = ratio;
+                    data.Conches [i] = conches;
                 }
             }
         }
@@ -184,7 +184,7 @@ public class UserDataHolder
     /// Assumes 12 levels per season: level 25 maps to season 2.
     /// </summary>
     public static int GetSeasonNumberFromLevel (int levelNumber) {
-        return levelNumber / 12;
+        return levelNumber / Constants.MAX_LEVEL_IN_SEASON;
     }
 
     /// <summary>
@@ -315,7 +315,7 @@ public class UserDataHolder
     /// Conches required for a bonus level grow by 20 per index: level 0 needs 20, level 2 needs 60.
     /// </summary>
     public static int GetConchesForBonusLevel (int level) {
-        return (level + 1) * 20;
+        return (level + 1) * Constants.CONCHES_TO_BOUNS;
     }
 
     public static int GetCoins () {
@@ -551,7 +551,7 @@ public class UserDataHolder
     public static PackagePurchased RestoreLives () {
         PackagePurchased package = new PackagePurchased ();
         package.Price = 0;
-        package.Count = 5;
+        package.Count = Constants.MAX_LIVES;
         package.Lives = true;
 
         _userData.Lives = package.Count;
@@ -570,8 +570,8 @@ public class UserDataHolder
     /// </summary>
     public static void RestoreLivesWithFriends (int count) {
         int lives = _userData.Lives + count;
-        if (lives > 5)
-            lives = 5;
+        if (lives > Constants.MAX_LIVES)
+            lives = Constants.MAX_LIVES;
 
         _userData.Lives = lives;
         CalcualteLives ();
@@ -597,7 +597,7 @@ public class UserDataHolder
         e.event_value = count;
         // Seconds remaining until the next life, derived from the refill period of 1800 s minus
         // time already elapsed.
-        float timeLeft = (1800f - GetTimer ());
+        float timeLeft = (Constants.LIVE_RESTORE_TIME - GetTimer ());
         e.value2 = (int)timeLeft;
         e.event_count = ViralController.GetViralActionId ();
 
@@ -760,7 +760,7 @@ public class UserDataHolder
                 }
             
             // A win gives back one life, never above 5.
-            if (_userData.Lives < 5)
+            if (_userData.Lives < Constants.MAX_LIVES)
                 _userData.Lives++;
 
             WriteUserData ();
@@ -824,9 +824,9 @@ public class UserDataHolder
 
         if (isUnlimited) {
             // While unlimited, lives are pinned at 5 and _timer is left untouched.
-            _userData.Lives = 5;
+            _userData.Lives = Constants.MAX_LIVES;
         } else {
-            if (_userData.Lives < 5)
+            if (_userData.Lives < Constants.MAX_LIVES)
             {
                 // LiveTime is only read when Lives is below 5, so it must hold a parsable value
                 // whenever lives can drop; StartBattle refreshes it when leaving a full stock.
@@ -834,11 +834,11 @@ public class UserDataHolder
                 TimeSpan span = DateTime.Now - startLivesTime;
 
                 // Truncating division: 1799 s gives 0, 3599 s gives 1.
-                int increaseLiveFactor = (int)(span.TotalSeconds / 1800d);
+                int increaseLiveFactor = (int)(span.TotalSeconds / Constants.LIVE_RESTORE_TIME);
 
                 // Strictly greater than 1800, so exactly 1800 s awards nothing until the next
                 // call.
-                if (span.TotalSeconds > 1800) {
+                if (span.TotalSeconds > Constants.LIVE_RESTORE_TIME) {
 
                     int turnFactor = increaseLiveFactor;
                     // turnFactor is clamped to 0..5 so LiveTime advances at most 5 refill periods,
@@ -850,7 +850,7 @@ public class UserDataHolder
 
                     // LiveTime moves by whole periods only, so the partial period already elapsed
                     // is carried into the next call.
-                    DateTime newDateTime = startLivesTime.Add (new TimeSpan (0, 0, turnFactor * 1800));
+                    DateTime newDateTime = startLivesTime.Add (new TimeSpan (0, 0, turnFactor * Constants.LIVE_RESTORE_TIME));
 
                     _userData.LiveTime = newDateTime.ToString ("yyyy.MM.dd HH:mm:ss");
 
@@ -859,14 +859,14 @@ public class UserDataHolder
                         // _fakeLives is refilled by the same amount and capped at 5 independently
                         // of Lives.
                         int fake = _fakeLives + increaseLiveFactor;
-                        if (newLive > 5) {
-                            _userData.Lives = 5;
+                        if (newLive > Constants.MAX_LIVES) {
+                            _userData.Lives = Constants.MAX_LIVES;
                         } else {
                             _userData.Lives = newLive;
                         }
 
-                        if (fake > 5) {
-                            _fakeLives = 5;
+                        if (fake > Constants.MAX_LIVES) {
+                            _fakeLives = Constants.MAX_LIVES;
                         } else {
                             _fakeLives = fake;
                         }
@@ -874,11 +874,11 @@ public class UserDataHolder
 
                 }
 
-                if (_userData.Lives < 5) {
+                if (_userData.Lives < Constants.MAX_LIVES) {
                     if (increaseLiveFactor > 0) {
                         // Seconds elapsed within the current refill period. Example: span 4000 s,
                         // factor 2 gives 4000 % 3600 = 400.
-                        _timer = (float)span.TotalSeconds % (increaseLiveFactor * 1800);
+                        _timer = (float)span.TotalSeconds % (increaseLiveFactor * Constants.LIVE_RESTORE_TIME);
                     } else {
                         // A LiveTime in the future (device clock moved back) is reset to now so
                         // refill starts over instead of waiting out the negative span.
@@ -892,11 +892,11 @@ public class UserDataHolder
                 } else {
                     // 1800 marks a full refill period, which is also the value when lives are
                     // already at 5.
-                    _timer = 1800f;
+                    _timer = Constants.LIVE_RESTORE_TIME;
                 }
 
             } else {
-                _timer = 1800f;
+                _timer = Constants.LIVE_RESTORE_TIME;
             }
         }
 
@@ -912,11 +912,11 @@ public class UserDataHolder
         if (!string.IsNullOrEmpty (_userData.VisitTime)) {
             DateTime lastTimeVisit = DateTime.Parse (_userData.VisitTime);
             TimeSpan visitSpan = DateTime.Now - lastTimeVisit;
-            if (visitSpan.TotalMinutes > (24 * 60)) {
+            if (visitSpan.TotalMinutes > Constants.GIFT_MIN_MINUTES) {
                 _userData.GiftToken = false;
                 _userData.ExtraMovesGift = 0;
 
-                if (visitSpan.TotalMinutes < (24 * 60 * 2)) {
+                if (visitSpan.TotalMinutes < Constants.GIFT_MAX_MINUTES) {
                     if (_userData.DayGift + 1 < 5)
                         _userData.DayGift++;
                     else
@@ -983,7 +983,7 @@ public class UserDataHolder
             TimeSpan visitSpan = DateTime.Now - lastTimeVisit;
             // The cross-promo token clears once at least a full day has passed, and the clock
             // restarts then.
-            if (visitSpan.TotalMinutes >= (24 * 60)) {
+            if (visitSpan.TotalMinutes >= Constants.CROSSPROMO_MIN_MINUTES) {
                 _userData.CrossPromoToken = false;
                 _userData.CrossPromoTime = DateTime.Now.ToString ("yyyy.MM.dd HH:mm:ss");
             }
@@ -1013,7 +1013,7 @@ public class UserDataHolder
     public static void StartBattle () {
         if (_userData.Lives > 0) {
             _fakeLives = _userData.Lives;
-            if (_userData.Lives == 5) {
+            if (_userData.Lives == Constants.MAX_LIVES) {
                 _userData.LiveTime = DateTime.Now.ToString ("yyyy.MM.dd HH:mm:ss");
             }
 
@@ -1064,7 +1064,7 @@ public class UserDataHolder
 
     public static void Cheat (int season, int level) {
 
-        _userData.Lives = 5;
+        _userData.Lives = Constants.MAX_LIVES;
         _userData.Dolphins = 10;
         _userData.Hoops = 10;
         _userData.Tornados = 10;
@@ -1091,7 +1091,7 @@ public class UserDataHolder
     }
 
     public static void CheatClear () {
-        _userData.Seasons = new PlayerData.Season[56];
+        _userData.Seasons = new PlayerData.Season[Constants.MAX_SEASON_COUNT];
 
         for (int i = 0; i < _userData.Seasons.Length; i++) {
             _userData.Seasons [i] = new PlayerData.Season ();
@@ -1120,7 +1120,7 @@ public class UserDataHolder
     }
 
     public static void OnSucessLoginedFirstTime () {
-        _userData.Coins += 500;
+        _userData.Coins += Constants.AUTH_REWARD;
         WriteUserData ();
 
         FireOnCoinsChangedEvent ();
@@ -1247,27 +1247,27 @@ public class UserDataHolder
 
         switch (giftDay) {
             case 0:
-                _userData.Coins += 10;
-                package.Count = 10;
+                _userData.Coins += Constants.EVERYDAY_GIFT_1;
+                package.Count = Constants.EVERYDAY_GIFT_1;
                 break;
             case 1:
-                _userData.Coins += 30;
-                package.Count = 30;
+                _userData.Coins += Constants.EVERYDAY_GIFT_2;
+                package.Count = Constants.EVERYDAY_GIFT_2;
                 break;
             case 2:
-                _userData.Coins += 50;
-                package.Count = 50;
+                _userData.Coins += Constants.EVERYDAY_GIFT_3;
+                package.Count = Constants.EVERYDAY_GIFT_3;
                 break;
             case 3:
-                _userData.Coins += 100;
-                package.Count = 100;
+                _userData.Coins += Constants.EVERYDAY_GIFT_4;
+                package.Count = Constants.EVERYDAY_GIFT_4;
                 break;
             case 4:
                 _userData.Hands++;
                 _userData.Tornados++;
                 _userData.Dolphins++;
                 _userData.Hoops++;
-                package.Count = 4;
+                package.Count = Constants.EVERYDAY_GIFT_5;
 
                 break;
         }
@@ -1281,10 +1281,10 @@ public class UserDataHolder
     {
         if(_userData.ExtraMovesGift>0)
         {
-            int num = _userData.ExtraMovesGift;
+            int moves = _userData.ExtraMovesGift;
             _userData.ExtraMovesGift = 0;
             WriteUserData();
-            return num;
+            return moves;
         }
         return 0;
     }
@@ -1300,7 +1300,7 @@ public class UserDataHolder
 
         // Cross-promo is hidden when already used or before the player reaches level 5 of the
         // first season.
-        if (_userData.CrossPromoToken || (data.OpenedSeason <= 0 && data.OpenedLevel < 5))
+        if (_userData.CrossPromoToken || (data.OpenedSeason <= 0 && data.OpenedLevel < Constants.CROSSPROMO_MIN_LEVEL))
             return -1;
         return 1;
 
@@ -1365,13 +1365,13 @@ public class UserDataHolder
     #region MULTIPLAEYR
 
     public static void OnQuestRewardCompleted () {
-        _userData.Coins += 500;
+        _userData.Coins += Constants.QUEST_COINS;
         FireOnCoinsChangedEvent ();
         WriteUserData ();
     }
 
     public static void OnRequestSended (int count) {
-        _userData.Coins += 10 * count;
+        _userData.Coins += Constants.REQUEST_COINS * count;
         FireOnCoinsChangedEvent ();
         WriteUserData ();
     }
@@ -1446,7 +1446,7 @@ public class UserDataHolder
 
             for (int ilevel = 0; ilevel < _userData.Seasons [i].Levels.Length; ilevel++) {
                 data.user.seasons [i].checkpoints [ilevel] = new ServerDataModel.CheckpointData ();
-                data.user.seasons [i].checkpoints [ilevel].checkpoint_id = (ilevel + 1) + i * 12;
+                data.user.seasons [i].checkpoints [ilevel].checkpoint_id = (ilevel + 1) + i * Constants.MAX_LEVEL_IN_SEASON;
                 data.user.seasons [i].checkpoints [ilevel].checkpoint_number = ilevel + 1;
                 data.user.seasons [i].checkpoints [ilevel].play_count = _userData.Seasons [i].Levels [ilevel].PlayCount;
                 data.user.seasons [i].checkpoints [ilevel].point = _userData.Seasons [i].Levels [ilevel].Score;
@@ -1540,7 +1540,7 @@ public class UserDataHolder
                 WriteUserData();
                 break;
             case VideoResultAction.FreeCoins:
-                _userData.Coins += 25;
+                _userData.Coins += Constants.AD_REWARD;
                 FireOnCoinsChangedEvent();
                 WriteUserData();
                 break;
