@@ -78,11 +78,11 @@ public class PostLevelWindowHelper : MonoBehaviour, IShareReciever
 	{
 		LevelEndData level = _winResult.levelWinData;
 		PostWallData post = new PostWallData();
-		post.Message = string.Format(LangManager.GetText(LangElement.LevelWinPostMessagePattern), level.Season * 12 + level.LevelNumber + 1);
+		post.Message = string.Format(LangManager.GetText(LangElement.LevelWinPostMessagePattern), level.Season * Constants.MAX_LEVEL_IN_SEASON + level.LevelNumber + 1);
 		post.Link = Constants.APP_LINK_FB;
 		post.PictureUrl = PostWallPictures.GetPictureUrl(LangElement.ShareLevelText);
 		_share.StartShare();
-		AppController.GetInstance().SocialWorker.PostWall(post, response => _share.OnShareFinished(response.Code == 10));
+		AppController.GetInstance().SocialWorker.PostWall(post, response => _share.OnShareFinished(response.Code == Integration.CODE_SUCCESS));
 	}
 
 	/// <summary>
